@@ -1,0 +1,52 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "PluggableAI/Decisions/AttackMissTimer")]
+public class AttackMissTimerDecision : Decision
+{
+    public float TimeToWait = 0.5f;
+    private float m_Timer;
+    private bool InRange;
+    private bool Attacking;
+
+
+    public override bool Decide(StateController m_Controller)
+    {
+        return  AttackMiss(m_Controller);
+    }
+
+    /// <summary>
+    /// Returns true only when the target leaves attack range after having been inside it.
+    /// </summary>
+    private bool AttackMiss(StateController m_Controller)
+    {
+        if (Attacking && Vector3.Distance(m_Controller.transform.position, m_Controller.Target.position) > m_Controller.MyEnemyStats.AttackRange)
+            return true;
+
+
+        if (Vector3.Distance(m_Controller.transform.position, m_Controller.Target.position) <= m_Controller.MyEnemyStats.AttackRange)
+        {
+            // Entering range starts the timer once, and Attacking is then kept true until the
+            // target leaves.
+            if (!InRange)
+            {
+                Attacking = true;
+                InRange = true;
+                m_Timer = Time.time;
+            }
+
+            // After TimeToWait the window is rearmed, so the timer restarts on the next in-range
+            // frame.
+            if (Time.time - m_Timer >= TimeToWait)
+                InRange = false;
+
+
+        }
+        else
+        {
+            Attacking = false;
+        }
+
+        return false;
+    }
+
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using UnityEngine;
+
+public class LookAtRight : MonoBehaviour
+{
+    public Transform ToRotate;
+
+    public float RotationSpeed = 1;
+
+    public void RotateToRight()
+    {
+        StartCoroutine(RotateToRightCR());
+    }
+
+    private IEnumerator RotateToRightCR()
+    {
+        // For this object name, the player's animated transform is turned instead.
+        if(ToRotate.gameObject.name == "FinalMadotsuki" && PlayerBehaviour.PlayerBehaviourInstance != null)
+        {
+            ToRotate = PlayerBehaviour.PlayerBehaviourInstance.Anim.transform;
+        }
+        // Float comparison can miss exactly 90, but RotateTowards stops at the target so the loop
+        // still ends. Example: at speed 1 and 60 fps each step is about 11.7°.
+        while (ToRotate.eulerAngles.y != 90f)
+        {
+            ToRotate.rotation = Quaternion.RotateTowards(ToRotate.rotation, Quaternion.Euler(0, 90f, 0), 700f * RotationSpeed * Time.deltaTime);
+            yield return null;
+        }
+        // Snaps to exactly 90° and clears any leftover x or z tilt.
+        ToRotate.eulerAngles = new Vector3(0, 90f, 0);
+        yield return null;
+    }
+}
