@@ -1,5 +1,5 @@
 using UnityEngine;
-using DreamUnlockables;
+using static DreamUnlockables;
 
 public class BackgroundMusicHandler : MonoBehaviour
 {

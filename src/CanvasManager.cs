@@ -74,7 +74,7 @@ public class CanvasManager : MonoBehaviour
         if (!InventoryObj.activeSelf && !InGameMenuObj.activeSelf && !MainMenuObj.activeSelf && !CurrentCollectiblesInventoryObj.activeSelf
             && !InGameDiaryObj.activeSelf && !CombineMinigameObj.activeSelf && !OtherPopupOpen)
         {
-            if ((InputManager.CurrentControllerType != InputManager.ControllerType.PS4 && Input.GetButtonDown("MenuOptions")) || (InputManager.CurrentControllerType == InputManager.ControllerType.PS4 && Input.GetButtonDown("MenuOptionsPS4")))
+            if ((InputManager.CurrentControllerType != InputManager.ControllerTypes.PS4 && Input.GetButtonDown("MenuOptions")) || (InputManager.CurrentControllerType == InputManager.ControllerTypes.PS4 && Input.GetButtonDown("MenuOptionsPS4")))
             {
                 //Pauses final scene audios
                 if(SceneManager.GetActiveScene().name == "Room Final Scene")

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DreamUnlockables;
+using static DreamUnlockables;
 
 /// <summary>
 /// Level manager for the docks: records box puzzle progress as unlocked events, restores the player

@@ -12,12 +12,14 @@ public enum Floor
     F1,
     F2,
     F3,
-    F4
+    F4,
+    Ground_Floor = F1, First_Floor = F1, Second_Floor = F2, Third_Floor = F3
 }
 
 public enum EscalatorVerticalDirection
 {
     UP,
+    Up = UP,
     Down,
 
     Invalid

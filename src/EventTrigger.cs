@@ -9,7 +9,7 @@ public class EventTrigger : MonoBehaviour
     #pragma warning disable 0649
     public List<MallTrigger> eventCommands = new List<MallTrigger>();
     #pragma warning restore 0649
-    private GameObject currentTriggerObj;
+    protected GameObject currentTriggerObj;
 
 
     // Use this for initialization

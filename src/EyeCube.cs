@@ -141,5 +141,6 @@ public enum Side
     left,
     right,
     back,
-    front
+    front,
+    Invalid
 }

@@ -44,7 +44,7 @@ public class GameManagerScript : MonoBehaviour
     public List<DreamUnlockables.DreamLevel> SaveIndependentUnlockedLevels;
     public List<DreamUnlockables.DreamLevel> CompletedLevels;
 
-    [Range(0f, 1f)]
+    [UnityEngine.Range(0f, 1f)]
     public float SceneLoadFadeSpeed = 0.5f;
     
     public string CurrentSceneName = "MainMenuBackGround";
@@ -81,10 +81,10 @@ public class GameManagerScript : MonoBehaviour
     public Image CustomFadeImage;
     public Image ItemFadeImage;
 	public const int TotalSaveSlots = 5;
-    [Range(1, TotalSaveSlots)]
+    [UnityEngine.Range(1, TotalSaveSlots)]
     public int CurrentSaveSlot = 1;
     public bool ShowTitleOnRoom;
-    [Range(0f, 1f)]
+    [UnityEngine.Range(0f, 1f)]
     public float TheRoomProbability = 0.01f;
 
     public GameObject MainMenuPannel;
@@ -2851,8 +2851,8 @@ public class GameManagerScript : MonoBehaviour
             DreamUnlockables.DreamSubLevel level,
             Transform playerPosition,
             Transform cameraPosition,
-            List<string> gameObjectsToActivate,
-            List<string> gameObjectsToDeactivate
+            List<string> gameObjectsToActivate = null,
+            List<string> gameObjectsToDeactivate = null
         )
     {
         SavePlayerSpawnInfo(
@@ -2871,8 +2871,8 @@ public class GameManagerScript : MonoBehaviour
             Quaternion playerRotation,
             Vector3 cameraPosition,
             Quaternion cameraRotation,
-            List<string> gameObjectsToActivate,
-            List<string> gameObjectsToDeactivate
+            List<string> gameObjectsToActivate = null,
+            List<string> gameObjectsToDeactivate = null
         )
     {
         SpawnHandler.AddSpawnInfo(level, playerPosition, playerRotation, cameraPosition, cameraRotation, gameObjectsToActivate, gameObjectsToDeactivate);

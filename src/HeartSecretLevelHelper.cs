@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using TriggerSystem;
-using DreamUnlockables;
+using static DreamUnlockables;
 
 public class HeartSecretLevelHelper : MonoBehaviour
 {

@@ -90,8 +90,8 @@ public class InventoryCollectablesMenu : MonoBehaviour
             MenuItem.name = i.ItemName;
             MenuItem.transform.GetChild(0).gameObject.name = i.ItemName;
             MenuItem.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(SelectAndClose);
-            EventTrigger eventTrigger = MenuItem.transform.GetChild(0).GetComponent<EventTrigger>();
-            EventTrigger.Entry entry = new EventTrigger.Entry();
+            UnityEngine.EventSystems.EventTrigger eventTrigger = MenuItem.transform.GetChild(0).GetComponent<UnityEngine.EventSystems.EventTrigger>();
+            UnityEngine.EventSystems.EventTrigger.Entry entry = new UnityEngine.EventSystems.EventTrigger.Entry();
             entry.eventID = EventTriggerType.PointerEnter;
             // Hovering with the mouse moves the EventSystem selection, so keyboard, gamepad and
             // pointer share the same highlight.

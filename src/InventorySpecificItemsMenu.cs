@@ -116,8 +116,8 @@ public class InventorySpecificItemsMenu : MonoBehaviour
             // name, which is how the selection is mapped back to an Item.
             MenuItem.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(delegate { SelectAndClose(); });
             ///Esta es la solución al cambio del Event System en la versión actual de Unity.
-            EventTrigger t = MenuItem.transform.GetChild(0).GetComponent<EventTrigger>();
-            EventTrigger.Entry e = new EventTrigger.Entry();
+            UnityEngine.EventSystems.EventTrigger t = MenuItem.transform.GetChild(0).GetComponent<UnityEngine.EventSystems.EventTrigger>();
+            UnityEngine.EventSystems.EventTrigger.Entry e = new UnityEngine.EventSystems.EventTrigger.Entry();
             e.eventID = EventTriggerType.PointerEnter;
             // Hovering with the pointer moves keyboard/gamepad selection too, so both input paths
             // highlight the same button.

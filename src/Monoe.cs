@@ -116,7 +116,7 @@ public class Monoe : MonoBehaviour
 					{
 						m_MyBoxCollider.enabled = false;
 
-						GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_MONOE_RAIN, value: true);
+						GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_MONOE_RAIN, true);
 					}
 					// The condition must hold for timerToWaitBeforeEscape seconds in a row, for
 					// example 1 second, because the else branch keeps moving timeSinceNoRain
@@ -171,7 +171,7 @@ public class Monoe : MonoBehaviour
 								// the fade.
 								this.Invoke("Disappera", 2f);
 								transform.GetChild(0).GetComponent<BoxCollider>().enabled = false;
-								GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_MONOE_PICTURE, value: true);
+								GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_MONOE_PICTURE, true);
 
 							}
 							CurrentCondition = Conditions.None;

@@ -100,7 +100,7 @@ public class Painblob : MonoBehaviour
 				{
 					StartCoroutine(PlaySound("sfx_painblob3", 0.3f, 10));
 
-					GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_BREAK_WINDOW, value: true);
+					GameManagerScript.Instant.UnlockEvent(DreamUnlockables.SchoolEvent.SCHOOL_BREAK_WINDOW, true);
 				}
 
 				m_PusherAnim = other.transform.GetChild(0).GetComponent<Animator>();

@@ -57,6 +57,15 @@ public class PinkseaManager : LevelManager {
 		}
 	}
 
+	// The pink sea has no puzzles and keeps no object reference of its own.
+	public override GameObject ReferencedObj { get; set; }
+
+	public override void SetObjReference(GameObject obj) { ReferencedObj = obj; }
+
+	public override void PuzzleSolved(DockPuzzles puzzle) { }
+
+	public override bool IsPuzzleSolved(DockPuzzles puzzle) { return false; }
+
 	public override void SavePlayerPosition(bool offset) {
 		// The activate and deactivate lists are saved as null, so only the poses are stored;
 		// offset has no effect.

@@ -19,9 +19,8 @@ public class PlatformAxis
 /// Asset that maps a target platform to named axes and buttons.
 /// </summary>
 [CreateAssetMenu(fileName = "Platform", menuName = "PlatformSettings", order = 1)]
-public class PlatformSettings : ScriptableObject
+public partial class PlatformSettings : ScriptableObject
 {
-    public RuntimePlatform TargetPlatform;
 
     public PlatformAxis[] Axes;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Per-platform set of item and UI sprites, chosen by TargetPlatform.
 /// </summary>
 [Serializable]
-public class PlatformSettings
+public partial class PlatformSettings
 {
     /// <summary>
     /// InputManager looks up entries by this value, so each platform should appear at most once.

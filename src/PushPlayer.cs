@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Moves objects on passengerMask that this object pushes or carries, by this object's own
 /// displacement each frame, through their Controller2D.
 /// </summary>
-public class PushPlayer : RaycastController {
+public class PushPlayer : PlatformController {
     
     public LayerMask passengerMask;
 

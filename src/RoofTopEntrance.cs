@@ -34,14 +34,14 @@ public class RoofTopEntrance : MonoBehaviour
             // can be restored on return.
             CharacterController3D.SaveMallPosition(player.transform.position, player.transform.localEulerAngles);
             CharacterController3D.SaveCamera3dSetup(cameraSetupToSave, mainCam.transform.localPosition, mainCam.transform.localRotation);
-            GameManagerScript.Instant.SavePlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_DREAM, player.transform, mainCam.transform, new List<string>() { "RoofTop" });
+            GameManagerScript.Instant.SavePlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_MAIN, player.transform, mainCam.transform, new List<string>() { "RoofTop" });
             successAudio.Play();
         }
     }
 
     void CorrectCallback()
     {
-        GameManagerScript.Instant.SavePlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_DREAM, player.transform, player.transform, new List<string>() { "RoofTop" });
+        GameManagerScript.Instant.SavePlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_MAIN, player.transform, player.transform, new List<string>() { "RoofTop" });
     }
     public void Update()
     {

@@ -6,7 +6,8 @@ public enum ShowState
 {
     Invalid,
     HideFromStart,
-    ShowFromStart
+    ShowFromStart,
+    Yes = ShowFromStart
 }
 
 /// <summary>

@@ -32,11 +32,11 @@ public class SoundFader : MonoBehaviour {
 		}
 	}
 
-	public void FadeToLeft(float fadeSpeed) {
+	public void FadeToLeft(float fadeSpeed = 1f) {
 		FadeMusic (Direction.Left, fadeSpeed);
 	}
 
-	public void FadeToRight(float fadeSpeed) {
+	public void FadeToRight(float fadeSpeed = 1f) {
 		FadeMusic (Direction.Right, fadeSpeed);
 	}
 

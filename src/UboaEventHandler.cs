@@ -1,4 +1,4 @@
-using DreamUnlockables;
+using static DreamUnlockables;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -27,21 +27,21 @@ namespace Yumenikki_AoOniMiniGame {
         /// Index into oniSprites for the facing last moved in: 0 down, 1 left, 2 up, 3 right, or -1
         /// once the idle frame has been applied.
         /// </summary>
-        private int oniSpritesIndex;
-        [SerializeField] private SpriteRenderer idlespriteR;
+        protected int oniSpritesIndex;
+        [SerializeField] protected SpriteRenderer idlespriteR;
 
         [SerializeField, Range(0.1f, 1.0f)] private float animSpeed = 1.0f;
 
         private SpriteRenderer currentOnispriteR;
-        private Animator animator;
+        protected Animator animator;
 
-        private void Awake()
+        protected void Awake()
         {
             animator = GetComponent<Animator>();
             currentOnispriteR = GetComponent<SpriteRenderer>();
         }
 
-        private void Start()
+        protected void Start()
         {
             animator.speed = animSpeed;
         }

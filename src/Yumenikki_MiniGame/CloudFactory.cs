@@ -15,21 +15,21 @@ namespace Yumenikki_MiniGame
         /// <summary>
         /// The two speed ranges do not overlap, so cloudSpeedMin stays below cloudSpeedMax.
         /// </summary>
-        [Range(0.5f, 3.0f)]
+        [UnityEngine.Range(0.5f, 3.0f)]
         public float cloudSpeedMin;
-        [Range(3.1f, 10.0f)]
+        [UnityEngine.Range(3.1f, 10.0f)]
         public float cloudSpeedMax;
 
         /// <summary>
         /// This fixed number of clouds is created once in Init; the pool never grows, so when all
         /// are in use a spawn is skipped.
         /// </summary>
-        [Range(0, 10)]
+        [UnityEngine.Range(0, 10)]
         public int cloudCount;
 
-        [Range(3, 5)]
+        [UnityEngine.Range(3, 5)]
         public int cloudScaleMin;
-        [Range(6, 8)]
+        [UnityEngine.Range(6, 8)]
         public int cloudScaleMax;
 
  
@@ -116,7 +116,7 @@ namespace Yumenikki_MiniGame
             {
                 // Right-to-left clouds start at waypoint A and finish at B; the other direction
                 // starts at B and finishes at A.
-                if (moveDirection == MoveDirection.right_to_left)
+                if (moveDirection == MoveDirection.Left)
                 {
                     activeClouds[i].Renderer.transform.Translate(Vector3.left * activeClouds[i].Speed * Time.deltaTime);
 
@@ -146,7 +146,7 @@ namespace Yumenikki_MiniGame
                 inactiveClouds.Remove(item);
                 item.Renderer.sprite = cloudSprites[UnityEngine.Random.Range(0, cloudSprites.Count)];
 
-                if (moveDirection == MoveDirection.right_to_left)
+                if (moveDirection == MoveDirection.Left)
                 {
                     // Height is random between lowestCloud and highestCloud; z is fixed at -5.2.
                     item.Renderer.transform.position = new Vector3(cloudWayPointA.position.x, UnityEngine.Random.Range(lowestCloud.position.y, highestCloud.position.y), -5.2f);

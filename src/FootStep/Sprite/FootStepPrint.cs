@@ -12,7 +12,7 @@ namespace FootStep.Sprite
 	{
 		public bool CreateFootSteps = true;
 		public bool Use3D;
-		public Sprite FootStepSprite;
+		public UnityEngine.Sprite FootStepSprite;
 		public float FootStepLiveTime = 1;
 		public float FootStepFadeSpeed = 1;
 

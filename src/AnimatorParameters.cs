@@ -1,0 +1,7 @@
+public enum AnimatorParameters
+{
+    Floating,
+    Boolean,
+    Integer,
+    Trigger
+}

@@ -1,0 +1,9 @@
+namespace AttributesExtension
+{
+	public enum ButtonMode
+	{
+		AlwaysEnabled,
+		EnabledInPlayMode,
+		DisabledInPlayMode
+	}
+}

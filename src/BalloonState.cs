@@ -1,0 +1,9 @@
+public enum BalloonState
+{
+    Invalid,
+    Waiting,
+    GoingUp,
+    Flying,
+    GoingDown,
+    FlyingAway
+}

@@ -1,0 +1,10 @@
+public enum BlendDirection
+{
+    Invalid,
+    Forward,
+    Backwards,
+    Endless,
+    EndlessReversed,
+    ForthAndBack,
+    BackAndForth
+}

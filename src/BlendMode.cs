@@ -1,0 +1,6 @@
+public enum BlendMode
+{
+    Invalid,
+    Random,
+    Continuous
+}

@@ -1,0 +1,6 @@
+public enum BlockType
+{
+    Invalid,
+    Inputs,
+    Movement
+}

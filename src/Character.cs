@@ -1,0 +1,6 @@
+public enum Character
+{
+    Eman,
+    Oman,
+    Toriningen
+}

@@ -1,0 +1,12 @@
+public enum Direction
+{
+    Invalid,
+    Left,
+    Right,
+    Up,
+    Down,
+    East,
+    West,
+    FrontFarlInPortal,
+    BackFarInPortal
+}

@@ -1,0 +1,6 @@
+public enum DockPuzzles
+{
+    LiftPuzzle,
+    BoxInWater,
+    FirstBox
+}

@@ -1,0 +1,6 @@
+public enum DoorState
+{
+    Invalid,
+    Open,
+    Close
+}

@@ -1,0 +1,6 @@
+public enum EnemyAnimation
+{
+    Idle,
+    Run,
+    Stab
+}

@@ -1,0 +1,9 @@
+namespace FadeLibrary
+{
+    public enum StartColor
+    {
+        Invalid,
+        OriginalColor,
+        TargetColor
+    }
+}

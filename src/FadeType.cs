@@ -1,0 +1,8 @@
+public enum FadeType
+{
+    Invalid,
+    FadeTo,
+    InOut,
+    OutIn,
+    FadeBetweenImages
+}

@@ -1,0 +1,5 @@
+public enum FlickrTargetType
+{
+    UI_Image,
+    SpriteRenderer
+}

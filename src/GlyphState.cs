@@ -1,0 +1,6 @@
+public enum GlyphState
+{
+    Empty,
+    Correct,
+    Wrong
+}

@@ -1,0 +1,6 @@
+public enum HourSystem12
+{
+    Invalid,
+    AM,
+    PM
+}

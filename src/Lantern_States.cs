@@ -1,0 +1,5 @@
+public enum Lantern_States
+{
+    OnStateEnter,
+    OnStateExit
+}

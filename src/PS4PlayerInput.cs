@@ -1,0 +1,5 @@
+public enum PS4PlayerInput
+{
+    Invalid,
+    Triangle
+}

@@ -1,0 +1,8 @@
+public enum ParameterType
+{
+    Invalid,
+    Bool,
+    Int,
+    Float,
+    Trigger
+}

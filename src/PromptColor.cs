@@ -1,0 +1,5 @@
+public enum PromptColor
+{
+    ColorA,
+    ColorB
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct RangedFloat
+{
+    public float minValue;
+    public float maxValue;
+}

@@ -1,0 +1,11 @@
+public enum RoomAction
+{
+    Invalid,
+    Famicon,
+    Nexus,
+    Save,
+    Sleep,
+    SleepOnsenSan,
+    SleepViolent,
+    SleepViolentIdle
+}

@@ -1,0 +1,7 @@
+public enum RotationAxis
+{
+    Invalid,
+    X,
+    Y,
+    Z
+}

@@ -1,0 +1,6 @@
+public enum StartLight
+{
+    Invalid,
+    Light_A,
+    Light_B
+}

@@ -1,0 +1,6 @@
+public enum StartSound
+{
+    Invalid,
+    Sound_A,
+    Sound_B
+}

@@ -1,0 +1,10 @@
+public enum ToriningenState
+{
+    Invalid,
+    Idle,
+    Walk,
+    Run,
+    Scream,
+    Looking,
+    Rotating
+}

@@ -1,0 +1,9 @@
+namespace TriggerSystem
+{
+    public enum AnimationClassType
+    {
+        Invalid,
+        PlayAnimation,
+        ChangeParameter
+    }
+}

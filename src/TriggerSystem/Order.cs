@@ -1,0 +1,11 @@
+namespace TriggerSystem
+{
+    public enum Order
+    {
+        Invalid,
+        Ascending,
+        Descending,
+        Random,
+        Bounce
+    }
+}

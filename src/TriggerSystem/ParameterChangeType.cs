@@ -1,0 +1,10 @@
+namespace TriggerSystem
+{
+    public enum ParameterChangeType
+    {
+        Invalid,
+        Increase,
+        Decrease,
+        NoChange
+    }
+}

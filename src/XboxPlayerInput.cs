@@ -1,0 +1,5 @@
+public enum XboxPlayerInput
+{
+    Invalid,
+    Y
+}

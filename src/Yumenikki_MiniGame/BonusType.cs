@@ -1,0 +1,13 @@
+namespace Yumenikki_MiniGame
+{
+    /// <summary>
+    /// What an active bonus does.
+    /// </summary>
+    public enum BonusType
+    {
+        FasterRun,
+        FasterShoot,
+        Invincibility,
+        Points
+    }
+}

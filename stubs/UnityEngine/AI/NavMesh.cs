@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine's NavMesh, NavMeshPath, NavMeshHit and NavMeshPathStatus (UnityEngine.AI): the whole world counts as walkable, paths are straight lines.
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete = 0,
+        PathPartial = 1,
+        PathInvalid = 2
+    }
+
+    public sealed class NavMeshPath
+    {
+        internal Vector3[] m_Corners = new Vector3[0];
+
+        public NavMeshPath()
+        {
+            status = NavMeshPathStatus.PathInvalid;
+        }
+
+        public Vector3[] corners
+        {
+            get { return (Vector3[])m_Corners.Clone(); }
+        }
+
+        public NavMeshPathStatus status { get; internal set; }
+
+        public int GetCornersNonAlloc(Vector3[] results)
+        {
+            int n = System.Math.Min(results.Length, m_Corners.Length);
+            System.Array.Copy(m_Corners, results, n);
+            return n;
+        }
+
+        public void ClearCorners()
+        {
+            m_Corners = new Vector3[0];
+            status = NavMeshPathStatus.PathInvalid;
+        }
+
+        internal void EngineSetStraight(Vector3 from, Vector3 to)
+        {
+            m_Corners = new[] { from, to };
+            status = NavMeshPathStatus.PathComplete;
+        }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+
+        public Vector3 normal { get; set; }
+
+        public float distance { get; set; }
+
+        public int mask { get; set; }
+
+        public bool hit { get; set; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static float avoidancePredictionTime { get; set; } = 2f;
+
+        public static int pathfindingIterationsPerFrame { get; set; } = 100;
+
+        // A straight path of two corners, complete.
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            if (path == null)
+            {
+                throw new System.ArgumentNullException("path");
+            }
+            path.EngineSetStraight(sourcePosition, targetPosition);
+            return true;
+        }
+
+        // The given point is on the mesh.
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            NavMeshHit h = new NavMeshHit();
+            h.position = sourcePosition;
+            h.normal = Vector3.up;
+            h.distance = 0f;
+            h.mask = areaMask;
+            h.hit = true;
+            hit = h;
+            return true;
+        }
+
+        // No edges: a ray across the mesh is never blocked.
+        public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
+        {
+            NavMeshHit h = new NavMeshHit();
+            h.position = targetPosition;
+            h.normal = Vector3.zero;
+            h.distance = Vector3.Distance(sourcePosition, targetPosition);
+            h.mask = areaMask;
+            h.hit = false;
+            hit = h;
+            return false;
+        }
+
+        public static int GetAreaFromName(string areaName)
+        {
+            return areaName == "Walkable" ? 0 : (areaName == "Not Walkable" ? 1 : (areaName == "Jump" ? 2 : -1));
+        }
+    }
+}

@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine's Motion, AnimationClip, RuntimeAnimatorController and Avatar (UnityEngine): assets that keep their name and length; nothing is animated.
+namespace UnityEngine
+{
+    public class Motion : Object
+    {
+        public virtual bool isLooping
+        {
+            get { return false; }
+        }
+    }
+
+    public class AnimationClip : Motion
+    {
+        float m_Length;
+        bool m_Loop;
+
+        public AnimationClip()
+        {
+        }
+
+        // Host side: a clip of the given length in seconds (the engine reads it from the asset).
+        public AnimationClip(string name, float length, bool loop = false)
+        {
+            this.name = name;
+            m_Length = Mathf.Max(0f, length);
+            m_Loop = loop;
+        }
+
+        public float length
+        {
+            get { return m_Length; }
+        }
+
+        public float frameRate { get; set; } = 60f;
+
+        public WrapMode wrapMode { get; set; }
+
+        public bool legacy { get; set; }
+
+        public override bool isLooping
+        {
+            get { return m_Loop; }
+        }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        AnimationClip[] m_Clips = new AnimationClip[0];
+
+        public RuntimeAnimatorController()
+        {
+        }
+
+        // Host side: a controller holding the given clips (its state machine is not modelled).
+        public RuntimeAnimatorController(string name, params AnimationClip[] clips)
+        {
+            this.name = name;
+            m_Clips = clips ?? new AnimationClip[0];
+        }
+
+        public AnimationClip[] animationClips
+        {
+            get { return (AnimationClip[])m_Clips.Clone(); }
+        }
+
+        internal AnimationClip EngineFindClip(string clipName)
+        {
+            foreach (AnimationClip c in m_Clips)
+            {
+                if (c != null && c.name == clipName)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+    }
+
+    public class Avatar : Object
+    {
+        public Avatar()
+        {
+        }
+
+        public Avatar(string name, bool isHuman)
+        {
+            this.name = name;
+            m_IsHuman = isHuman;
+        }
+
+        bool m_IsHuman;
+
+        public bool isHuman
+        {
+            get { return m_IsHuman; }
+        }
+
+        public bool isValid
+        {
+            get { return true; }
+        }
+    }
+}

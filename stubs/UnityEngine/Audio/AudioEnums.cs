@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's audio enums (UnityEngine): FFTWindow, AudioRolloffMode.
+namespace UnityEngine
+{
+    public enum FFTWindow
+    {
+        Rectangular = 0,
+        Triangle = 1,
+        Hamming = 2,
+        Hanning = 3,
+        Blackman = 4,
+        BlackmanHarris = 5
+    }
+
+    public enum AudioRolloffMode
+    {
+        Logarithmic = 0,
+        Linear = 1,
+        Custom = 2
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine's ScriptableObject (UnityEngine): CreateInstance sends Awake and OnEnable.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)CreateInstance(typeof(T));
+        }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            EngineHost.RegisterScriptableObject(so);
+            EngineHost.WakeScriptableObject(so);
+            return so;
+        }
+
+        public static ScriptableObject CreateInstance(string className)
+        {
+            foreach (System.Reflection.Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = asm.GetType(className, false);
+                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
+                {
+                    return CreateInstance(t);
+                }
+            }
+            return null;
+        }
+
+        public void SetDirty()
+        {
+        }
+    }
+}

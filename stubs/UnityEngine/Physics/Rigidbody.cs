@@ -1,0 +1,286 @@
+// Stand-in for the Unity engine's Rigidbody (UnityEngine): keeps what the game sets; moved by the stand-in's fixed step.
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        Vector3 m_Velocity;
+        Vector3 m_AngularVelocity;
+        // Accelerations waiting for the next fixed step (Force / Acceleration modes).
+        internal Vector3 m_PendingAcceleration;
+        internal Vector3 m_PendingAngularAcceleration;
+        internal bool m_HasMovePosition;
+        internal Vector3 m_MovePosition;
+        internal bool m_HasMoveRotation;
+        internal Quaternion m_MoveRotation;
+        internal bool m_Sleeping;
+
+        public Vector3 velocity
+        {
+            get { return m_Velocity; }
+            set
+            {
+                m_Velocity = value;
+                m_Sleeping = false;
+            }
+        }
+
+        public Vector3 angularVelocity
+        {
+            get { return m_AngularVelocity; }
+            set
+            {
+                m_AngularVelocity = value;
+                m_Sleeping = false;
+            }
+        }
+
+        public bool isKinematic { get; set; }
+
+        public bool useGravity { get; set; } = true;
+
+        public float mass { get; set; } = 1f;
+
+        public float drag { get; set; }
+
+        public float angularDrag { get; set; } = 0.05f;
+
+        public RigidbodyConstraints constraints { get; set; }
+
+        public bool freezeRotation
+        {
+            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
+            set
+            {
+                constraints = value
+                    ? constraints | RigidbodyConstraints.FreezeRotation
+                    : constraints & ~RigidbodyConstraints.FreezeRotation;
+            }
+        }
+
+        public float maxAngularVelocity { get; set; } = 7f;
+
+        public float maxDepenetrationVelocity { get; set; } = 10f;
+
+        public bool detectCollisions { get; set; } = true;
+
+        public RigidbodyInterpolation interpolation { get; set; }
+
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
+
+        public Vector3 centerOfMass { get; set; }
+
+        public Vector3 worldCenterOfMass
+        {
+            get { return transform.TransformPoint(centerOfMass); }
+        }
+
+        public float sleepThreshold { get; set; } = 0.005f;
+
+        public Vector3 position
+        {
+            get { return transform.position; }
+            set { transform.position = value; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return transform.rotation; }
+            set { transform.rotation = value; }
+        }
+
+        public void MovePosition(Vector3 position)
+        {
+            m_HasMovePosition = true;
+            m_MovePosition = position;
+        }
+
+        public void MoveRotation(Quaternion rot)
+        {
+            m_HasMoveRotation = true;
+            m_MoveRotation = rot;
+        }
+
+        public void Sleep()
+        {
+            m_Sleeping = true;
+        }
+
+        public void WakeUp()
+        {
+            m_Sleeping = false;
+        }
+
+        public bool IsSleeping()
+        {
+            return m_Sleeping;
+        }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic)
+            {
+                return;
+            }
+            m_Sleeping = false;
+            float m = mass > 0f ? mass : 1f;
+            switch (mode)
+            {
+                case ForceMode.Force:
+                    m_PendingAcceleration += force / m;
+                    break;
+                case ForceMode.Acceleration:
+                    m_PendingAcceleration += force;
+                    break;
+                case ForceMode.Impulse:
+                    m_Velocity += force / m;
+                    break;
+                case ForceMode.VelocityChange:
+                    m_Velocity += force;
+                    break;
+            }
+        }
+
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(new Vector3(x, y, z), mode);
+        }
+
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(transform.rotation * force, mode);
+        }
+
+        public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
+        {
+            AddRelativeForce(new Vector3(x, y, z), mode);
+        }
+
+        // The stand-in has no inertia tensor: torque is divided by the mass.
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic)
+            {
+                return;
+            }
+            m_Sleeping = false;
+            float m = mass > 0f ? mass : 1f;
+            switch (mode)
+            {
+                case ForceMode.Force:
+                    m_PendingAngularAcceleration += torque / m;
+                    break;
+                case ForceMode.Acceleration:
+                    m_PendingAngularAcceleration += torque;
+                    break;
+                case ForceMode.Impulse:
+                    m_AngularVelocity += torque / m;
+                    break;
+                case ForceMode.VelocityChange:
+                    m_AngularVelocity += torque;
+                    break;
+            }
+        }
+
+        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
+        {
+            AddTorque(new Vector3(x, y, z), mode);
+        }
+
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            AddTorque(transform.rotation * torque, mode);
+        }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+        {
+            AddForce(force, mode);
+        }
+
+        // As documented: the force falls off linearly to zero at explosionRadius (radius 0 = no fall-off), pushes
+        // away from the explosion, whose position is lowered by upwardsModifier for the direction.
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 center = worldCenterOfMass;
+            float distance = Vector3.Distance(center, explosionPosition);
+            if (explosionRadius > 0f && distance > explosionRadius)
+            {
+                return;
+            }
+            Vector3 from = explosionPosition;
+            from.y -= upwardsModifier;
+            Vector3 dir = center - from;
+            dir = dir.sqrMagnitude > 1e-12f ? dir.normalized : Vector3.up;
+            float scale = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
+            AddForce(dir * (explosionForce * scale), mode);
+        }
+
+        public Vector3 GetPointVelocity(Vector3 worldPoint)
+        {
+            return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
+        }
+
+        // One fixed step of motion: gravity, pending forces, drag, constraints, then position and rotation.
+        internal void EngineIntegrate(float dt)
+        {
+            if (m_HasMovePosition)
+            {
+                transform.position = m_MovePosition;
+                m_HasMovePosition = false;
+            }
+            if (m_HasMoveRotation)
+            {
+                transform.rotation = m_MoveRotation;
+                m_HasMoveRotation = false;
+            }
+            if (isKinematic)
+            {
+                m_PendingAcceleration = Vector3.zero;
+                m_PendingAngularAcceleration = Vector3.zero;
+                return;
+            }
+            if (m_Sleeping)
+            {
+                return;
+            }
+            Vector3 v = m_Velocity;
+            if (useGravity)
+            {
+                v += Physics.gravity * dt;
+            }
+            v += m_PendingAcceleration * dt;
+            m_PendingAcceleration = Vector3.zero;
+            if (drag > 0f)
+            {
+                v *= 1f / (1f + drag * dt);
+            }
+            Vector3 w = m_AngularVelocity + m_PendingAngularAcceleration * dt;
+            m_PendingAngularAcceleration = Vector3.zero;
+            if (angularDrag > 0f)
+            {
+                w *= 1f / (1f + angularDrag * dt);
+            }
+            RigidbodyConstraints c = constraints;
+            if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
+            if ((c & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
+            if ((c & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
+            if (maxAngularVelocity >= 0f && w.magnitude > maxAngularVelocity)
+            {
+                w = w.normalized * maxAngularVelocity;
+            }
+            m_Velocity = v;
+            m_AngularVelocity = w;
+            if (v.sqrMagnitude > 0f)
+            {
+                transform.position = transform.position + v * dt;
+            }
+            float speed = w.magnitude;
+            if (speed > 1e-9f)
+            {
+                transform.rotation = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, w / speed) * transform.rotation;
+            }
+        }
+    }
+}
