@@ -6,7 +6,8 @@ namespace Yumenikki_MiniGame
     /// <summary>
     /// Finds the minigame's Steam leaderboard and uploads scores to it, keeping each player's best.
     /// Both calls do nothing while Steam is not initialised, and UpdateScore also waits until Init
-    /// has found the board.
+    /// has found the board. Steam is asked first, so no SteamManager is created (through
+    /// SteamManager.Instance) when Steam is not running.
     /// </summary>
     public static class SteamLeaderboard
     {
@@ -24,7 +25,7 @@ namespace Yumenikki_MiniGame
 
         public static void Init(LeaderboardName name)
         {
-            if (!SteamManager.Initialized)
+            if (!SteamAPI.IsSteamRunning() || !SteamManager.Initialized)
             {
                 return;
             }
@@ -40,7 +41,7 @@ namespace Yumenikki_MiniGame
 
         public static void UpdateScore(int score)
         {
-            if (!SteamManager.Initialized || !leaderboardFound)
+            if (!leaderboardFound || !SteamAPI.IsSteamRunning() || !SteamManager.Initialized)
             {
                 return;
             }

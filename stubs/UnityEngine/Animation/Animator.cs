@@ -947,6 +947,11 @@ namespace UnityEngine
         // Becoming live: each layer starts in its default state (the first declared one) unless it already has one.
         internal override void OnEngineEnabled()
         {
+            if (m_ResetOnEnable)
+            {
+                m_ResetOnEnable = false;
+                ResetToDefaults();
+            }
             for (int layer = 0; layer < m_Layers.Count; layer++)
             {
                 LayerState ls = m_Layers[layer];
@@ -971,12 +976,16 @@ namespace UnityEngine
             }
         }
 
-        // As the engine: unless keepAnimatorControllerStateOnDisable is set, disabling resets states and parameters.
+        // As the engine: unless keepAnimatorControllerStateOnDisable is set, an Animator that was disabled comes back
+        // with default states and parameters. The reset is done when it becomes live again, so scripts can still read
+        // the values in their OnDisable.
+        bool m_ResetOnEnable;
+
         internal override void OnEngineDisabled()
         {
             if (!keepAnimatorControllerStateOnDisable)
             {
-                ResetToDefaults();
+                m_ResetOnEnable = true;
             }
         }
 

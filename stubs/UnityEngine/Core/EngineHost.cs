@@ -321,6 +321,7 @@ namespace UnityEngine
                 s_ConstructingOwner = previous;
             }
             c.m_GameObject = go;
+            ObjectCloner.FillSerializedDefaults(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if ((object)mb != null)
             {

@@ -6,6 +6,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+// Unity's serialization rules are read from the same metadata flags ([Serializable], [NonSerialized]).
+#pragma warning disable SYSLIB0050
+
 namespace UnityEngine
 {
     internal static class ObjectCloner
@@ -217,6 +220,45 @@ namespace UnityEngine
             result = list.ToArray();
             s_FieldCache[type] = result;
             return result;
+        }
+
+        // As the engine's serializer does for a new component or asset of the game's own types: a serialized
+        // field left null gets an empty array or list, an empty string, or a new instance of its [Serializable] class.
+        internal static void FillSerializedDefaults(object obj, int depth = 0)
+        {
+            if (depth > 6)
+            {
+                return;
+            }
+            foreach (FieldInfo f in FieldsToCopy(obj.GetType()))
+            {
+                Type t = f.FieldType;
+                if (IsStandIn(f.DeclaringType) || f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType)
+                {
+                    continue;
+                }
+                object value = null;
+                if (t == typeof(string))
+                {
+                    value = string.Empty;
+                }
+                else if (t.IsArray)
+                {
+                    value = Array.CreateInstance(t.GetElementType(), 0);
+                }
+                else if (ElementType(t) != null || (IsUserSerializable(t) && t.GetConstructor(Type.EmptyTypes) != null))
+                {
+                    value = Activator.CreateInstance(t);
+                    if (ElementType(t) == null)
+                    {
+                        FillSerializedDefaults(value, depth + 1);
+                    }
+                }
+                if (value != null)
+                {
+                    f.SetValue(obj, value);
+                }
+            }
         }
 
         static bool IsDelegateLike(Type t)

@@ -136,6 +136,15 @@ namespace UnityEngine
         private static Color s_Color = Color.white;
         private static Matrix4x4 s_Matrix = Matrix4x4.identity;
 
+        static Gizmos()
+        {
+            EngineHost.Resetting += () =>
+            {
+                s_Color = Color.white;
+                s_Matrix = Matrix4x4.identity;
+            };
+        }
+
         public static Color color
         {
             get { return s_Color; }

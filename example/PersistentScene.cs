@@ -1,0 +1,246 @@
+// Builds in code what the game's PersistentScene holds (no scene files exist): the managers object
+// with GameManagerScript and the managers it finds, its inspector references, the menu canvases and
+// the assets they point at. The example program and the tests launch the game through it.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
+
+public static class PersistentScene
+{
+    public const string Name = "PersistentScene";
+
+    public static readonly string[] Languages =
+    {
+        "English", "日本語", "繁体字", "簡体字", "韓国語", "フランス語", "イタリア語", "ドイツ語", "スペイン語", "ポルトガル語", "ロシア語"
+    };
+
+    /// <summary>Registers PersistentScene and launches it, as the engine does with the first scene of a build.</summary>
+    public static GameManagerScript Launch()
+    {
+        EngineHost.RegisterScene(Name, () => Build());
+        EngineHost.LoadFirstScene(Name);
+        return GameManagerScript.Instant;
+    }
+
+    public static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+            go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    static Text TextChild(GameObject parent, string name)
+    {
+        return Child(parent, name).AddComponent<Text>();
+    }
+
+    static Slider SliderChild(GameObject parent, string name)
+    {
+        Slider slider = Child(parent, name).AddComponent<Slider>();
+        slider.minValue = 0f;
+        slider.maxValue = 1f;
+        return slider;
+    }
+
+    /// <summary>A Diary object with Slot1..Slot5, each holding the texts GameManagerScript and InGameDiaryMenu write.</summary>
+    static GameObject[] DiarySlots(GameObject parent, params string[] texts)
+    {
+        GameObject diary = Child(parent, "Diary");
+        GameObject[] slots = new GameObject[GameManagerScript.TotalSaveSlots];
+        for (int i = 1; i <= GameManagerScript.TotalSaveSlots; i++)
+        {
+            GameObject slot = Child(diary, "Slot" + i);
+            slot.AddComponent<Button>();
+            foreach (string text in texts)
+                TextChild(slot, text);
+            slots[i - 1] = slot;
+        }
+        return slots;
+    }
+
+    public static TranslationsSettings CreateTranslations()
+    {
+        TranslationsSettings translations = ScriptableObject.CreateInstance<TranslationsSettings>();
+        translations.CSVFile = Resources.Load<TextAsset>("Localization/Translations");
+        translations.languageNames = new List<string>(Languages);
+        translations.fontSizes = new List<int>();
+        translations.fonts = new List<Font>();
+        foreach (string language in Languages)
+        {
+            translations.fontSizes.Add(0);
+            translations.fonts.Add(new Font(language));
+        }
+        return translations;
+    }
+
+    static InventoryItemList ItemList(string name)
+    {
+        InventoryItemList list = ScriptableObject.CreateInstance<InventoryItemList>();
+        list.name = name;
+        list.AvailableItemList = new List<Item>();
+        list.ObtainedItemList = new List<Item>();
+        return list;
+    }
+
+    /// <summary>The scene's objects. Built while the engine loads PersistentScene.</summary>
+    public static void Build()
+    {
+        TranslationsSettings translations = CreateTranslations();
+
+        // Canvas with the fade images, the main menu and the in-game menus (closed).
+        GameObject canvas = Child(null, "Canvas");
+        Image fade = Child(canvas, "FadeImage").AddComponent<Image>();
+        fade.color = Color.black;
+        Image customFade = Child(canvas, "CustomFadeImage").AddComponent<Image>();
+        customFade.color = new Color(0f, 0f, 0f, 0f);
+        customFade.enabled = false;
+        Image itemFade = Child(canvas, "ItemFadeImage").AddComponent<Image>();
+        itemFade.enabled = false;
+
+        GameObject mainMenu = Child(canvas, "MainMenuPannel");
+        DiarySlots(mainMenu, "Text");
+        GameObject resume = Child(mainMenu, "ResumeButton");
+        resume.AddComponent<Button>();
+
+        GameObject settings = Child(canvas, "Settings", false);
+        GameObject inventory = Child(canvas, "Inventory", false);
+        GameObject collectibles = Child(canvas, "CurrentCollectiblesInventory", false);
+        GameObject inGameMenu = Child(canvas, "InGameMenu", false);
+        GameObject combine = Child(canvas, "CombineMiniGame", false);
+        GameObject cartridges = Child(canvas, "CartridgeSelection", false);
+
+        GameObject diaryPanel = Child(canvas, "InGameDiaryPanel", false);
+        GameObject[] diarySlots = DiarySlots(diaryPanel, "Title", "Effects", "Collectibles", "Dreams", "Empty");
+        foreach (GameObject slot in diarySlots)
+        {
+            GameObject dialog = Child(slot, "ConfirmationDialogue", false);
+            TextChild(dialog, "Text");
+        }
+        Child(diaryPanel, "Unlockables").AddComponent<DiaryUnlockablesPageSet>();
+        InGameDiaryMenu diaryMenu = diaryPanel.AddComponent<InGameDiaryMenu>();
+        diaryMenu.TranslationsSettingsAsset = translations;
+        diaryMenu.fontSizes = new List<int>(translations.fontSizes);
+        diaryMenu.SaveSlots = diarySlots;
+        diaryMenu.SavesMenuObject = Child(diaryPanel, "SavesMenu", false);
+        diaryMenu.UnlocksMenuObject = Child(diaryPanel, "UnlocksMenu", false);
+        diaryMenu.DiaryBackgroundObject = Child(diaryPanel, "DiaryBackground", false);
+        diaryMenu.ChoosePageText = TextChild(diaryPanel, "ChoosePageText");
+
+        // Sliders of the main menu's and the pause menu's settings.
+        GameObject sliders = Child(canvas, "Sliders");
+
+        // The managers object.
+        GameObject managers = Child(null, "Managers");
+        AudioMixer mixer = new AudioMixer();
+        mixer.name = "Master";
+        AudioMixer deadMixer = new AudioMixer();
+        deadMixer.name = "JustForDead";
+
+        GameObject eventSystem = Child(managers, "EventSystem");
+        eventSystem.AddComponent<EventSystem>();
+        StandaloneInputModule inputModule = eventSystem.AddComponent<StandaloneInputModule>();
+
+        GameObject audioObject = Child(managers, "AudioManager");
+        AudioManager audio = audioObject.AddComponent<AudioManager>();
+        audio.sounds = new[]
+        {
+            Sound("Jellyfish", true),
+            Sound("ButtonPressedInGame", false),
+            Sound("ButtonPressed", false),
+        };
+
+        managers.AddComponent<InputManager>();
+        ResolutionManager resolution = managers.AddComponent<ResolutionManager>();
+        resolution.MyText = TextChild(canvas, "ResolutionText");
+        BrightnessManager brightness = managers.AddComponent<BrightnessManager>();
+        brightness.SliderBrightness = SliderChild(sliders, "Brightness");
+        brightness.SliderBrightnessInGame = SliderChild(sliders, "BrightnessInGame");
+        brightness.SliderGamma = SliderChild(sliders, "Gamma");
+        brightness.SliderGammaInGame = SliderChild(sliders, "GammaInGame");
+        BrightnessManager.PostProcessingSettingsForBrightness grading = new BrightnessManager.PostProcessingSettingsForBrightness();
+        grading.postProcessingProfile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+        grading.postProcessingProfile.name = "MainProfile";
+        brightness.PostProcessingsForBrightnessModification = new List<BrightnessManager.PostProcessingSettingsForBrightness> { grading };
+
+        CanvasManager canvasManager = canvas.AddComponent<CanvasManager>();
+        canvasManager.InventoryObj = inventory;
+        canvasManager.CurrentCollectiblesInventoryObj = collectibles;
+        canvasManager.InGameMenuObj = inGameMenu;
+        canvasManager.MainMenuObj = mainMenu;
+        canvasManager.SettingsObj = settings;
+        canvasManager.InGameDiaryObj = diaryPanel;
+        canvasManager.CombineMinigameObj = combine;
+        canvasManager.FadeToMenu = fade;
+
+        GameObject deathAudio = Child(managers, "PlayDeathAudio");
+        deathAudio.AddComponent<AudioSource>();
+        deathAudio.AddComponent<PlayDeathAudio>();
+
+        // GameManagerScript is added last, once everything it reads in Awake is in place (the
+        // engine sets every inspector reference before any Awake runs).
+        GameObject gameManagerObject = Child(managers, "GameManager", false);
+        GameManagerScript gm = gameManagerObject.AddComponent<GameManagerScript>();
+        gm.standaloneInputModule = inputModule;
+        gm.Mixer = mixer;
+        gm.MixerJustForDead = deadMixer;
+        gm.ColorSpeed = new Color(1f, 1f, 1f, 1f);
+        gm.CurrentGameSettings = ScriptableObject.CreateInstance<GameSettings>();
+        gm.EffectsObtained = ItemList("Effects");
+        gm.CollectiblesObtained = ItemList("Collectibles");
+        gm.JellyfishObtained = ItemList("Jellyfish");
+        gm.ArtRewardsObtained = ItemList("ArtRewards");
+        gm.DreamUnlockablesObtained = new List<DreamUnlockables>();
+        foreach (DreamUnlockables.DreamLevel level in System.Enum.GetValues(typeof(DreamUnlockables.DreamLevel)))
+        {
+            // The heart levels keep no events.
+            if (level != DreamUnlockables.DreamLevel.INVALID_LEVEL && level != DreamUnlockables.DreamLevel.HEART_LEVEL_UNLOCKS
+                && level != DreamUnlockables.DreamLevel.HEART_LOCKED_UNLOCKS)
+                gm.DreamUnlockablesObtained.Add(new DreamUnlockables(level));
+        }
+        gm.UnlockedLevels = new List<DreamUnlockables.DreamLevel>();
+        gm.SaveIndependentUnlockedLevels = new List<DreamUnlockables.DreamLevel>();
+        gm.CompletedLevels = new List<DreamUnlockables.DreamLevel>();
+        gm.DefaultUnlockedItems = new List<Item>();
+        gm.DefaultUnlockedLevels = new List<DreamUnlockables.DreamLevel>();
+        gm.DefaultDiaryUnlockables = new List<DreamUnlockableEntry>();
+        gm.LastScenes = new LinkedList<string>();
+        gm.SliderMasterVolume = SliderChild(sliders, "MasterVolume");
+        gm.SliderMusicVolume = SliderChild(sliders, "MusicVolume");
+        gm.SliderSFXVolume = SliderChild(sliders, "SFXVolume");
+        gm.SliderBrightness = brightness.SliderBrightness;
+        gm.SliderMasterVolumeInGame = SliderChild(sliders, "MasterVolumeInGame");
+        gm.SliderMusicVolumeInGame = SliderChild(sliders, "MusicVolumeInGame");
+        gm.SliderSFXVolumeInGame = SliderChild(sliders, "SFXVolumeInGame");
+        gm.SliderBrightnessInGame = brightness.SliderBrightnessInGame;
+        gm.FadeImage = fade;
+        gm.CustomFadeImage = customFade;
+        gm.ItemFadeImage = itemFade;
+        gm.MainMenuPannel = mainMenu;
+        gm.ResumeButton = resume;
+        gm.InGameDiaryPanel = diaryPanel;
+        gm.CurrentCollectiblesInventoryPanel = collectibles;
+        gm.CartridgeSelectionPanel = cartridges;
+        gm.CombineMiniGame = combine;
+        gm.TranslationsSettingsAsset = translations;
+        gm.ItemGetTextName = TextChild(canvas, "ItemGetTextName");
+        gm.ItemGetTextDescription = TextChild(canvas, "ItemGetTextDescription");
+        gm.canvasManager = canvasManager;
+        gameManagerObject.SetActive(true);
+    }
+
+    static Sound Sound(string name, bool loop)
+    {
+        Sound sound = new Sound();
+        sound.name = name;
+        sound.clip = AudioClip.Create(name, 44100 * 4, 2, 44100, false);
+        sound.volume = 1f;
+        sound.pitch = 1f;
+        sound.loop = loop;
+        return sound;
+    }
+}
