@@ -78,6 +78,62 @@ public static class PersistentScene
         return translations;
     }
 
+    /// <summary>A diary button: its Button, its Text label and the FrameSelection the diary lights.</summary>
+    static void DiaryButton(GameObject parent, string name)
+    {
+        GameObject button = Child(parent, name);
+        button.AddComponent<Button>();
+        TextChild(button, "Text");
+        Child(button, "FrameSelection", false);
+    }
+
+    /// <summary>The diary's Unlockables pages: one page per dream level listing its events (one picture each), an
+    /// image pool as large as the longest list, the two concept art images and the page sound.</summary>
+    static DiaryUnlockablesPageSet DiaryPages(GameObject diaryPanel)
+    {
+        GameObject pagesObject = Child(diaryPanel, "Unlockables");
+        DiaryUnlockablesPageSet pages = pagesObject.AddComponent<DiaryUnlockablesPageSet>();
+        DreamUnlockables.DreamLevel[] levels =
+        {
+            DreamUnlockables.DreamLevel.STREET_LEVEL_UNLOCKS, DreamUnlockables.DreamLevel.SCHOOL_LEVEL_UNLOCKS,
+            DreamUnlockables.DreamLevel.MALL_LEVEL_UNLOCKS, DreamUnlockables.DreamLevel.SHOTENGAI_LEVEL_UNLOCKS,
+            DreamUnlockables.DreamLevel.WILDERNESS_LEVEL_UNLOCKS, DreamUnlockables.DreamLevel.DOCKS_LEVEL_UNLOCKS,
+            DreamUnlockables.DreamLevel.SEWERS_LEVEL_UNLOCKS, DreamUnlockables.DreamLevel.BASEMENT_LEVEL_UNLOCKS,
+            DreamUnlockables.DreamLevel.HEART_LEVEL_UNLOCKS,
+        };
+        pages.Unlockables = new DiaryUnlockables[levels.Length];
+        int most = 0;
+        for (int i = 0; i < levels.Length; i++)
+        {
+            DiaryUnlockables page = new DiaryUnlockables();
+            page.Level = levels[i];
+            page.SchoolEvent = (DreamUnlockables.SchoolEvent[])System.Enum.GetValues(typeof(DreamUnlockables.SchoolEvent));
+            page.MallEvent = (DreamUnlockables.MallEvent[])System.Enum.GetValues(typeof(DreamUnlockables.MallEvent));
+            page.StreetEvent = (DreamUnlockables.StreetEvent[])System.Enum.GetValues(typeof(DreamUnlockables.StreetEvent));
+            page.DocksEvent = (DreamUnlockables.DocksEvent[])System.Enum.GetValues(typeof(DreamUnlockables.DocksEvent));
+            page.ShotengaiEvent = (DreamUnlockables.ShotengaiEvent[])System.Enum.GetValues(typeof(DreamUnlockables.ShotengaiEvent));
+            page.WildernessEvent = (DreamUnlockables.WildernessEvent[])System.Enum.GetValues(typeof(DreamUnlockables.WildernessEvent));
+            page.BasementEvent = (DreamUnlockables.BasementEvent[])System.Enum.GetValues(typeof(DreamUnlockables.BasementEvent));
+            page.SewersEvent = (DreamUnlockables.SewersEvent[])System.Enum.GetValues(typeof(DreamUnlockables.SewersEvent));
+            page.ArtRewardPairs = new DiaryUnlockables.ArtRewardPair[0];
+            page.IsOnlyConceptArt = levels[i] == DreamUnlockables.DreamLevel.HEART_LEVEL_UNLOCKS;
+            page.Images = new Texture2D[page.GetEventsLength()];
+            for (int e = 0; e < page.Images.Length; e++)
+                page.Images[e] = new Texture2D(4, 4);
+            most = Mathf.Max(most, page.Images.Length);
+            pages.Unlockables[i] = page;
+        }
+        pages.ImageObjectPool = new RawImage[most];
+        for (int i = 0; i < most; i++)
+            pages.ImageObjectPool[i] = Child(pagesObject, "Picture" + i).AddComponent<RawImage>();
+        pages.LeftConceptArtImage = Child(pagesObject, "LeftConceptArt").AddComponent<Image>();
+        pages.RightConceptArtImage = Child(pagesObject, "RightConceptArt").AddComponent<Image>();
+        pages.PageAudio = pagesObject.AddComponent<AudioSource>();
+        pages.PageAudio.clip = AudioClip.Create("PageTurn", 22050, 1, 44100, false);
+        pages.SelectablePagesOrder = new List<int>();
+        return pages;
+    }
+
     static InventoryItemList ItemList(string name)
     {
         InventoryItemList list = ScriptableObject.CreateInstance<InventoryItemList>();
@@ -104,6 +160,7 @@ public static class PersistentScene
 
         GameObject mainMenu = Child(canvas, "MainMenuPannel");
         DiarySlots(mainMenu, "Text");
+        Child(mainMenu, "MainButtons");
         GameObject resume = Child(mainMenu, "ResumeButton");
         resume.AddComponent<Button>();
 
@@ -120,16 +177,54 @@ public static class PersistentScene
         {
             GameObject dialog = Child(slot, "ConfirmationDialogue", false);
             TextChild(dialog, "Text");
+            DiaryButton(dialog, "YesButton");
+            DiaryButton(dialog, "NoButton");
         }
-        Child(diaryPanel, "Unlockables").AddComponent<DiaryUnlockablesPageSet>();
         InGameDiaryMenu diaryMenu = diaryPanel.AddComponent<InGameDiaryMenu>();
         diaryMenu.TranslationsSettingsAsset = translations;
         diaryMenu.fontSizes = new List<int>(translations.fontSizes);
         diaryMenu.SaveSlots = diarySlots;
         diaryMenu.SavesMenuObject = Child(diaryPanel, "SavesMenu", false);
-        diaryMenu.UnlocksMenuObject = Child(diaryPanel, "UnlocksMenu", false);
+        diaryMenu.UnlocksMenuObject = DiaryPages(diaryPanel).gameObject;
         diaryMenu.DiaryBackgroundObject = Child(diaryPanel, "DiaryBackground", false);
         diaryMenu.ChoosePageText = TextChild(diaryPanel, "ChoosePageText");
+        diaryMenu.InstructionsObject = Child(diaryPanel, "Instructions", false);
+        diaryMenu.TabYume = Child(diaryPanel, "TabYume").AddComponent<RawImage>();
+        DiaryButton(diaryMenu.TabYume.gameObject, "YumeButton");
+        diaryMenu.TabNikki = Child(diaryPanel, "TabNikki").AddComponent<RawImage>();
+        DiaryButton(diaryMenu.TabNikki.gameObject, "NikkiButton");
+        diaryMenu.LowerTextNavigate = Child(diaryPanel, "LowerTextNavigate").AddComponent<Image>();
+        diaryMenu.LowerTextNavigateText = Child(diaryPanel, "LowerTextNavigateText");
+        diaryMenu.LowerTextLeft = Child(diaryPanel, "LowerTextLeft").AddComponent<Image>();
+        diaryMenu.LowerTextRight = Child(diaryPanel, "LowerTextRight").AddComponent<Image>();
+        diaryMenu.LowerTextChangePage = new GameObject("LowerTextChangePage", typeof(RectTransform));
+        diaryMenu.LowerTextChangePage.transform.SetParent(diaryPanel.transform, false);
+        diaryMenu.LowerTextCloseDiary = Child(diaryPanel, "LowerTextCloseDiary").AddComponent<Image>();
+        diaryMenu.LowerTextSelect = Child(diaryPanel, "LowerTextSelect");
+        diaryMenu.LowerTextSelectImage = Child(diaryPanel, "LowerTextSelectImage").AddComponent<Image>();
+        diaryMenu.DiaryMusic = Child(diaryPanel, "DiaryMusic").AddComponent<AudioSource>();
+        diaryMenu.OpenDiarySound = Child(diaryPanel, "OpenDiarySound").AddComponent<AudioSource>();
+        diaryMenu.CloseDiarySound = Child(diaryPanel, "CloseDiarySound").AddComponent<AudioSource>();
+        CircleMaskAnimation circle = Child(diaryPanel, "CircleMask", false).AddComponent<CircleMaskAnimation>();
+        circle.AnimationDuration = 1f;
+        circle.TimeAfterShrink = 1f;
+        circle.CircleMovingAroundSpeed = 1f;
+        circle.InGameDiaryMenuReference = diaryMenu;
+        circle.RawImageRef = circle.gameObject.AddComponent<RawImage>();
+        circle.AnimatorRef = circle.gameObject.AddComponent<Animator>();
+        diaryMenu.CircleMask = circle;
+        DiaryBackgroundBlurAnimation blur = Child(diaryPanel, "DiaryBackgroundBlur").AddComponent<DiaryBackgroundBlurAnimation>();
+        blur.FadeAnimationDuration = 0.5f;
+        blur.BlurAnimationDuration = 0.5f;
+        blur.MaxShaderBlurDistance = 4f;
+        blur.ImageMaterial = new Material(Shader.Find("Blur"));
+        blur.RawImageReference = blur.gameObject.AddComponent<RawImage>();
+        blur.DiaryReference = diaryMenu;
+        diaryMenu.DiaryBackgroundBlur = blur;
+
+        // The main menu's background, turned on by Title and after returning to MainMenuBackGround.
+        GameObject menuBackground = Child(null, "MainMenuBGParent");
+        Child(menuBackground, "MainMenuBG", false);
 
         // Sliders of the main menu's and the pause menu's settings.
         GameObject sliders = Child(canvas, "Sliders");
@@ -151,12 +246,15 @@ public static class PersistentScene
         {
             Sound("Jellyfish", true),
             Sound("ButtonPressedInGame", false),
+            Sound("ButtonCancelInGame", false),
             Sound("ButtonPressed", false),
         };
 
         managers.AddComponent<InputManager>();
         ResolutionManager resolution = managers.AddComponent<ResolutionManager>();
         resolution.MyText = TextChild(canvas, "ResolutionText");
+        // The settings menu picks the resolution (GameManagerScript saves and restores its index).
+        resolution.UseAutoResolution = false;
         BrightnessManager brightness = managers.AddComponent<BrightnessManager>();
         brightness.SliderBrightness = SliderChild(sliders, "Brightness");
         brightness.SliderBrightnessInGame = SliderChild(sliders, "BrightnessInGame");
@@ -179,7 +277,13 @@ public static class PersistentScene
 
         GameObject deathAudio = Child(managers, "PlayDeathAudio");
         deathAudio.AddComponent<AudioSource>();
-        deathAudio.AddComponent<PlayDeathAudio>();
+        PlayDeathAudio playDeath = deathAudio.AddComponent<PlayDeathAudio>();
+        playDeath.MyAudioEvent = ScriptableObject.CreateInstance<SimpleAudioEvent>();
+        playDeath.MyAudioEvent.clips = new[] { AudioClip.Create("Death", 44100 * 2, 2, 44100, false) };
+        playDeath.MyAudioEvent.volume = new RangedFloat { minValue = 1f, maxValue = 1f };
+        playDeath.MyAudioEvent.pitch = new RangedFloat { minValue = 1f, maxValue = 1f };
+        playDeath.Speed = 80f;
+        playDeath.NoSoundVolume = -80f;
 
         // GameManagerScript is added last, once everything it reads in Awake is in place (the
         // engine sets every inspector reference before any Awake runs).
@@ -218,6 +322,9 @@ public static class PersistentScene
         gm.SliderSFXVolumeInGame = SliderChild(sliders, "SFXVolumeInGame");
         gm.SliderBrightnessInGame = brightness.SliderBrightnessInGame;
         gm.FadeImage = fade;
+        gm.LoadingImage = Child(canvas, "LoadingImage", false);
+        gm.LoadingImage.AddComponent<Image>();
+        gm.DummyAudioListener = managers.AddComponent<AudioListener>();
         gm.CustomFadeImage = customFade;
         gm.ItemFadeImage = itemFade;
         gm.MainMenuPannel = mainMenu;

@@ -60,7 +60,7 @@ public class BrightnessManager : MonoBehaviour
 		if (ObscuredPrefs.HasKey("BrightnessV"))
 		{
 			float savedBrightness = ObscuredPrefs.GetFloat("BrightnessV");
-			CurrentBrightnessValue = savedBrightness;
+			CurrentBrightnessValue = savedBrightness - Offset;
 		}
 		// Saved gamma is loaded into CurrentGammaValue but never applied through SetGamma, unlike
 		// brightness.
@@ -124,8 +124,8 @@ public class BrightnessManager : MonoBehaviour
 
 	public void SetBrightness(float value)
 	{
-		// The stored value includes Offset, so feeding it back in Start adds Offset again on every
-		// launch. For example, 1 is saved as 1.5 and then reloaded as 2.0.
+		// The stored value includes Offset; Start takes it off before feeding it back, so 1 is saved
+		// as 1.5 and reloaded as 1.5.
 		CurrentBrightnessValue = value + Offset;
 		float exposureOffset = 0f;
 		foreach (PostProcessingSettingsForBrightness postProcessingsForBrightnessModification in PostProcessingsForBrightnessModification)

@@ -94,6 +94,7 @@ public class PuzzleHandler : MonoBehaviour {
 
 	public void StartAdjustingLifts(Side side, float targetWeight)
 	{
+		StartCoroutine(AdjustLifts(side, targetWeight));
 	}
 
 	IEnumerator AdjustLifts(Side side, float targetWeight)

@@ -20,6 +20,7 @@ public abstract class EngineTest : IDisposable
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();
         PlayerPrefs.Save();
+        InputManager.AllowReenablingInputs = true;
         InputManager.DeactiveInputs = false;
     }
 

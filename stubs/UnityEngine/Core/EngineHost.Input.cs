@@ -35,6 +35,12 @@ namespace UnityEngine
             Input.SetAxis(axisName, value);
         }
 
+        /// The names of the connected pads, as Input.GetJoystickNames reports them (none by default).
+        public static void SetJoystickNames(params string[] names)
+        {
+            Input.SetJoystickNames(names);
+        }
+
         public static void SetMousePosition(Vector3 position)
         {
             Input.SetMousePosition(position);

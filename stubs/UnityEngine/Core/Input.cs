@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         static Vector3 s_MousePosition;
         static string s_InputString = "";
+        static string[] s_JoystickNames = new string[0];
 
         static Dictionary<string, KeyCode> s_KeyNames;
 
@@ -52,6 +53,11 @@ namespace UnityEngine
         internal static void SetAxis(string name, float value)
         {
             s_Axes[name] = value;
+        }
+
+        internal static void SetJoystickNames(string[] names)
+        {
+            s_JoystickNames = names;
         }
 
         internal static void SetMousePosition(Vector3 position)
@@ -130,6 +136,7 @@ namespace UnityEngine
             s_Axes.Clear();
             s_MousePosition = Vector3.zero;
             s_InputString = "";
+            s_JoystickNames = new string[0];
         }
 
         // ---- Keys ----
@@ -320,7 +327,7 @@ namespace UnityEngine
 
         public static string[] GetJoystickNames()
         {
-            return new string[0];
+            return (string[])s_JoystickNames.Clone();
         }
 
         public static int touchCount

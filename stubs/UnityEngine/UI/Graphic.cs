@@ -46,6 +46,7 @@ namespace UnityEngine.UI
 {
     [DisallowMultipleComponent]
     [RequireComponent(typeof(CanvasRenderer))]
+    [RequireComponent(typeof(RectTransform))]
     [ExecuteInEditMode]
     public abstract class Graphic : UIBehaviour
     {

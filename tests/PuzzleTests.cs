@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using TriggerSystem;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+public class PuzzleTests : EngineTest
+{
+    static ChangeShaderProperty Digit(Texture[] textures)
+    {
+        GameObject go = new GameObject("Digit");
+        go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        ChangeShaderProperty digit = go.AddComponent<ChangeShaderProperty>();
+        digit.MyTextures = textures;
+        return digit;
+    }
+
+    [Fact]
+    public void TheSlaughterhouseLockOpensOnItsCodeAndResetsOnOverflow()
+    {
+        GameManagerScript gm = InventoryTests.InPlay();
+        Texture[] textures = new Texture[13];
+        for (int i = 0; i < textures.Length; i++)
+            textures[i] = new Texture2D(1, 1) { name = "Digit" + i };
+        GameObject go = new GameObject("Lock");
+        go.SetActive(false);
+        Shotengai_Slaughterhouse_Minigame lockGame = go.AddComponent<Shotengai_Slaughterhouse_Minigame>();
+        lockGame.NumbersOnScreen = new[] { Digit(textures), Digit(textures), Digit(textures) };
+        lockGame.FinalSequence = new[] { 1, 8, 4 };
+        lockGame.EventToCheck = new DreamUnlockableEntry { Level = DreamUnlockables.DreamLevel.SHOTENGAI_LEVEL_UNLOCKS, ShotengaiEvent = DreamUnlockables.ShotengaiEvent.SHOTENGAI_EXIT_SLAUGHTERHOUSE };
+        int won = 0, lost = 0;
+        lockGame.OnGameWinEvent.AddListener(() => won++);
+        lockGame.OnGameLostEvents = new[] { new UnityEvent(), new UnityEvent() };
+        lockGame.OnGameLostEvents[0].AddListener(() => lost++);
+        go.SetActive(true);
+        Frames(1);
+
+        lockGame.DividedBy2();          // 123 -> 61
+        lockGame.MultiplyBy3();         // 61 -> 183 ... 
+        lockGame.MultiplyBy3();         // 183 -> 549
+        lockGame.DividedBy2();          // 549 -> 274
+        lockGame.DividedBy2();          // 274 -> 137
+        Assert.Equal(new[] { 1, 3, 7 }, lockGame.CurrentSequence);
+        lockGame.MultiplyBy3();         // 411
+        lockGame.MultiplyBy3();         // 1233: overflow, back to 123 with the red digits
+        Assert.Equal(new[] { 1, 2, 3 }, lockGame.CurrentSequence);
+        Assert.Equal(1, lost);
+        lockGame.MultiplyBy3();         // 369
+        lockGame.DividedBy2();          // 184
+        Seconds(2f);
+        Assert.Same(textures[8], lockGame.NumbersOnScreen[1].GetComponent<Renderer>().material.mainTexture);
+        lockGame.ResetToStart();
+        Assert.Equal(1, won);
+        Assert.Equal(1, lost);
+    }
+
+    [Fact]
+    public void WalkingAMapsDirectionsShowsItsArea()
+    {
+        GameObject start = new GameObject("Section_Regular");
+        GameObject hidden = new GameObject("Section_Hidden");
+        hidden.SetActive(false);
+        GameObject puzzleObject = new GameObject("MapPuzzle");
+        MapPuzzle puzzle = puzzleObject.AddComponent<MapPuzzle>();
+        puzzle.CurrentArea = start;
+        puzzle.AccessableMaps.Add(new NextMap { name = "Hidden", RelativeArea = hidden, Directions = new List<Direction> { Direction.Up, Direction.Right, Direction.Down } });
+
+        puzzle.West(); puzzle.North(); puzzle.East(); puzzle.CheckMap();
+        Assert.True(start.activeSelf);
+        puzzle.South(); puzzle.CheckMap();
+
+        Assert.False(start.activeSelf);
+        Assert.True(hidden.activeSelf);
+        Assert.Same(hidden, puzzle.CurrentArea);
+        Assert.Equal(4, puzzle.WalkedDirection.Count);
+    }
+
+    static EventTriggerSystem Calls(GameObject on, MonoBehaviour target, string method)
+    {
+        EventTriggerSystem events = on.AddComponent<EventTriggerSystem>();
+        events.eventCommands.Add(new MallTrigger { triggerScript = target, triggerMethod = method, startCondition = EventCondition.OnCall });
+        return events;
+    }
+
+    static AudioTriggerSystem Music(string name)
+    {
+        GameObject go = new GameObject(name);
+        AudioTriggerSystem music = go.AddComponent<AudioTriggerSystem>();
+        music.audioFile = AudioClip.Create(name, 44100 * 60, 1, 44100, false);
+        music.playInstant = true;
+        music.loop = true;
+        return music;
+    }
+
+    static void Note(KeyCode key)
+    {
+        EngineHost.SetKey(key, true);
+        Frames(1);
+        EngineHost.SetKey(key, false);
+        Seconds(0.4f);
+    }
+
+    [Fact]
+    public void PlayingMasadasMelodyTwiceOnTheFluteSolvesThePiano()
+    {
+        PlayerBehaviour player = PlayerMovementTests.Player(new Vector3(0f, 1.1f, 0f), "Flute");
+        GameManagerScript gm = GameManagerScript.Instant;
+        gm.MainMenuPannel.SetActive(false);
+        Frames(2);
+
+        GameObject masadaObject = new GameObject("Masada");
+        masadaObject.SetActive(false);
+        MasadaController masada = masadaObject.AddComponent<MasadaController>();
+        masada.MasadaAnimator = masadaObject.AddComponent<Animator>();
+        masada.MasadaTriggerCollider = masadaObject.AddComponent<BoxCollider>();
+        masada.InputBlocker = masadaObject.AddComponent<BlockInput>();
+        FluteMelodyChecker flute = masadaObject.AddComponent<FluteMelodyChecker>();
+        flute.enabled = false;
+        flute.FluteController = masadaObject.AddComponent<FluteControl>();
+        flute.FluteController.enabled = false;
+        flute.SolutionInput = new List<int> { 0, 1 };
+        flute.MyUnlockable = new DreamUnlockableEntry { Level = DreamUnlockables.DreamLevel.MALL_LEVEL_UNLOCKS, MallEvent = DreamUnlockables.MallEvent.MALL_SOLVE_FLUTE_PUZZLE };
+        GameObject notePrefab = new GameObject("Note");
+        PersistentScene.Child(notePrefab, "Sprite").AddComponent<SpriteRenderer>();
+        flute.NotePrefab = notePrefab;
+        flute.MelodySounds = new List<AudioSource>();
+        flute.NoteSprites = new List<Sprite>();
+        for (int i = 0; i < 4; i++)
+        {
+            flute.MelodySounds.Add(new GameObject("Sound" + i).AddComponent<AudioSource>());
+            flute.NoteSprites.Add(Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero));
+        }
+        SpaceShipMusicHandler music = masadaObject.AddComponent<SpaceShipMusicHandler>();
+        music.IntroMusic = Music("Intro");
+        music.LoopMusic = Music("Loop");
+        music.OnStart = true;
+        masada.FluteMelodyLogic = flute;
+        masada.BackgroundMusicHandler = music;
+        masada.PuzzleIntroEvents = Calls(masadaObject, masada, "Interact");
+        masada.OnPuzzleStartEvents = Calls(masadaObject, flute, "PlayMelody");
+        masada.OnPuzzleCanceledEvents = Calls(masadaObject, masada, "InteractableAgain");
+        masada.OnPuzzleShownEvents = Calls(masadaObject, masada, "InteractableAgain");
+        masada.OnPuzzleSolvedEvents = Calls(masadaObject, masada, "PlayMusic");
+        masadaObject.SetActive(true);
+        flute.enabled = true;
+        Frames(2);
+        Assert.True(music.IntroMusic.IsPlaying);
+
+        masada.StartPuzzleIntro();
+        Assert.False(masada.MasadaTriggerCollider.enabled);
+        Seconds(1.5f);
+        Assert.Equal(0f, music.IntroMusic.targetSource.volume);
+        Assert.True(flute.IsListening);
+
+        EngineHost.SetButton("KeyboardR", true);
+        Seconds(0.6f);
+        Note(KeyCode.UpArrow);
+        Note(KeyCode.RightArrow);
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.MallEvent.MALL_SOLVE_FLUTE_PUZZLE));
+        Assert.False(flute.IsListening);
+        Seconds(3f);
+        Assert.True(flute.IsListening);
+        Note(KeyCode.UpArrow);
+        Note(KeyCode.RightArrow);
+        EngineHost.SetButton("KeyboardR", false);
+        Seconds(3f);
+
+        Assert.True(flute.MelodyCompleted);
+        Assert.Equal(1f, music.IntroMusic.targetSource.volume);
+    }
+}
