@@ -22,6 +22,7 @@ public abstract class EngineTest : IDisposable
         PlayerPrefs.Save();
         InputManager.AllowReenablingInputs = true;
         InputManager.DeactiveInputs = false;
+        UnityEngine.Random.InitState(7);
     }
 
     /// <summary>Ends the run as a player closing the game would, so the next launch reads the saved prefs.</summary>
