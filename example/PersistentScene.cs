@@ -143,6 +143,34 @@ public static class PersistentScene
         return list;
     }
 
+    /// <summary>A menu button prefab: root / item-named child (Button, EventTrigger) / Text and Image.</summary>
+    public static GameObject MenuItemPrefab(GameObject parent = null)
+    {
+        GameObject root = new GameObject("MenuItem", typeof(RectTransform));
+        if (parent != null)
+            root.transform.SetParent(parent.transform, false);
+        GameObject button = new GameObject("Button", typeof(RectTransform));
+        button.transform.SetParent(root.transform, false);
+        button.AddComponent<Button>();
+        button.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        Child(button, "Text").AddComponent<Text>();
+        Child(button, "Image").AddComponent<Image>();
+        root.SetActive(false);
+        return root;
+    }
+
+    /// <summary>What the selection menus (InventoryCollectablesMenu, InventorySpecificItemsMenu) read under their panel.</summary>
+    static T SelectionMenu<T>(GameObject panel) where T : MonoBehaviour
+    {
+        Child(panel, "InventoryIsEmptyText", false);
+        GameObject grid = Child(Child(panel, "Collectibles"), "Grid");
+        grid.AddComponent<RectTransform>();
+        grid.AddComponent<GridLayoutGroup>();
+        Child(panel, "Left");
+        Child(panel, "Right");
+        return panel.AddComponent<T>();
+    }
+
     /// <summary>The scene's objects. Built while the engine loads PersistentScene.</summary>
     public static void Build()
     {
@@ -337,6 +365,23 @@ public static class PersistentScene
         gm.ItemGetTextName = TextChild(canvas, "ItemGetTextName");
         gm.ItemGetTextDescription = TextChild(canvas, "ItemGetTextDescription");
         gm.canvasManager = canvasManager;
+
+        // The item selection panels (closed; their menus build their buttons when first opened).
+        GameObject menuItem = MenuItemPrefab(canvas);
+        InventoryCollectablesMenu collectiblesMenu = SelectionMenu<InventoryCollectablesMenu>(collectibles);
+        collectiblesMenu.gameSettings = gm.CurrentGameSettings;
+        collectiblesMenu.Collectibles = gm.CollectiblesObtained;
+        collectiblesMenu.MenuItemPrefab = menuItem;
+        collectiblesMenu.FadeToMenu = itemFade;
+        collectiblesMenu.ScrollLeftButton = collectibles.transform.Find("Left").gameObject;
+        collectiblesMenu.ScrollRightButton = collectibles.transform.Find("Right").gameObject;
+        InventorySpecificItemsMenu cartridgeMenu = SelectionMenu<InventorySpecificItemsMenu>(cartridges);
+        cartridgeMenu.gameSettings = gm.CurrentGameSettings;
+        cartridgeMenu.Collectibles = gm.CollectiblesObtained;
+        cartridgeMenu.MenuItemPrefab = menuItem;
+        cartridgeMenu.FadeToMenu = itemFade;
+        cartridgeMenu.ScrollLeftButton = cartridges.transform.Find("Left").gameObject;
+        cartridgeMenu.ScrollRightButton = cartridges.transform.Find("Right").gameObject;
         gameManagerObject.SetActive(true);
     }
 

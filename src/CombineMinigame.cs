@@ -97,7 +97,7 @@ public class CombineMinigame : MonoBehaviour
             Pieces = new LinkedList<CombineMinigamePiece>();
             // Built lazily because SetCurrentSettingsFromSaved can run before OnEnable; both need
             // the list to exist.
-            CombineMinigamePiece[] pieces = transform.Find("Pieces").GetComponentsInChildren<CombineMinigamePiece>();
+            CombineMinigamePiece[] pieces = transform.Find("Pieces").GetComponentsInChildren<CombineMinigamePiece>(true);
             foreach (var piece in pieces)
             {
                 Pieces.AddLast(piece);

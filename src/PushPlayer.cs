@@ -14,6 +14,11 @@ public class PushPlayer : PlatformController {
     List<PassengerMovement> passengerMovement;
     Dictionary<Transform,Controller2D> passengerDictionary = new Dictionary<Transform,Controller2D> ();
 
+    public override void Start()
+    {
+        base.Start();
+        m_LastPosition = transform.position;
+    }
 
     /// <summary>
     /// Order matters. The ray origins and the displacement must be current before passengers are

@@ -182,4 +182,99 @@ public class AiAndHealthTests : EngineTest
         Assert.Equal(new Vector3(0f, 5f, -10f), info.CameraPos);
         Assert.False(gm.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_ROOFTOP).HasValue);
     }
+
+    [Fact]
+    public void AKillZoneHandsTheDeathToItsLevelManagerOrFadesThePlayerBackItself()
+    {
+        GameManagerScript gm = PersistentScene.Launch();
+        Frames(10);
+        Zone<CheckPoint>("CheckPoint", new Vector3(10f, 0f, 0f));
+        Health health = Player(new Vector3(10f, 0f, 0f));
+        health.gameObject.AddComponent<BoxCollider>();
+        health.GetComponent<PlayerBehaviour>().MyController = health.gameObject.AddComponent<Controller2D>();
+        int revived = 0;
+        health.OnGetAlive.AddListener(() => revived++);
+        GameObject rig = new GameObject("CameraRig");
+        rig.SetActive(false);
+        PinkseaManager level = new GameObject("PinkseaManager").AddComponent<PinkseaManager>();
+        level.cameraFollow = rig.AddComponent<CameraFollow3D>();
+        KillZone sea = new GameObject("Sea").AddComponent<KillZone>();
+        sea.levelManager = level;
+        Frames(3);
+
+        health.transform.position = new Vector3(30f, -5f, 0f);
+        sea.ResetPlayer();
+        sea.ResetPlayer();          // reported twice while dying: the level manager dies once
+        Assert.True(health.Dead && level.PlayerDead);
+        Seconds(3f);
+        Assert.Equal(1, revived);
+        Assert.Equal(new Vector3(10f, 0f, 0f), health.transform.position);
+        Assert.False(level.PlayerDead);
+        Seconds(2f);
+        Assert.False(InputManager.DeactiveInputs);
+
+        // Without the game manager's game over, the zone fades the screen and moves the player back itself.
+        sea.UseGameManagerGameOver = false;
+        sea.OptionalFade = ScriptableObject.CreateInstance<FadeScreenBoolean>();
+        sea.OptionalFade.Speed = 4f;
+        int fadedIn = 0, fadedOut = 0;
+        sea.FadeInDone.AddListener(() => fadedIn++);
+        sea.FadeOutDone.AddListener(() => fadedOut++);
+        health.transform.position = new Vector3(30f, -5f, 0f);
+        sea.ResetPlayer();
+        Seconds(0.6f);
+        Assert.Equal(1, fadedIn);
+        Assert.Equal(new Vector3(10f, 0f, 0f), health.transform.position);
+        Assert.False(health.Dead);
+        Assert.Equal(0, fadedOut);
+        Seconds(1.5f);
+        Assert.Equal(1, fadedOut);
+        Assert.Equal(1, revived);
+    }
+
+    [Fact]
+    public void AnEnemyFallingIntoTheKillZoneWaterDrownsWithASplashAndTheChaseMusicStops()
+    {
+        GameObject docks = new GameObject("Docks");
+        docks.SetActive(false);
+        DocksManager manager = docks.AddComponent<DocksManager>();
+        SoundFader music = new GameObject("Music").AddComponent<SoundFader>();
+        music.soundLeft = music.gameObject.AddComponent<AudioSource>();
+        music.soundRight = music.gameObject.AddComponent<AudioSource>();
+        manager.musicFader = music;
+        GameObject water = Zone<KillZone>("Water", new Vector3(0f, -5f, 0f));
+        water.GetComponent<BoxCollider>().size = new Vector3(20f, 4f, 20f);
+        KillZone zone = water.GetComponent<KillZone>();
+        zone.docksManager = manager;
+        zone.waterSplash = new GameObject("Splash");
+        zone.waterSplash.SetActive(false);
+        GameObject enemy = new GameObject("Toriningen");
+        enemy.tag = "AI";
+        ToriningenLogic logic = enemy.AddComponent<ToriningenLogic>();
+        logic.enabled = false;
+        manager.toriningens.Add(logic);
+        GameObject body = PersistentScene.Child(enemy, "Body");
+        body.tag = "AI";
+        body.AddComponent<BoxCollider>();
+        body.AddComponent<Rigidbody>().isKinematic = true;
+        Frames(1);
+        music.soundRight.volume = 1f;
+        music.soundLeft.volume = 0f;
+
+        // Above the water line (y -4) the enemy is left alone.
+        enemy.transform.position = new Vector3(0f, -3.5f, 0f);
+        Frames(3);
+        Assert.True(enemy != null);
+
+        enemy.transform.position = new Vector3(0f, -5f, 0f);
+        Frames(2);
+        Assert.True(enemy == null);
+        Assert.Empty(manager.toriningens);
+        GameObject splash = GameObject.Find("Splash(Clone)");
+        Assert.Equal(new Vector3(0f, -5f, 0f), splash.transform.position);
+        Seconds(1.5f);
+        Assert.Equal(0f, music.soundRight.volume);
+        Seconds(3f);
+        Assert.True(splash == null);
+    }
 }

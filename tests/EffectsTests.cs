@@ -56,4 +56,26 @@ public class EffectsTests : EngineTest
         InputManager.DeactivateEffects = false;
         Assert.True(Holding(player, "Lantern", KeyCode.None, "KeyboardS"));
     }
+
+    [Fact]
+    public void HamsaShowsThenHidesItsSphere()
+    {
+        PlayerBehaviour player = Grounded("Hamsa");
+        GameObject sphere = PersistentScene.Child(player.gameObject, "HamsaSphere", false);
+        ShowAndHide showHide = PersistentScene.Child(player.gameObject, "Sphere").AddComponent<ShowAndHide>();
+        showHide.targetObj = sphere;
+        HamsterController hamsa = player.gameObject.AddComponent<HamsterController>();
+        hamsa.playerAnimator = player.Anim;
+        hamsa.hamsterSphere = showHide;
+        Frames(1);
+
+        EngineHost.SetButton("KeyboardA", true);
+        Frames(1);
+        Assert.True(InputManager.DisableMovements);
+        EngineHost.SetButton("KeyboardA", false);
+        Seconds(0.8f);
+        Assert.True(sphere.activeSelf);
+        Seconds(1f);
+        Assert.False(sphere.activeSelf || InputManager.DisableMovements);
+    }
 }

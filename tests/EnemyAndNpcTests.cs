@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class EnemyAndNpcTests : EngineTest
@@ -79,6 +81,121 @@ public class EnemyAndNpcTests : EngineTest
         again.AddComponent<BoxCollider>();
         PersistentScene.Child(again, "Model").AddComponent<Animator>();
         again.AddComponent<Monoe>().CurrentCondition = Monoe.Conditions.Umbrella;
+        Frames(1);
+        Assert.False(again.activeSelf);
+    }
+
+    internal static T Sound<T>(string name) where T : AudioTrigger
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<AudioSource>();
+        T sound = go.AddComponent<T>();
+        sound.audioFile = AudioClip.Create(name, 4410, 1, 44100, false);
+        return sound;
+    }
+
+    internal static Animator Idle(string name, string idleState)
+    {
+        Animator anim = new GameObject(name).AddComponent<Animator>();
+        anim.AddState(idleState, 1f, true);
+        anim.Play(idleState);
+        return anim;
+    }
+
+    /// <summary>Picks the item the open collectibles selection panel (PersistentScene's) has selected.</summary>
+    internal static void Pick(GameManagerScript gm, string expected)
+    {
+        Assert.True(gm.CurrentCollectiblesInventoryPanel.activeSelf);
+        Frames(2);
+        Assert.Equal(expected, EventSystem.current.currentSelectedGameObject.name);
+        EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void TheFishermanTradesTheBloodBagForTheBabyFishThatFeedsTheStrober()
+    {
+        PlayerBehaviour player = PlayerMovementTests.Player(new Vector3(0f, 0f, 0f));
+        GameManagerScript gm = GameManagerScript.Instant;
+        Frames(2);
+        gm.MainMenuPannel.SetActive(false);
+        CanvasShow popup = InventoryTests.ItemPopup(gm);
+        InventoryTests.MainCamera();
+        Item bloodBag = InventoryTests.NewItem(gm.CollectiblesObtained, "Blood Bag", Item.ItemCategory.Collectibles);
+        Item fish = InventoryTests.NewItem(gm.CollectiblesObtained, "Baby Fish", Item.ItemCategory.Collectibles);
+        gm.AddCollectible("Blood Bag");
+
+        FishermanController fisher = new GameObject("Fisherman").AddComponent<FishermanController>();
+        fisher.animator = Idle("FishermanModel", "FS_idle");
+        fisher.bloodWaterAnimator = new GameObject("BloodWater").AddComponent<Animator>();
+        fisher.bloodBag = bloodBag;
+        fisher.babyFish = fish;
+        fisher.playerController = player;
+        fisher.smallSplash = new GameObject("Splash");
+        fisher.splashPosition = fisher.transform;
+        fisher.e_promptShowHide = new GameObject("Prompt").AddComponent<ShowAndHide>();
+        fisher.TriggerZone = fisher.gameObject.AddComponent<BoxCollider>();
+        fisher.TriggerZone.isTrigger = true;
+        fisher.trigger = fisher.gameObject.AddComponent<TriggerSystem.EventTriggerSystem>();
+        fisher.fishingSound = Sound<AudioTriggerSystem>("Fishing");
+        fisher.catchSound = Sound<AudioTriggerSystem>("Catch");
+        fisher.bloodBagSound = Sound<AudioTriggerSystem>("BloodBag");
+        Frames(1);
+        Assert.True(fisher.TriggerZone.enabled);
+
+        fisher.Interact();
+        Pick(gm, "Blood Bag");
+        Assert.False(fisher.TriggerZone.enabled);
+        Assert.True(gm.GetCollectibleUsed("Blood Bag"));
+        Assert.True(gm.HasObtainedCollectible("Baby Fish"));
+        Assert.True(InputManager.DeactiveInputs);
+        Seconds(13);
+        Assert.False(InputManager.DeactiveInputs);
+        Assert.Equal("Baby Fish", popup.transform.GetChild(0).Find("Name").GetComponent<Text>().text);
+        Seconds(2);
+        EngineHost.SetKey(KeyCode.Space, true);
+        Frames(1);
+        EngineHost.SetKey(KeyCode.Space, false);
+        Seconds(1.5f);
+        Assert.False(fisher.bloodWaterAnimator.gameObject.activeSelf);
+        Assert.NotNull(GameObject.Find("Splash(Clone)"));
+
+        StroberController strober = new GameObject("Strober").AddComponent<StroberController>();
+        strober.animator = Idle("StroberModel", "SO_idle");
+        strober.babyFish = fish;
+        strober.showAndHide = new GameObject("StroberPrompt").AddComponent<ShowAndHide>();
+        strober.instantiateObj = new GameObject("Spawner").AddComponent<InstantiateObject>();
+        strober.instantiateObj.goToInstantiate = new GameObject("Reward");
+        strober.playerController = player;
+        strober.oldItem = new GameObject("OldFish");
+        strober.smallSplash = fisher.smallSplash;
+        strober.splashPosition = strober.transform;
+        strober.interactionCollider = strober.gameObject.AddComponent<BoxCollider>();
+        strober.stroberCollider = strober.gameObject.AddComponent<SphereCollider>();
+        strober.CollectibleToEnable = PersistentScene.Child(null, "Collectible", false);
+        strober.idleSound = Sound<AudioTriggerSystem>("Idle");
+        strober.receiveSound = Sound<AudioTriggerSystem>("Receive");
+        strober.foodDropWaterSound = Sound<AudioTriggerSystem>("Drop");
+        strober.stroberSplashSound = Sound<AudioTriggerSystem>("StroberSplash");
+        strober.refuseSound = Sound<AudioTriggerSystem>("Refuse");
+        Frames(1);
+        Assert.True(strober.idleSound.targetSource.isPlaying);
+
+        strober.Interact();
+        Pick(gm, "Baby Fish");
+        Assert.True(gm.GetCollectibleUsed("Baby Fish"));
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.DocksEvent.DOCKS_FEED_STROBER_FISH));
+        Assert.True(strober.CollectibleToEnable.activeSelf);
+        Assert.True(PlayerInput.Instance.ForceInput);
+        Seconds(2.1f);
+        Assert.False(PlayerInput.Instance.ForceInput);
+        Assert.True(strober.animator.GetBool("Receive"));
+        Seconds(6);
+        Assert.False(InputManager.DeactiveInputs);
+        Assert.True(strober == null);
+
+        // A later load of the docks finds the strober fed and hides it.
+        GameObject again = new GameObject("Strober");
+        again.AddComponent<StroberController>();
         Frames(1);
         Assert.False(again.activeSelf);
     }

@@ -92,33 +92,13 @@ public class InventoryTests : EngineTest
     /// <summary>A menu button prefab: root / item-named child (Button, EventTrigger) / Text and Image.</summary>
     public static GameObject MenuItemPrefab()
     {
-        GameObject root = new GameObject("MenuItem", typeof(RectTransform));
-        GameObject button = new GameObject("Button", typeof(RectTransform));
-        button.transform.SetParent(root.transform, false);
-        button.AddComponent<Button>();
-        button.AddComponent<UnityEngine.EventSystems.EventTrigger>();
-        PersistentScene.Child(button, "Text").AddComponent<Text>();
-        PersistentScene.Child(button, "Image").AddComponent<Image>();
-        root.SetActive(false);
-        return root;
+        return PersistentScene.MenuItemPrefab();
     }
 
-    /// <summary>Fills the PersistentScene's closed selection panel with what InventoryCollectablesMenu reads.</summary>
+    /// <summary>The PersistentScene's closed selection panel and its InventoryCollectablesMenu.</summary>
     public static InventoryCollectablesMenu CollectiblesMenu(GameManagerScript gm)
     {
-        GameObject panel = gm.CurrentCollectiblesInventoryPanel;
-        PersistentScene.Child(panel, "InventoryIsEmptyText", false);
-        GameObject grid = PersistentScene.Child(PersistentScene.Child(panel, "Collectibles"), "Grid");
-        grid.AddComponent<RectTransform>();
-        grid.AddComponent<GridLayoutGroup>();
-        InventoryCollectablesMenu menu = panel.AddComponent<InventoryCollectablesMenu>();
-        menu.gameSettings = gm.CurrentGameSettings;
-        menu.Collectibles = gm.CollectiblesObtained;
-        menu.MenuItemPrefab = MenuItemPrefab();
-        menu.FadeToMenu = gm.ItemFadeImage;
-        menu.ScrollLeftButton = PersistentScene.Child(panel, "Left");
-        menu.ScrollRightButton = PersistentScene.Child(panel, "Right");
-        return menu;
+        return gm.CurrentCollectiblesInventoryPanel.GetComponent<InventoryCollectablesMenu>();
     }
 
     // ---- jobs ----
@@ -184,6 +164,9 @@ public class InventoryTests : EngineTest
         GameObject pickup = new GameObject("KeyPickup");
         pickup.SetActive(false);
         pickup.AddComponent<BoxCollider>().isTrigger = true;
+        Rigidbody body = pickup.AddComponent<Rigidbody>();
+        FloatingItem floating = pickup.AddComponent<FloatingItem>();
+        floating.torque = new Vector3(0f, 1f, 0f);
         Collectable collectable = pickup.AddComponent<Collectable>();
         collectable.ThisItem = key;
         collectable.InventoryList = gm.CollectiblesObtained;
@@ -191,6 +174,7 @@ public class InventoryTests : EngineTest
         pickup.SetActive(true);
         Player(Vector3.zero);
         Frames(5);
+        Assert.True(body.velocity.y > 0f && pickup.transform.eulerAngles.y > 0f);   // floats up, spinning
 
         EngineHost.SetButton("KeyboardE", true);
         Frames(5);
@@ -271,20 +255,9 @@ public class InventoryTests : EngineTest
         Assert.False(InputManager.DeactiveInputs);
     }
 
-    static InventorySpecificItemsMenu CartridgeMenu(GameManagerScript gm, params Item[] cartridges)
+    internal static InventorySpecificItemsMenu CartridgeMenu(GameManagerScript gm, params Item[] cartridges)
     {
-        GameObject panel = gm.CartridgeSelectionPanel;
-        PersistentScene.Child(panel, "InventoryIsEmptyText", false);
-        GameObject grid = PersistentScene.Child(PersistentScene.Child(panel, "Collectibles"), "Grid");
-        grid.AddComponent<RectTransform>();
-        grid.AddComponent<GridLayoutGroup>();
-        InventorySpecificItemsMenu menu = panel.AddComponent<InventorySpecificItemsMenu>();
-        menu.gameSettings = gm.CurrentGameSettings;
-        menu.Collectibles = gm.CollectiblesObtained;
-        menu.MenuItemPrefab = MenuItemPrefab();
-        menu.FadeToMenu = gm.ItemFadeImage;
-        menu.ScrollLeftButton = PersistentScene.Child(panel, "Left");
-        menu.ScrollRightButton = PersistentScene.Child(panel, "Right");
+        InventorySpecificItemsMenu menu = gm.CartridgeSelectionPanel.GetComponent<InventorySpecificItemsMenu>();
         foreach (Item cartridge in cartridges)
             menu.ItemsAvailable.Add(new InventorySpecificItemsMenu.ItemWithFunction { ItemEntry = cartridge, ItemCallback = new UnityEngine.Events.UnityEvent() });
         return menu;
@@ -346,5 +319,128 @@ public class InventoryTests : EngineTest
         Frames(3);
         Assert.True(accessor.ColliderToToggle.activeSelf);
         Assert.False(accessor.CameraClampToToggle.activeSelf);
+    }
+
+    /// <summary>The PersistentScene's inventory panel: the effects and collectibles tabs, the selected item's
+    /// image and description, and the upper menu that switches the tabs.</summary>
+    static InventoryItemsManager Inventory(GameManagerScript gm)
+    {
+        GameObject panel = gm.canvasManager.InventoryObj;
+        PersistentScene.Child(PersistentScene.Child(PersistentScene.Child(panel, "Effects"), "Viewport"), "Content").AddComponent<RectTransform>();
+        GameObject collectibles = PersistentScene.Child(panel, "Collectibles", false);
+        GameObject scrollbar = PersistentScene.Child(collectibles, "Scrollbar");
+        scrollbar.AddComponent<Scrollbar>();
+        PersistentScene.Child(scrollbar, "SlidingArea");
+        PersistentScene.Child(scrollbar, "Handle");
+        GameObject content = PersistentScene.Child(PersistentScene.Child(collectibles, "ScrollMenu"), "Content");
+        GameObject selected = PersistentScene.Child(panel, "CurrentSelectedItem");
+        PersistentScene.Child(selected, "Image").AddComponent<Image>();
+        PersistentScene.Child(selected, "Description").AddComponent<Text>();
+        GameObject upper = PersistentScene.Child(PersistentScene.Child(panel, "Upper"), "Menu");
+        PersistentScene.Child(upper, "Background");
+        PersistentScene.Child(upper, "EffectsText").AddComponent<Text>();
+        PersistentScene.Child(upper, "CollectiblesText").AddComponent<Text>();
+        InventoryItemsManager inventory = panel.AddComponent<InventoryItemsManager>();
+        inventory.gameSettings = gm.CurrentGameSettings;
+        inventory.Effects = gm.EffectsObtained;
+        inventory.Collectibles = gm.CollectiblesObtained;
+        inventory.MenuItemPrefab = MenuItemPrefab();
+        inventory.CollectiblesScrollbar = scrollbar;
+        inventory.CollectiblesScrollTextRect = content.AddComponent<RectTransform>();
+        upper.AddComponent<InventoyUpperMenu>().InventoryItems = inventory;
+        return inventory;
+    }
+
+    [Fact]
+    public void TheInventoryShowsTheObtainedEffectsAndCollectiblesInItsTabs()
+    {
+        GameManagerScript gm = InPlay();
+        Item mafura = NewItem(gm.EffectsObtained, "Mafura", Item.ItemCategory.Effects);
+        mafura.DescriptionLanguages = Names("Hold X|to glide");
+        NewItem(gm.EffectsObtained, "Kobito", Item.ItemCategory.Effects);
+        Item key = NewItem(gm.CollectiblesObtained, "Key", Item.ItemCategory.Collectibles);
+        for (int i = 0; i < 3; i++)
+            NewItem(gm.CollectiblesObtained, "10 Yen Coin", Item.ItemCategory.Collectibles, i);
+        gm.AddEffect("Mafura");
+        gm.AddCollectible("Key");
+        gm.AddCollectible("10 Yen Coin", 0);
+        gm.AddCollectible("10 Yen Coin", 1);
+        InventoryItemsManager inventory = Inventory(gm);
+        Transform panel = inventory.transform;
+        Image image = panel.Find("CurrentSelectedItem/Image").GetComponent<Image>();
+        Text description = panel.Find("CurrentSelectedItem/Description").GetComponent<Text>();
+
+        gm.canvasManager.Inventory();
+        Frames(3);
+        Assert.Equal("Mafura", EventSystem.current.currentSelectedGameObject.name);
+        Assert.False(panel.Find("Effects/Viewport/Content/Kobito").gameObject.activeSelf);
+        Assert.Same(mafura.ItemIcon, image.sprite);
+        Assert.Equal("Hold <b><color=#924dc8FF>W</color></b>\nto glide\n", description.text);
+
+        EngineHost.SetKey(KeyCode.RightArrow, true);
+        Frames(3);
+        Assert.False(panel.Find("Effects").gameObject.activeSelf);
+        Assert.Equal("Key", EventSystem.current.currentSelectedGameObject.name);
+        Assert.Same(key.ItemIcon, image.sprite);
+        Assert.Equal("Key text\nline two\n", description.text);
+        Assert.Equal("10 Yen Coin x2", panel.Find("Collectibles/ScrollMenu/Content/10 Yen Coin/10 Yen Coin/Text").GetComponent<Text>().text);
+    }
+
+    static AudioTriggerSystem Sound(string name)
+    {
+        AudioTriggerSystem sound = new GameObject(name).AddComponent<AudioTriggerSystem>();
+        sound.audioFile = AudioClip.Create(name, 4410, 1, 44100, false);
+        return sound;
+    }
+
+    [Fact]
+    public void TheVendingMachineSpendsTenCoinsOnADrink()
+    {
+        GameManagerScript gm = InPlay();
+        CanvasShow popup = ItemPopup(gm);
+        MainCamera();
+        for (int i = 0; i < 12; i++)
+            NewItem(gm.CollectiblesObtained, "10 Yen Coin", Item.ItemCategory.Collectibles, i);
+        Item drink = NewItem(gm.CollectiblesObtained, "Blood Bag", Item.ItemCategory.Collectibles);
+        for (int i = 0; i < 10; i++)
+            gm.AddCollectible("10 Yen Coin", i);
+
+        GameObject machineObject = new GameObject("VendingMachine");
+        VendingMachine machine = machineObject.AddComponent<VendingMachine>();
+        machine.showHide = machineObject.AddComponent<ShowAndHide>();
+        machine.blockInput = machineObject.AddComponent<BlockInput>();
+        machine.selector = PersistentScene.Child(machineObject, "Selector").transform;
+        machine.coinsAmount = PersistentScene.Child(machineObject, "Coins").AddComponent<Text>();
+        machine.backgroundImage = PersistentScene.Child(machineObject, "Background").AddComponent<Image>();
+        machine.playerInput = PersistentScene.Child(null, "PlayerInput", false).AddComponent<PlayerInput>();
+        machine.levelCamera = new GameObject("LevelCamera").AddComponent<Camera>();
+        machine.statusTrue = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        machine.statusFalse = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        machine.vendingReceiveDrink = Sound("ReceiveDrink");
+        machine.vendingCoinsBeep = Sound("CoinsBeep");
+        machine.vendingBeep = Sound("Beep");
+        machine.vendingSelect = Sound("Select");
+        for (int i = 0; i < 2; i++)
+            machine.vendings.Add(new Vending { item = drink, coinsRequired = 10, statusImage = PersistentScene.Child(machineObject, "Status" + i).AddComponent<Image>() });
+        machineObject.SetActive(false);
+
+        machineObject.SetActive(true);
+        Seconds(2.1f);
+        Assert.Equal("¥100", machine.coinsAmount.text);
+        Assert.Same(machine.statusTrue, machine.vendings[1].statusImage.sprite);
+        Assert.True(InputManager.DisableMovements);
+        Assert.True(machine.playerInput.DisableJump);
+        EngineHost.SetButton(gm.standaloneInputModule.submitButton, true);
+        Frames(1);
+        EngineHost.SetButton(gm.standaloneInputModule.submitButton, false);
+        Seconds(1f);
+
+        Assert.True(gm.HasObtainedCollectible("Blood Bag"));
+        Assert.Equal(10, gm.GetAccumulableCollectibleUsed("10 Yen Coin"));
+        Assert.Equal("Blood Bag", popup.transform.GetChild(0).Find("Name").GetComponent<Text>().text);
+
+        machine.showHide.Hide();                     // what its cancel does
+        Assert.False(InputManager.DisableMovements);
+        Assert.Equal("MainCamera", machine.levelCamera.tag);
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LevelTests : EngineTest
@@ -14,14 +15,97 @@ public class LevelTests : EngineTest
         return go;
     }
 
-    /// <summary>Mall_Main's pieces for one escalator: the 3D player on the ground floor and an up-right escalator with its trigger.</summary>
-    static void BuildMallEscalator()
+    static CharacterController3D Player3D()
     {
         GameObject player = new GameObject("Player");
         player.tag = "Player";
         player.AddComponent<CapsuleCollider>();
         PersistentScene.Child(player, "Madotsuki").AddComponent<Animator>();
-        player.AddComponent<CharacterController3D>().RelativeCamera = new GameObject("Main Camera").transform;
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        CharacterController3D controller = player.AddComponent<CharacterController3D>();
+        controller.RelativeCamera = camera.transform;
+        return controller;
+    }
+
+    static MallDoor Door(string name, float x, float portX, Vector3 spawnOffset)
+    {
+        MallDoor door = Box(name, new Vector3(x, 0f, 0f), new Vector3(2f, 2f, 2f), true).AddComponent<MallDoor>();
+        door.doorAnim = door.gameObject.AddComponent<Animator>();
+        door.portTrigger = PersistentScene.Child(door.gameObject, "Port").transform;
+        door.portTrigger.position = new Vector3(portX, 0f, 0f);
+        door.mallSide = Side.left;
+        door.spawnOffset = spawnOffset;
+        return door;
+    }
+
+    [Fact]
+    public void MallDoorsAndElevatorsCarryThePlayerAndTheDirectoryMapShowsTheEscalators()
+    {
+        GameManagerScript gm = InventoryTests.InPlay();
+        CharacterController3D player = Player3D();
+        player.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+        player.transform.position = new Vector3(0.5f, 0f, 0f);
+        MallDoor door = Door("Door", 0f, -0.5f, Vector3.zero);
+        MallDoor other = Door("OtherDoor", 50f, 49f, new Vector3(3f, 0f, 0f));
+        door.connectedDoor = other;
+        other.connectedDoor = door;
+        Frames(2);
+        Assert.True(door.doorAnim.GetBool("Open"));
+        Assert.True(other.doorAnim.GetBool("Open"));
+        player.transform.position = new Vector3(-0.8f, 0f, 0f);
+        Frames(2);
+        Assert.False(door.doorAnim.GetBool("Open"));
+        Seconds(1.1f);
+        Assert.Equal(new Vector3(53f, 0f, 0f), player.transform.position);
+
+        MallElevator lift = Box("Elevator", new Vector3(53f, 0f, 0f), new Vector3(2f, 2f, 2f), true).AddComponent<MallElevator>();
+        MallElevator upstairs = new GameObject("Elevator2F").AddComponent<MallElevator>();
+        upstairs.portPosition = PersistentScene.Child(upstairs.gameObject, "Port").transform;
+        upstairs.portPosition.position = new Vector3(53f, 8f, 0f);
+        upstairs.rotation = new Vector3(0f, 90f, 0f);
+        lift.connectedElevator = upstairs;
+        lift.offset = new Vector3(0f, 0f, 1f);
+        Frames(2);
+        lift.PortObj();
+        Assert.Equal(new Vector3(53f, 8f, 1f), player.transform.position);
+        Assert.Equal(90f, player.transform.localEulerAngles.y, 2);
+
+        // The directory: green for an escalator going up, red for one going down; any key closes it after the lockout.
+        MallDirectoryInteraction directory = new GameObject("Directory").AddComponent<MallDirectoryInteraction>();
+        directory.playerInput = player;
+        directory.mallMap = PersistentScene.Child(directory.gameObject, "Map", false);
+        directory.mapSound = EnemyAndNpcTests.Sound<AudioTrigger>("MapSound");
+        directory.ledGreenSprite = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        directory.ledRedSprite = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+        foreach (EscalatorVerticalDirection direction in new[] { EscalatorVerticalDirection.UP, EscalatorVerticalDirection.Down })
+        {
+            GameObject escalator = PersistentScene.Child(null, "Escalator", false);
+            escalator.AddComponent<Escelator>().directionVertical = direction;
+            directory.escalators.Add(escalator.GetComponent<Escelator>());
+            directory.escalatorStates.Add(PersistentScene.Child(directory.mallMap, "Led").AddComponent<Image>());
+        }
+        directory.ShowMap();
+        Assert.True(directory.mallMap.activeSelf);
+        Assert.True(CanvasManager.Instance.OtherPopupOpen);
+        Assert.Same(directory.ledGreenSprite, directory.escalatorStates[0].sprite);
+        Assert.Same(directory.ledRedSprite, directory.escalatorStates[1].sprite);
+        EngineHost.SetKey(KeyCode.Space, true);
+        Frames(2);
+        Assert.True(directory.mallMap.activeSelf);
+        EngineHost.SetKey(KeyCode.Space, false);
+        Seconds(0.6f);
+        EngineHost.SetKey(KeyCode.Space, true);
+        Frames(1);
+        Assert.False(directory.mallMap.activeSelf);
+        Assert.False(CanvasManager.Instance.OtherPopupOpen);
+    }
+
+    /// <summary>Mall_Main's pieces for one escalator: the 3D player on the ground floor and an up-right escalator with its trigger.</summary>
+    static void BuildMallEscalator()
+    {
+        Player3D();
 
         GameObject escalatorObject = new GameObject("Escalator");
         Escelator escalator = escalatorObject.AddComponent<Escelator>();
@@ -139,5 +223,153 @@ public class LevelTests : EngineTest
         Seconds(8);
         Assert.Equal(-3.5f, manager.FinalGateDoor.transform.position.y, 1);
         Assert.False(InputManager.DeactiveInputs);
+    }
+
+    static WareHouseEntrance warehouse;
+    static RoofTopEntrance rooftop;
+
+    /// <summary>Mall_Main with the 3D player, the chained warehouse door (needs the Warehouse Key) and the rooftop door (needs the Rooftop Key).</summary>
+    static void BuildMallDoors()
+    {
+        CharacterController3D player = Player3D();
+        player.transform.position = new Vector3(2f, 0f, 0f);
+        warehouse = new GameObject("WareHouseEntrance").AddComponent<WareHouseEntrance>();
+        warehouse.requiredItem = PersistentScene.Child(null, "KeyPickup", false).AddComponent<Collectable>();
+        warehouse.requiredItem.ThisItem = GameManagerScript.Instant.GetItemFromName("Warehouse Key");
+        warehouse.player = player;
+        warehouse.fadeImage = new GameObject("Fade").AddComponent<FadeImageColor>();
+        warehouse.fadeImage.targetImage = warehouse.fadeImage.gameObject.AddComponent<Image>();
+        warehouse.doorAnimator = warehouse.gameObject.AddComponent<Animator>();
+        warehouse.successAudio = EnemyAndNpcTests.Sound<AudioTrigger>("Success");
+        warehouse.failAudio = EnemyAndNpcTests.Sound<AudioTrigger>("Fail");
+        warehouse.chainSound = EnemyAndNpcTests.Sound<AudioTrigger>("Chain");
+        warehouse.chainTrigger = PersistentScene.Child(warehouse.gameObject, "ChainTrigger").AddComponent<EventTrigger>();
+        warehouse.doorTrigger = PersistentScene.Child(warehouse.gameObject, "DoorTrigger").AddComponent<EventTrigger>();
+        warehouse.doorTrigger.enabled = false;
+        warehouse.triggerZone = warehouse.gameObject.AddComponent<BoxCollider>();
+        warehouse.chainPrompt = new GameObject("ChainPrompt").AddComponent<ShowAndHide>();
+        warehouse.lockObj = PersistentScene.Child(warehouse.gameObject, "Lock");
+        warehouse.chains = PersistentScene.Child(warehouse.gameObject, "Chains");
+        warehouse.chainAnimator = warehouse.chains.AddComponent<Animator>();
+        warehouse.CinematicMallCamera = new GameObject("CinematicCamera").transform;
+        warehouse.WareHouseSpawnPos = new GameObject("WareHouseSpawn").transform;
+        warehouse.WareHouseSpawnPos.position = new Vector3(0f, 3f, -6f);
+        rooftop = new GameObject("RoofTopEntrance").AddComponent<RoofTopEntrance>();
+        rooftop.requiredItemName = "Rooftop Key";
+        rooftop.player = player;
+        rooftop.successAudio = EnemyAndNpcTests.Sound<AudioTrigger>("RoofSuccess");
+        rooftop.failAudio = EnemyAndNpcTests.Sound<AudioTrigger>("RoofFail");
+    }
+
+    [Fact]
+    public void TheWarehouseKeyBreaksTheChainsTheWarehouseReturnsToItsDoorAndTheRooftopKeyOpensTheRoof()
+    {
+        CharacterController3D.ClearVisitedMallFlag();
+        GameManagerScript gm = InventoryTests.InPlay();
+        foreach (string key in new[] { "Warehouse Key", "Rooftop Key" })
+        {
+            InventoryTests.NewItem(gm.CollectiblesObtained, key, Item.ItemCategory.Collectibles);
+            gm.AddCollectible(key);
+        }
+        EngineHost.RegisterScene("Mall_Main", BuildMallDoors);
+        gm.LoadNewScene("Mall_Main", 0f, 1f);
+        Seconds(5);
+        Assert.Equal("Mall_Main", gm.CurrentSceneName);
+        Assert.True(warehouse.chains.activeSelf);
+
+        warehouse.OpenChains();
+        EnemyAndNpcTests.Pick(gm, "Warehouse Key");
+        Frames(1);
+        Assert.True(gm.GetCollectibleUsed("Warehouse Key"));
+        Assert.True(warehouse.chainAnimator.GetBool("Unlocked"));
+        Assert.True(warehouse.doorTrigger.enabled);
+        Assert.False(warehouse.chainTrigger.enabled);
+
+        warehouse.EnterWareHouse();
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.MallEvent.MALL_COMPLETE_FIRST_PART));
+        Seconds(6);
+        Assert.Equal("Mall_WareHouse", gm.CurrentSceneName);
+
+        // Back in the mall: the door is unchained and the camera waits at the warehouse, the player turned away from it.
+        gm.LoadNewScene("Mall_Main", 0f, 1f);
+        Seconds(6);
+        Assert.False(warehouse.chains.activeSelf);
+        Assert.Equal(new Vector3(0f, 3f, -6f), Camera.main.transform.position);
+        Assert.Equal(180f, warehouse.player.transform.eulerAngles.y, 1);
+
+        rooftop.EnterRoofTop();
+        EnemyAndNpcTests.Pick(gm, "Rooftop Key");
+        Frames(1);
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.MallEvent.MALL_OPEN_ROOFTOP));
+        Assert.True(gm.GetCollectibleUsed("Rooftop Key"));
+        Seconds(6);
+        Assert.Equal("Mall_RoofTop", gm.CurrentSceneName);
+        CharacterController3D.ClearVisitedMallFlag();
+    }
+
+    [Fact]
+    public void PinkseaRespawnsThePlayerAtItsSavePointAndOnaAppearsForAQuickCrossing()
+    {
+        GameManagerScript gm = PersistentScene.Launch();
+        Frames(5);
+        GameObject player = Box("Player", new Vector3(4f, 1f, 0f), Vector3.one, false);
+        player.tag = "Player";
+        player.AddComponent<Rigidbody>().isKinematic = true;
+        PersistentScene.Child(player, "Model").AddComponent<Animator>();
+        Health health = player.AddComponent<Health>();
+        health.OnGetAlive = new UnityEngine.Events.UnityEvent();
+        health.SavePoint = new GameObject("SavePoint").transform;
+        health.SavePoint.position = new Vector3(-10f, 1f, 0f);
+        PlayerBehaviour behaviour = player.AddComponent<PlayerBehaviour>();
+        behaviour.enabled = false;
+        behaviour.MyController = player.AddComponent<Controller2D>();
+        behaviour.MyledgeClimb = player.transform.GetChild(0).gameObject.AddComponent<LedgeClimb>();
+        behaviour.MyledgeClimb.enabled = false;
+        GameObject cam = new GameObject("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        PinkseaManager pinksea = new GameObject("PinkseaManager").AddComponent<PinkseaManager>();
+        pinksea.cameraFollow = cam.AddComponent<CameraFollow3D>();
+        pinksea.cameraFollow.enabled = false;
+        Frames(1);
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.DocksEvent.DOCKS_START_PINK_SEA));
+
+        pinksea.PlayerDied(true, true);
+        Assert.True(pinksea.PlayerDead);
+        Assert.True(health.Dead);
+        Assert.True(InputManager.DeactiveInputs);
+        Seconds(5);
+        Assert.False(health.Dead);
+        Assert.False(pinksea.PlayerDead);
+        Assert.False(InputManager.DeactiveInputs);
+        Assert.Equal(new Vector3(-10f, 1f, 0f), player.transform.position);
+
+        // The saved pose is where the next load of the pink sea puts the player.
+        pinksea.SavePlayerPosition(false);
+        player.transform.position = Vector3.zero;
+        new GameObject("PinkseaManager").AddComponent<PinkseaManager>().cameraFollow = pinksea.cameraFollow;
+        Frames(1);
+        Assert.Equal(new Vector3(-10f, 1f, 0f), player.transform.position);
+
+        ScriptableFloat enterTime = ScriptableObject.CreateInstance<ScriptableFloat>();
+        ScriptableFloat maxTime = ScriptableObject.CreateInstance<ScriptableFloat>();
+        maxTime.MyValue = 2f;
+        GameObject ona = PersistentScene.Child(null, "OnaTriggers", false);
+        Box("OnaStart", new Vector3(0f, 20f, 0f), Vector3.one, true, ona).AddComponent<OnaEvent_EnterTrigger>().Ona_enter_time = enterTime;
+        OnaEvent_ExitTrigger exit = Box("OnaEnd", new Vector3(10f, 20f, 0f), Vector3.one, true, ona).AddComponent<OnaEvent_ExitTrigger>();
+        exit.Ona = new GameObject("Ona");
+        exit.Ona_enter_time = enterTime;
+        exit.Ona_max_time = maxTime;
+        ona.SetActive(true);
+        Assert.False(exit.Ona.activeSelf);
+        player.transform.position = new Vector3(10f, 20f, 0f);
+        Frames(2);
+        Assert.False(exit.Ona.activeSelf);
+        player.transform.position = new Vector3(0f, 20f, 0f);
+        Frames(2);
+        player.transform.position = new Vector3(10f, 20f, 0f);
+        Frames(2);
+        Assert.True(exit.Ona.activeSelf);
+        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.DocksEvent.DOCKS_YUKI_ONNA));
     }
 }

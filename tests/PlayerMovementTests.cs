@@ -189,4 +189,31 @@ public class PlayerMovementTests : EngineTest
         Frames(40);
         Assert.False(player.IsCrawl);
     }
+
+    [Fact]
+    public void TheMallControllerWalksAlongItsCamerasView()
+    {
+        InputTests.Launch();
+        GameObject camera = new GameObject("Main Camera");
+        camera.transform.eulerAngles = new Vector3(30f, 90f, 0f);
+        GameObject player = new GameObject("Player");
+        player.SetActive(false);
+        player.AddComponent<CapsuleCollider>();
+        PersistentScene.Child(player, "Model").AddComponent<Animator>();
+        CharacterController3D controller = player.AddComponent<CharacterController3D>();
+        controller.RelativeCamera = camera.transform;
+        controller.useRelativeCameraInput = true;
+        player.SetActive(true);
+        Frames(1);
+
+        EngineHost.SetAxis("KeyboardVertical", 1f);
+        Seconds(1f);
+        Assert.InRange(player.transform.position.x, 2f, 4f);
+        Assert.Equal(1f, player.transform.forward.x, 2);
+        EngineHost.SetAxis("KeyboardVertical", 0f);
+        EngineHost.SetAxis("KeyboardHorizontal", 1f);
+        Seconds(2f);
+        Assert.True(player.transform.position.z < -2f);
+        Assert.Equal(-1f, player.transform.forward.z, 2);
+    }
 }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using TriggerSystem;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class PuzzleTests : EngineTest
@@ -167,5 +169,139 @@ public class PuzzleTests : EngineTest
 
         Assert.True(flute.MelodyCompleted);
         Assert.Equal(1f, music.IntroMusic.targetSource.volume);
+    }
+
+    static void Press(string button)
+    {
+        EngineHost.SetButton(button, true);
+        Frames(1);
+        EngineHost.SetButton(button, false);
+        Frames(2);
+    }
+
+    static CombineMinigamePieceSettings PieceSettings(string id, Item item, float x, string neighbour, float offsetX)
+    {
+        return new CombineMinigamePieceSettings
+        {
+            pieceID = id, AssociatedItem = item, InitialPosition = new Vector2(x, 0f), IsSelectable = true,
+            AssociatedObjectsPieceIDs = new List<string> { neighbour }, AssociatedDistancesToObjects = new[] { new Vector2(offsetX, 0f) },
+        };
+    }
+
+    [Fact]
+    public void JoiningThePhotoFragmentsInTheCombineMinigameGivesTheTornPhotograph()
+    {
+        GameManagerScript gm = InventoryTests.InPlay();
+        InventoryTests.MainCamera();
+        Item left = InventoryTests.NewItem(gm.CollectiblesObtained, "Photo Fragment 1", Item.ItemCategory.Collectibles);
+        Item right = InventoryTests.NewItem(gm.CollectiblesObtained, "Photo Fragment 2", Item.ItemCategory.Collectibles);
+        InventoryTests.NewItem(gm.CollectiblesObtained, "Torn Photograph", Item.ItemCategory.Collectibles);
+        gm.AddCollectible("Photo Fragment 1");
+        gm.AddCollectible("Photo Fragment 2");
+
+        CombineMinigame game = gm.CombineMiniGame.AddComponent<CombineMinigame>();
+        game.FadeToMenu = gm.ItemFadeImage;
+        game.RotationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        game.CompletedPieces = new GameObject("CompletedPieces", typeof(RectTransform));
+        game.CompletedPieces.transform.SetParent(gm.CombineMiniGame.transform, false);
+        game.CompletedPieces.AddComponent<Image>();
+        GameObject pieces = PersistentScene.Child(gm.CombineMiniGame, "Pieces");
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject piece = new GameObject("Piece" + i, typeof(RectTransform));
+            piece.transform.SetParent(pieces.transform, false);
+            piece.AddComponent<Image>();
+            piece.AddComponent<CombineMinigamePiece>().CombineMinigameController = game;
+        }
+        CombineMinigameSettings photo = ScriptableObject.CreateInstance<CombineMinigameSettings>();
+        photo.AlsoCheckRotations = false;
+        photo.Pieces.Add(PieceSettings("Left", left, 0f, "Right", -100f));
+        photo.Pieces.Add(PieceSettings("Right", right, 200f, "Left", 100f));
+        game.SavedSettings.Add(photo);
+
+        gm.StartCombineMinigame("PhotoFragments");
+        Assert.Equal(0f, Time.timeScale);
+        Press(gm.standaloneInputModule.cancelButton);
+        Frames(10);
+        Assert.True(gm.HasCombineMiniGameFinished());
+        Assert.False(gm.GetCombineMiniGameResult());
+        Assert.Equal(1f, Time.timeScale);
+
+        gm.StartCombineMinigame("PhotoFragments");
+        EngineHost.SetAxis("MainMenuXAxis", 1f);     // the left piece is selected first: 3 units a frame
+        Frames(33);
+        EngineHost.SetAxis("MainMenuXAxis", 0f);
+        Seconds(1.5f);
+        Assert.True(gm.GetCombineMiniGameResult());
+        Assert.True(gm.HasObtainedCollectible("Torn Photograph"));
+        Assert.True(gm.GetCollectibleUsed("Photo Fragment 1") && gm.GetCollectibleUsed("Photo Fragment 2"));
+        Seconds(7f);
+        Assert.False(gm.CombineMiniGame.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    static SwitchMaterial Switcher(string name, Material[] materials)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<MeshRenderer>();
+        go.AddComponent<BoxCollider>();
+        SwitchMaterial switcher = go.AddComponent<SwitchMaterial>();
+        switcher.MyMaterials = materials;
+        return switcher;
+    }
+
+    [Fact]
+    public void GlyphsPlacedInTheirOwnSlotsSolveTheGlyphPuzzle()
+    {
+        GameManagerScript gm = InventoryTests.InPlay();
+        Item[] items = { InventoryTests.NewItem(gm.CollectiblesObtained, "Glyph1", Item.ItemCategory.Collectibles),
+                         InventoryTests.NewItem(gm.CollectiblesObtained, "Glyph2", Item.ItemCategory.Collectibles) };
+        gm.AddCollectible("Glyph1");
+        gm.AddCollectible("Glyph2");
+        Material[] materials = new Material[5];
+        for (int i = 0; i < materials.Length; i++)
+            materials[i] = new Material(Shader.Find("Standard")) { name = "Glyph" + i };
+        GlyphMiniGame puzzle = new GameObject("GlyphPuzzle").AddComponent<GlyphMiniGame>();
+        puzzle.PuzzleUI = new GameObject("PuzzleUI");
+        for (int i = 0; i < 2; i++)
+            puzzle.Glyphs.Add(new Glyph { RelativeItem = items[i], MyMaterialSwitcher = Switcher("Button" + i, materials),
+                GlyphMaterialSwitcher = Switcher("Slot" + i, materials), GlyphPos = new GameObject("Pos" + (i + 1)).AddComponent<GlyphPosition>() });
+        int won = 0;
+        puzzle.OnWin.AddListener(() => won++);
+        Frames(1);
+        puzzle.Playing = true;
+        string submit = gm.standaloneInputModule.submitButton;
+
+        Press(submit);                                // slot 1 opens the item selection: Glyph2 there is wrong
+        Assert.False(puzzle.PuzzleUI.activeSelf);
+        EventSystem.current.SetSelectedGameObject(gm.CurrentCollectiblesInventoryPanel.transform.Find("Collectibles/Grid/Glyph2/Glyph2").gameObject);
+        Frames(1);
+        EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
+        Frames(3);
+        Assert.Equal(GlyphState.Wrong, puzzle.Glyphs[0].State);
+        Assert.Same(materials[1], puzzle.Glyphs[0].GlyphMaterialSwitcher.GetComponent<Renderer>().sharedMaterial);
+        Press(submit);                                // takes it back
+        Assert.Equal(GlyphState.Empty, puzzle.Glyphs[0].State);
+        Assert.False(items[1].hasBeenUsed);
+
+        for (int slot = 0; slot < 2; slot++)
+        {
+            if (slot == 1)
+            {
+                EngineHost.SetAxis("MainMenuXAxis", 1f);
+                Frames(1);
+                EngineHost.SetAxis("MainMenuXAxis", 0f);
+            }
+            Press(submit);                            // the first item shown is the slot's own glyph
+            Assert.Equal("Glyph" + (slot + 1), EventSystem.current.currentSelectedGameObject.name);
+            EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
+            Frames(3);
+        }
+
+        Assert.Equal(GlyphState.Correct, puzzle.Glyphs[1].State);
+        Assert.True(won > 0);
+        Assert.True(puzzle.PuzzleUI.activeSelf);
+        Seconds(2.1f);                                // the selection menu hands the movement back
+        Assert.False(InputManager.DisableMovements);
     }
 }

@@ -3,6 +3,7 @@ using TriggerSystem;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class RoomAndNexusTests : EngineTest
@@ -205,5 +206,142 @@ public class RoomAndNexusTests : EngineTest
         Assert.Equal(RoomAction.Sleep, StartHandler.GetLastAction());
         Seconds(4f);
         Assert.Equal("Room", SceneManager.GetActiveScene().name);
+    }
+
+    public class Target : MonoBehaviour
+    {
+        public int Hits;
+        public void Hit() { Hits++; }
+    }
+
+    static EventTriggerSystem OnCall(Target target)
+    {
+        EventTriggerSystem ets = target.gameObject.AddComponent<EventTriggerSystem>();
+        ets.eventCommands = new List<MallTrigger> { new MallTrigger { triggerScript = target, triggerMethod = "Hit", startCondition = EventCondition.OnCall } };
+        return ets;
+    }
+
+    [Fact]
+    public void TheTitleShowsOnceAfterTheStreetIntroAndAnyInputFadesItOut()
+    {
+        GameManagerScript gm = PersistentScene.Launch();
+        Frames(10);
+        RoomIntro intro = null;
+        Target shown = null, faded = null;
+        EngineHost.RegisterScene("Street_Intro", () => new GameObject("Street").AddComponent<StreetIntroHelper>());
+        EngineHost.RegisterScene("Room", () =>
+        {
+            StartHandler sh = Room(new List<GameObject>(), new int[1]);
+            GameObject introObj = new GameObject("RoomIntro");
+            introObj.SetActive(false);
+            intro = introObj.AddComponent<RoomIntro>();
+            intro.startHandler = sh;
+            intro.TitleFader = introObj.AddComponent<FadeLibrary.FadeBetweenImageColor>();
+            intro.introTrigger = OnCall(shown = new GameObject("Title").AddComponent<Target>());
+            intro.ev = OnCall(faded = new GameObject("TitleOut").AddComponent<Target>());
+            intro.pressButtonMessage = new GameObject("PressButton");
+            intro.pressButtonMessage.SetActive(false);
+            intro.PressButtonText = intro.pressButtonMessage.AddComponent<Text>();
+            intro.bedCollider = new GameObject("Bed").AddComponent<BoxCollider>();
+            intro.introCollder = introObj.AddComponent<BoxCollider>();
+            intro.introCollder.enabled = false;
+            introObj.SetActive(true);
+        });
+        gm.LoadNewScene("Street_Intro");
+        Seconds(4f);
+        StartHandler.SetLastAction(RoomAction.Save);    // the intro's own wake-up (SleepViolentIdle) reaches Steam, which quits here
+        gm.LoadNewScene("Room");
+        Seconds(4f);
+
+        Assert.Equal(1, shown.Hits);
+        Assert.False(gm.ShowTitleOnRoom);
+        Assert.True(CanvasManager.Instance.OtherPopupOpen);
+        Assert.False(intro.bedCollider.enabled);
+        EngineHost.SetKey(KeyCode.Space, true);       // input before the title allows it only ends the idle loop
+        Frames(2);
+        EngineHost.SetKey(KeyCode.Space, false);
+        Assert.Equal(0, faded.Hits);
+
+        intro.AllowFadeOut();
+        Frames(2);
+        Assert.True(intro.pressButtonMessage.activeSelf);
+        EngineHost.SetKey(KeyCode.Space, true);
+        Frames(2);
+        EngineHost.SetKey(KeyCode.Space, false);
+        Assert.Equal(1, faded.Hits);
+        Assert.False(intro.pressButtonMessage.activeSelf);
+        intro.AllowBedCollider();
+        Frames(1);
+        Assert.True(intro.bedCollider.enabled);
+        Seconds(7.5f);
+        Assert.False(CanvasManager.Instance.OtherPopupOpen);
+
+        // Back in the room from elsewhere, the title is not shown again.
+        gm.LoadNewScene("Nexus");
+        Seconds(4f);
+        gm.LoadNewScene("Room");
+        Seconds(4f);
+        Assert.False(intro.gameObject.activeSelf);
+        Assert.Equal(0, shown.Hits);
+    }
+
+    [Fact]
+    public void TheTvTogglesAndInTheDreamRoomStartsTheOwnedCartridgesGame()
+    {
+        GameManagerScript gm = InventoryTests.InPlay();
+        Item witch = InventoryTests.NewItem(gm.CollectiblesObtained, "Witch Cartridge", Item.ItemCategory.Collectibles);
+        InventoryTests.CartridgeMenu(gm, witch);
+        Material off = new Material((Shader)null), screen = new Material((Shader)null);
+        RoomTV tv = null;
+        EngineHost.RegisterScene("Room Dream Version", () =>
+        {
+            Animator player = Player("Idle", "PlayFamicom");
+            player.transform.parent.tag = "Player";
+            new GameObject("FamicomAnimatedObjects").AddComponent<Animator>().AddState("Famicom_Objects", 3f);
+            new GameObject("Virtual_Camera_Room_Trigger");
+            tv = new GameObject("TV").AddComponent<RoomTV>();
+            tv.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null), off };
+            tv.offMaterial = off;
+            tv.randomShownScreens.Add(screen);
+            tv.TVLight = new GameObject("TVLight");
+            tv.TvCamera = new GameObject("TvCamera").AddComponent<RelativePlayerCamera>();
+            tv.RoomCamera = new GameObject("RoomCamera").AddComponent<RelativePlayerCamera>();
+            foreach (RelativePlayerCamera cam in new[] { tv.TvCamera, tv.RoomCamera })
+                cam.connectedCamera = cam.gameObject.AddComponent<Camera>();
+            tv.TvPrompt = new GameObject("TvPrompt").AddComponent<ShowAndHide>();
+            tv.onSound = tv.gameObject.AddComponent<AudioTrigger>();
+            tv.offSound = tv.gameObject.AddComponent<AudioTrigger>();
+            tv.activeSound = tv.gameObject.AddComponent<AudioTrigger>();
+            foreach (AudioTrigger sound in new[] { tv.onSound, tv.offSound, tv.activeSound })
+            {
+                sound.createOwnAudioSource = true;
+                sound.audioFile = AudioClip.Create("Tv", 44100 * 5, 1, 44100, false);
+            }
+        });
+        gm.LoadNewScene("Room Dream Version");
+        Seconds(4f);
+
+        // With no cartridge the TV only turns on and off.
+        tv.Interact();
+        Seconds(1.5f);
+        Assert.Same(screen, tv.GetComponent<Renderer>().sharedMaterials[1]);
+        Assert.True(tv.TVLight.activeSelf && tv.activeSound.targetSource.isPlaying);
+        Assert.False(gm.CartridgeSelectionPanel.activeSelf);
+        tv.Interact();
+        Seconds(1.5f);
+        Assert.Same(off, tv.GetComponent<Renderer>().sharedMaterials[1]);
+        Assert.False(tv.TVLight.activeSelf || tv.activeSound.targetSource.isPlaying);
+        Assert.True(tv.offSound.targetSource.isPlaying);
+
+        // One owned cartridge is picked by the selection at once, and its game loads.
+        gm.AddCollectible("Witch Cartridge");
+        tv.Interact();
+        Seconds(1f);
+        Assert.False(tv.enabled);
+        Assert.True(InputManager.DeactiveInputs);
+        Assert.True(GameObject.Find("Player").transform.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("PlayFamicom"));
+        Seconds(6f);
+        Assert.Equal(RoomAction.Famicon, StartHandler.GetLastAction());
+        Assert.Equal("WitchGame", SceneManager.GetActiveScene().name);
     }
 }

@@ -85,11 +85,35 @@ namespace UnityEngine
             CoroutineRunner.s_Phase = FramePhase.LateUpdate;
             RunMessage("LateUpdate");
             InvokeScheduler.Run();
+            RenderCameras();
             CoroutineRunner.s_Phase = FramePhase.EndOfFrame;
             CoroutineRunner.ResumeEndOfFrame();
             ProcessDestroys();
             Compact();
             CoroutineRunner.s_Phase = FramePhase.Outside;
+        }
+
+        // The camera pass: on each enabled Camera's object, every enabled behaviour with OnRenderImage gets a source
+        // and a destination texture; each destination is the next one's source, as Unity chains image effects.
+        static void RenderCameras()
+        {
+            foreach (Camera cam in Camera.allCameras)
+            {
+                RenderTexture source = RenderTexture.GetTemporary(cam.pixelWidth, cam.pixelHeight, 24);
+                foreach (Component c in cam.gameObject.m_Components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    System.Reflection.MethodInfo m = (object)mb == null ? null : EngineMessages.FindRenderImage(mb.GetType());
+                    if (m != null && mb.m_Live && mb.m_Started && !mb.m_Destroyed)
+                    {
+                        RenderTexture destination = RenderTexture.GetTemporary(cam.pixelWidth, cam.pixelHeight, 24);
+                        EngineMessages.Call(mb, m, source, destination);
+                        RenderTexture.ReleaseTemporary(source);
+                        source = destination;
+                    }
+                }
+                RenderTexture.ReleaseTemporary(source);
+            }
         }
 
         /// Runs `frames` frames (fewer when Application.Quit is called). Answers how many ran.

@@ -11,6 +11,7 @@ namespace UnityEngine
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static readonly Dictionary<(Type, string), MethodInfo[]> s_Cache = new Dictionary<(Type, string), MethodInfo[]>();
+        static readonly Dictionary<Type, MethodInfo> s_RenderImage = new Dictionary<Type, MethodInfo>();
 
         static bool IsEngineBase(Type t)
         {
@@ -52,6 +53,21 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // OnRenderImage(RenderTexture source, RenderTexture destination), the camera pass's two-parameter message.
+        internal static MethodInfo FindRenderImage(Type type)
+        {
+            MethodInfo m;
+            if (!s_RenderImage.TryGetValue(type, out m))
+            {
+                for (Type t = type; m == null && !IsEngineBase(t); t = t.BaseType)
+                {
+                    m = t.GetMethod("OnRenderImage", Flags, null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+                }
+                s_RenderImage[type] = m;
+            }
+            return m;
         }
 
         internal static bool HasMethod(Type type, string name)
@@ -118,6 +134,11 @@ namespace UnityEngine
                 return;
             }
             Invoke(target, m, null, true);
+        }
+
+        internal static void Call(Object target, MethodInfo m, RenderTexture source, RenderTexture destination)
+        {
+            Invoke(target, m, new object[] { source, destination }, false);
         }
 
         internal static void Call(Object target, string name)
