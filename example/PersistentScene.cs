@@ -365,6 +365,10 @@ public static class PersistentScene
         gm.ItemGetTextName = TextChild(canvas, "ItemGetTextName");
         gm.ItemGetTextDescription = TextChild(canvas, "ItemGetTextDescription");
         gm.canvasManager = canvasManager;
+        // The mask's screen vignette, shown by GameManagerScript.StartUboaVignette.
+        GameObject uboaVignette = Child(canvas, "UboaVignette", false);
+        uboaVignette.AddComponent<Animator>();
+        gm.UboaVignette = uboaVignette.AddComponent<UboaVignetteController>();
 
         // The item selection panels (closed; their menus build their buttons when first opened).
         GameObject menuItem = MenuItemPrefab(canvas);

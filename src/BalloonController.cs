@@ -15,7 +15,7 @@ public class BalloonController : MonoBehaviour
     public float flightHeight = 5f;
     public float moveSpeed = 2f;
     /// <summary>
-    /// Start sets this to Waiting; Interact only begins a ride while it is Invalid.
+    /// Start sets this to Waiting; Interact only begins a ride while it is Waiting.
     /// </summary>
     public BalloonState currentState = BalloonState.Invalid;
     public float raycastLength = 1f;
@@ -75,7 +75,7 @@ public class BalloonController : MonoBehaviour
                 InputManager.Instance.PinchDisabled = true;
                 InputManager.DeactivateEffects = true;
                 DisableJump.enabled = true;
-                if (currentState == BalloonState.Invalid)
+                if (currentState == BalloonState.Waiting)
                 {
                     StartCoroutine(InteractRoutine());
                 }

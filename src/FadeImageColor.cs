@@ -164,7 +164,7 @@ public class FadeImageColor : MonoBehaviour
         yield return new WaitForSeconds(waitBetweenFade);
 
         progress = 0f;
-        while (progress <= 1f)
+        while (progress <= 1f + increment)
         {
             Color fadingColor = Color.Lerp(targetColor, originColor, progress);
             targetImage.color = fadingColor;

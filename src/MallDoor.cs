@@ -39,7 +39,7 @@ public class MallTrigger
         if ((executed && (executions < executionsAllowed || executionsAllowed < 0)) || executed == false)
         {
             // Matches only triggers with no start condition whose key equals the pressed key.
-            if (startCondition == EventCondition.Invalid && conditionTrigger == startCondition && playerInputCondition == playerInput)
+            if (startCondition == EventCondition.Invalid && playerInputCondition == playerInput)
             {
                 return eventTrigger != null ? eventTrigger == triggerObj : true;
             }

@@ -55,6 +55,7 @@ public class RotatePlayerTowardsMe : MonoBehaviour
             progress += Time.deltaTime * RotationSpeed;
             yield return null;
         }
+        player.rotation = targetRotation;
 
         PlayerBehaviour.PlayerBehaviourInstance.Anim.SetFloat("Direction", 0);
         PlayerBehaviour.PlayerBehaviourInstance.Anim.SetFloat("isMoving", 0);

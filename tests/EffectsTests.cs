@@ -1,4 +1,7 @@
 using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.PostProcessing;
+using UnityEngine.Timeline;
 using Xunit;
 
 public class EffectsTests : EngineTest
@@ -77,5 +80,198 @@ public class EffectsTests : EngineTest
         Assert.True(sphere.activeSelf);
         Seconds(1f);
         Assert.False(sphere.activeSelf || InputManager.DisableMovements);
+    }
+
+    [Fact]
+    public void TheTemariAimedAndReleasedTeleportsThePlayerWhereTheBallLands()
+    {
+        PlayerBehaviour player = Grounded("Temari");
+        PlayerMovementTests.Block(-18f, 5f, 12f);
+        GameObject model = player.Anim.gameObject;
+        model.AddComponent<LookAtIk>();
+        player.Anim.AddState("Temari", 0.5f, false, 1);
+        GameObject hand = PersistentScene.Child(model, "Hand");
+        hand.transform.localPosition = new Vector3(-0.8f, 0.5f, 0f);
+        GameObject ball = PersistentScene.Child(hand, "Temari", false);
+        ball.AddComponent<SphereCollider>().radius = 0.2f;
+        ball.AddComponent<Rigidbody>().isKinematic = true;
+        ball.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+        PersistentScene.Child(ball, "Glow").AddComponent<Light>();
+
+        GameObject teleport = new GameObject("TeleportEffect");
+        GameObject parts = PersistentScene.Child(teleport, "Parts");
+        foreach (string name in new[] { "PartEnd", "PartStart", "Light", "Particles" }) PersistentScene.Child(parts, name);
+        foreach (string name in new[] { "TeleportHalo", "TeleportHaloEnd" })
+        {
+            GameObject halo = PersistentScene.Child(teleport, name);
+            halo.AddComponent<Light>();
+            PersistentScene.Child(halo, "Spot").AddComponent<Light>();
+        }
+        Teleport effect = teleport.AddComponent<Teleport>();
+        effect.Player = player.transform;
+        effect.ParticleLight = parts.transform.Find("Light").gameObject.AddComponent<Light>();
+        effect.BodyParts = new Renderer[] { model.AddComponent<SkinnedMeshRenderer>() };
+        effect.BodyParts[0].material = new Material(Shader.Find("Standard"));
+
+        GameObject arcObject = PersistentScene.Child(player.gameObject, "TemariArc", false);
+        arcObject.AddComponent<LineRenderer>();
+        TemariArcRender arc = arcObject.AddComponent<TemariArcRender>();
+        arc.HandPosition = arc.StartThrow = hand.transform;
+        arc.Start = ball.transform;
+        TemariBehaviuor temari = ball.AddComponent<TemariBehaviuor>();
+        temari.TeleportEffect = teleport;
+        temari.HandPosition = hand.transform;
+        temari.Arc = arc;
+        arcObject.SetActive(true);
+        ball.SetActive(true);
+        Frames(1);
+
+        EngineHost.SetMouseButton(1, true);
+        player.Anim.Play("Temari", 1);
+        Seconds(0.6f);
+        Assert.Equal(101, arcObject.GetComponent<LineRenderer>().positionCount);
+        EngineHost.SetMouseButton(1, false);
+        Frames(1);
+        Assert.Null(ball.transform.parent);
+        Assert.False(player.TemariOn);
+        Seconds(1.9f);
+        Assert.InRange(player.transform.position.x, -21f, -17f);
+        Assert.Equal(6f, player.transform.position.y, 1);
+        Assert.Equal(player.transform.position.x, teleport.transform.Find("TeleportHaloEnd").position.x, 2);
+        Assert.False(ball.activeSelf);
+        Assert.Same(hand.transform, ball.transform.parent);
+        Assert.True(player.TemariOn);
+    }
+
+    /// <summary>A player model's EffectContainer holding the effect objects and the Hamster sphere.</summary>
+    static void EffectContainer(GameObject model)
+    {
+        GameObject container = PersistentScene.Child(model, "EffectContainer");
+        foreach (string name in new[] { "Knife", "Umbrella", "Temari", "Lantern", "Kokeshi", "Flute", "Hamsa" }) PersistentScene.Child(container, name, false);
+        PersistentScene.Child(container, "Hamster").AddComponent<ShowAndHide>();
+    }
+
+    [Fact]
+    public void TheMafuraKeyPlaysTheWhiteoutWhoseSwapChangesThePlayerModelAndBack()
+    {
+        PlayerBehaviour player = Grounded("Mafura");
+        GameObject root = player.gameObject, normal = player.Anim.gameObject;
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        GameObject scarfModel = PersistentScene.Child(root, "MafuraModel", false);
+        scarfModel.AddComponent<Animator>().Play("MovingLocomotion");
+        EffectContainer(normal);
+        EffectContainer(scarfModel);
+        GameObject cutscene = PersistentScene.Child(root, "WhiteOutMiniCutscene", false);
+        Transform fade = PersistentScene.Child(cutscene, "FadeCircle").AddComponent<SpriteRenderer>().transform;
+        PersistentScene.Child(cutscene, "FadeFull").AddComponent<SpriteRenderer>();
+        TimelineAsset timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        for (int i = 0; i < 4; i++) timeline.CreateTrack<AnimationTrack>("Track" + i);
+        timeline.duration = 1.5;
+        PlayableDirector director = cutscene.AddComponent<PlayableDirector>();
+        director.playableAsset = timeline;
+        root.SetActive(false);
+        root.AddComponent<HamsterController>();
+        root.AddComponent<FluteControl>();
+        Mafurakontroller mafura = root.AddComponent<Mafurakontroller>();
+        mafura.NormalMadotsuki = normal;
+        mafura.MafuraMadotsuki = scarfModel;
+        root.SetActive(true);
+        Frames(2);
+
+        foreach (bool wearing in new[] { true, false })
+        {
+            EngineHost.SetKey(KeyCode.W, true);
+            Frames(1);
+            EngineHost.SetKey(KeyCode.W, false);
+            Assert.Equal(wearing, Mafurakontroller.mafuraIsOn);
+            Assert.True(cutscene.activeSelf && director.state == PlayState.Playing && fade.parent == camera.transform);
+            mafura.SwapModels(); // the whiteout timeline's signal
+            Assert.Same((wearing ? scarfModel : normal).GetComponent<Animator>(), player.Anim);
+            Assert.True(scarfModel.activeSelf == wearing && normal.activeSelf != wearing);
+            Seconds(1.5f);
+            Assert.False(cutscene.activeSelf);
+            Assert.Same(cutscene.transform, fade.parent);
+        }
+    }
+
+    [Fact]
+    public void HoldingTheMaskSlowsThePlayerDarkensTheScreenAndScaresTheEyesUntilReleased()
+    {
+        PlayerBehaviour player = Grounded("UboaMask");
+        PostProcessingBehaviour post = InventoryTests.MainCamera().GetComponent<PostProcessingBehaviour>();
+        PostProcessingProfile level = post.profile;
+        PostProcessingProfile maskProfile = BrightnessManager.Instance.UboaMaskPostProcessing = ScriptableObject.CreateInstance<PostProcessingProfile>();
+        GameObject maskObject = PersistentScene.Child(player.gameObject, "UboaMask", false);
+        SphereCollider reach = maskObject.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 3f;
+        AudioSource evil = maskObject.AddComponent<AudioSource>();
+        GameObject whiteout = PersistentScene.Child(maskObject, "WhiteOutMiniCutscene", false);
+        whiteout.AddComponent<PlayableDirector>().playableAsset = ScriptableObject.CreateInstance<TimelineAsset>();
+        PersistentScene.Child(whiteout, "FadeCircle");
+        PersistentScene.Child(whiteout, "FadeFull");
+        UboaMaskController mask = maskObject.AddComponent<UboaMaskController>();
+        mask.EvilSoundsClip = ScriptableObject.CreateInstance<ScriptableAudioClip>();
+        mask.EvilSoundsClip.Clip = AudioClip.Create("Evil", 44100, 1, 44100, false);
+        mask.EventOnTriggerEnter.AddListener(mask.MakeEyesRunAway);
+        mask.EventOnRemoveMask.AddListener(mask.RestoreEyesBehaviour);
+        maskObject.SetActive(true);
+        GameObject eye = new GameObject("Eye");
+        eye.transform.position = new Vector3(10f, 1f, 0f);
+        eye.AddComponent<BoxCollider>();
+        StateController eyeAi = eye.AddComponent<StateController>();
+        GameManagerScript.Instant.CurrentGameSettings.MusicVolume = 0.8f;
+        Frames(2);
+
+        EngineHost.SetKey(KeyCode.C, true);
+        Frames(2);
+        Assert.True(mask.MaskIsOn && player.Anim.GetBool("Mask"));
+        Assert.Equal(4.5f * 0.85f, player.moveSpeed, 4);
+        Assert.True(evil.isPlaying && evil.loop);
+        GameManagerScript.Instant.Mixer.GetFloat("MusicVol", out float music);
+        Assert.Equal(GameManagerScript.LinearToDecibel(0.4f), music, 3);
+        Assert.Same(maskProfile, post.profile);
+        Assert.True(GameManagerScript.Instant.UboaVignette.gameObject.activeSelf);
+        eye.transform.position = new Vector3(2f, 1f, 0f);
+        Frames(2);
+        Assert.True(eyeAi.InvertDriection);
+
+        EngineHost.SetKey(KeyCode.C, false);
+        Frames(2);
+        Assert.False(mask.MaskIsOn || evil.isPlaying || eyeAi.InvertDriection);
+        Assert.Equal(4.5f, player.moveSpeed);
+        Assert.Same(level, post.profile);
+        GameManagerScript.Instant.Mixer.GetFloat("MusicVol", out music);
+        Assert.Equal(GameManagerScript.LinearToDecibel(0.8f), music, 3);
+        Assert.False(GameManagerScript.Instant.UboaVignette.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MafurakoHelpShowsTheCurrentMafurakoCameraBehindFadesUntilAnyInput()
+    {
+        GameManagerScript gm = InputTests.Launch();
+        Frames(5);
+        MafurakoManager manager = new GameObject("MafurakoManager").AddComponent<MafurakoManager>();
+        manager.MafurakoInstances.Add(PersistentScene.Child(manager.gameObject, "Mafurako0"));
+        manager.MafurakoCameras.Add(PersistentScene.Child(manager.gameObject, "MafurakoCam0"));
+        MafurakoHelp help = new GameObject("MafurakoHelp").AddComponent<MafurakoHelp>();
+        help.MafuManager = manager;
+        help.PlayerCamera = new GameObject("PlayerCamera");
+        help.MafurakoScreenFader = ScriptableObject.CreateInstance<FadeScreenBoolean>();
+        help.MafurakoScreenFader.Speed = 4f;
+        Frames(2);
+
+        help.GetHelp();
+        Seconds(2f);
+        Assert.True(manager.MafurakoCameras[0].activeSelf && InputManager.DeactiveInputs && InputManager.DeactivateEffects);
+        Assert.False(help.PlayerCamera.activeSelf || gm.IsFading);
+        EngineHost.SetKey(KeyCode.E, true);
+        Frames(1);
+        EngineHost.SetKey(KeyCode.E, false);
+        Seconds(2f);
+        Assert.True(help.PlayerCamera.activeSelf);
+        Assert.False(manager.MafurakoCameras[0].activeSelf || InputManager.DeactiveInputs || InputManager.DeactivateEffects || InputManager.DisableMovements);
     }
 }

@@ -119,4 +119,41 @@ public class InputTests : EngineTest
         MidiMaster.SendKnob(MidiChannel.Ch2, 7, 127);
         Assert.Equal(1, count);
     }
+
+    [Fact]
+    public void ThePromptsShowTheHintAndRunTheEventOfTheControllerInUse()
+    {
+        EngineHost.SetJoystickNames("Wireless Controller");
+        Launch();
+        GameObject hints = new GameObject("Hints");
+        hints.SetActive(false);
+        InputPrompt prompt = hints.AddComponent<InputPrompt>();
+        prompt.pcInput = PersistentScene.Child(hints, "PC");
+        prompt.ps4Input = PersistentScene.Child(hints, "PS4");
+        prompt.xboxInput = PersistentScene.Child(hints, "Xbox");
+        string ran = null;
+        ControlEvent On(InputManager.ControllerTypes type)
+        {
+            ControlEvent control = new ControlEvent { Controller = type, EventToExecute = new UnityEngine.Events.UnityEvent() };
+            control.EventToExecute.AddListener(() => ran = type.ToString());
+            return control;
+        }
+        hints.AddComponent<EventAccordingToControl>().platforms = new[] { On(InputManager.ControllerTypes.KeyBoard), On(InputManager.ControllerTypes.PS4), On(InputManager.ControllerTypes.XBOX360) };
+        hints.SetActive(true);
+        Frames(1);
+        Assert.Equal("PS4", ran);
+        Assert.False(prompt.ps4Input.activeSelf || prompt.pcInput.activeSelf || prompt.xboxInput.activeSelf);
+        CanvasManager.Instance.MainMenuObj.SetActive(false);
+        Frames(1);
+        Assert.True(prompt.ps4Input.activeSelf && !prompt.pcInput.activeSelf && !prompt.xboxInput.activeSelf);
+
+        CanvasManager.Instance.SetOtherPopupOpen(true);
+        EngineHost.SetJoystickNames("Controller (XBOX 360 For Windows)");
+        Seconds(6.5f);
+        Assert.Equal("XBOX360", ran);
+        Assert.False(prompt.ps4Input.activeSelf || prompt.pcInput.activeSelf || prompt.xboxInput.activeSelf);
+        CanvasManager.Instance.SetOtherPopupOpen(false);
+        Frames(2);
+        Assert.True(prompt.xboxInput.activeSelf && !prompt.ps4Input.activeSelf && !prompt.pcInput.activeSelf);
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator (UnityEngine): keeps parameters, the state set by Play/CrossFade and its normalized time (frame tick), and calls the StateMachineBehaviours it holds; poses nothing.
+// Stand-in for the Unity engine's Animator (UnityEngine): keeps parameters, the state set by Play/CrossFade and its normalized time (frame tick), declared exit-time transitions, and calls the StateMachineBehaviours it holds; poses nothing.
 using System;
 using System.Collections.Generic;
 
@@ -94,6 +94,8 @@ namespace UnityEngine
             public bool Loop;
             public float Speed = 1f;
             public int TagHash;
+            public StateDef ExitTo;
+            public float ExitDuration;
         }
 
         sealed class LayerState
@@ -102,6 +104,8 @@ namespace UnityEngine
             public float Weight;
             public StateDef Current;
             public float NormalizedTime;
+            public StateDef Next;
+            public float TransitionTime;
         }
 
         sealed class BehaviourEntry
@@ -292,6 +296,15 @@ namespace UnityEngine
             s.Length = length > 0f ? length : 1f;
             s.Loop = loop;
             s.TagHash = StringToHash(tag ?? "");
+        }
+
+        // Declares an exit-time transition: once <from> has played through, the layer blends into <to> over duration
+        // seconds (IsInTransition, GetAnimatorTransitionInfo named "<from> -> <to>"), then <to> is current.
+        public void AddTransition(string from, string to, float duration, int layer = 0)
+        {
+            StateDef s = ResolveState(from, ref layer);
+            s.ExitTo = ResolveState(to, ref layer);
+            s.ExitDuration = duration;
         }
 
         public int AddLayer(string name, float weight = 0f)
@@ -691,6 +704,7 @@ namespace UnityEngine
             StateDef old = ls.Current;
             AnimatorStateInfo oldInfo = MakeInfo(layer);
             ls.Current = state;
+            ls.Next = null;
             ls.NormalizedTime = noTime ? 0f : normalizedTime;
             if (!isActiveAndEnabled)
             {
@@ -757,12 +771,20 @@ namespace UnityEngine
 
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
         {
-            return new AnimatorTransitionInfo();
+            AnimatorTransitionInfo info = new AnimatorTransitionInfo();
+            if (IsInTransition(layerIndex))
+            {
+                LayerState ls = m_Layers[layerIndex];
+                info.m_Name = StringToHash(ls.Current.Name + " -> " + ls.Next.Name);
+                info.m_Duration = ls.Current.ExitDuration;
+                info.m_NormalizedTime = info.m_Duration > 0f ? ls.TransitionTime / info.m_Duration : 1f;
+            }
+            return info;
         }
 
         public bool IsInTransition(int layerIndex)
         {
-            return false;
+            return layerIndex >= 0 && layerIndex < m_Layers.Count && m_Layers[layerIndex].Next != null;
         }
 
         // ---- layers ----
@@ -901,6 +923,15 @@ namespace UnityEngine
                 float length = s != null ? s.Length : 1f;
                 float stateSpeed = s != null ? s.Speed : 1f;
                 ls.NormalizedTime += deltaTime * speed * stateSpeed / length;
+                if (ls.Next != null && (ls.TransitionTime += deltaTime * speed) >= s.ExitDuration)
+                {
+                    EnterState(layer, ls.Next, 0f);
+                }
+                else if (ls.Next == null && s != null && s.ExitTo != null && ls.NormalizedTime >= 1f)
+                {
+                    ls.Next = s.ExitTo;
+                    ls.TransitionTime = 0f;
+                }
             }
             if (!isActiveAndEnabled)
             {
@@ -998,6 +1029,7 @@ namespace UnityEngine
             foreach (LayerState ls in m_Layers)
             {
                 ls.Current = null;
+                ls.Next = null;
                 ls.NormalizedTime = 0f;
             }
         }

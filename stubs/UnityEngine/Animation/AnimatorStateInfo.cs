@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AnimatorStateInfo and AnimatorTransitionInfo (UnityEngine): what the stand-in Animator reports about its current state (no transitions).
+// Stand-in for the Unity engine's AnimatorStateInfo and AnimatorTransitionInfo (UnityEngine): what the stand-in Animator reports about its current state and transition.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
@@ -70,12 +70,16 @@ namespace UnityEngine
         }
     }
 
-    // The stand-in never transitions, so this is always the empty transition.
+    // The empty transition, unless a transition declared with Animator.AddTransition is running.
     public struct AnimatorTransitionInfo
     {
+        internal int m_Name;
+        internal float m_NormalizedTime;
+        internal float m_Duration;
+
         public bool IsName(string name)
         {
-            return false;
+            return m_Name != 0 && Animator.StringToHash(name) == m_Name;
         }
 
         public bool IsUserName(string name)
@@ -85,12 +89,12 @@ namespace UnityEngine
 
         public int fullPathHash
         {
-            get { return 0; }
+            get { return m_Name; }
         }
 
         public int nameHash
         {
-            get { return 0; }
+            get { return m_Name; }
         }
 
         public int userNameHash
@@ -100,12 +104,12 @@ namespace UnityEngine
 
         public float normalizedTime
         {
-            get { return 0f; }
+            get { return m_NormalizedTime; }
         }
 
         public float duration
         {
-            get { return 0f; }
+            get { return m_Duration; }
         }
 
         public bool anyState
