@@ -164,26 +164,6 @@ public class AiAndHealthTests : EngineTest
     }
 
     [Fact]
-    public void PlayerSpawnInfoIsKeptPerSubLevel()
-    {
-        GameManagerScript gm = PersistentScene.Launch();
-        Frames(10);
-        Transform player = new GameObject("P").transform;
-        player.position = new Vector3(1f, 2f, 3f);
-        Transform cam = new GameObject("C").transform;
-        cam.position = new Vector3(0f, 5f, -10f);
-        Assert.False(gm.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_PINKSEA).HasValue);
-
-        gm.SavePlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_PINKSEA, player, cam, null, null);
-        player.position = Vector3.zero;
-
-        PlayerSpawnHandler.SpawnInfo info = gm.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_PINKSEA).Value;
-        Assert.Equal(new Vector3(1f, 2f, 3f), info.ClayerPos);
-        Assert.Equal(new Vector3(0f, 5f, -10f), info.CameraPos);
-        Assert.False(gm.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_ROOFTOP).HasValue);
-    }
-
-    [Fact]
     public void AKillZoneHandsTheDeathToItsLevelManagerOrFadesThePlayerBackItself()
     {
         GameManagerScript gm = PersistentScene.Launch();

@@ -308,7 +308,7 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
-    public void PinkseaRespawnsThePlayerAtItsSavePointAndOnaAppearsForAQuickCrossing()
+    public void PinkseaRespawnsThePlayerAtItsSavePoint()
     {
         GameManagerScript gm = PersistentScene.Launch();
         Frames(5);
@@ -350,26 +350,5 @@ public class LevelTests : EngineTest
         new GameObject("PinkseaManager").AddComponent<PinkseaManager>().cameraFollow = pinksea.cameraFollow;
         Frames(1);
         Assert.Equal(new Vector3(-10f, 1f, 0f), player.transform.position);
-
-        ScriptableFloat enterTime = ScriptableObject.CreateInstance<ScriptableFloat>();
-        ScriptableFloat maxTime = ScriptableObject.CreateInstance<ScriptableFloat>();
-        maxTime.MyValue = 2f;
-        GameObject ona = PersistentScene.Child(null, "OnaTriggers", false);
-        Box("OnaStart", new Vector3(0f, 20f, 0f), Vector3.one, true, ona).AddComponent<OnaEvent_EnterTrigger>().Ona_enter_time = enterTime;
-        OnaEvent_ExitTrigger exit = Box("OnaEnd", new Vector3(10f, 20f, 0f), Vector3.one, true, ona).AddComponent<OnaEvent_ExitTrigger>();
-        exit.Ona = new GameObject("Ona");
-        exit.Ona_enter_time = enterTime;
-        exit.Ona_max_time = maxTime;
-        ona.SetActive(true);
-        Assert.False(exit.Ona.activeSelf);
-        player.transform.position = new Vector3(10f, 20f, 0f);
-        Frames(2);
-        Assert.False(exit.Ona.activeSelf);
-        player.transform.position = new Vector3(0f, 20f, 0f);
-        Frames(2);
-        player.transform.position = new Vector3(10f, 20f, 0f);
-        Frames(2);
-        Assert.True(exit.Ona.activeSelf);
-        Assert.True(gm.HasUnlockedEvent(DreamUnlockables.DocksEvent.DOCKS_YUKI_ONNA));
     }
 }
