@@ -192,7 +192,7 @@ public class DocksManager : LevelManager
 
     public void SetLastCheckPointCamera(RelativePlayerCamera camera)
     {
-        lastCheckPointCamera = camera;
+        lastCheckpointCamera = camera;
     }
 
 

@@ -323,7 +323,7 @@ namespace UnityEngine
                     e.Cancelled = true;
                     continue;
                 }
-                if (now + 1e-5f < e.Due || !e.Owner.gameObject.activeInHierarchy)
+                if (now + 1e-5f < e.Due)
                 {
                     continue;
                 }
