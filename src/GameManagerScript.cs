@@ -2592,7 +2592,7 @@ public class GameManagerScript : MonoBehaviour
 			if (StartHandler.GetLastAction () == RoomAction.Invalid) {
 				Debug.Log ("Waking up from scene: " + _currentSceneName);
 				switch (_currentSceneName) {
-				case "Mall_Warehouse":
+				case "Mall_WareHouse":
 				case "Docks_Poniko_Room":
 					StartHandler.SetLastAction (RoomAction.SleepViolent);
 					Debug.Log("setting up violent wake up animation");

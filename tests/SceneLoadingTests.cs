@@ -39,6 +39,25 @@ public class SceneLoadingTests : EngineTest
     }
 
     [Fact]
+    public void EnteringTheRoomPicksTheWakeUpFromTheSceneLeft()
+    {
+        GameManagerScript gm = Boot();
+        StartHandler.SetLastAction(RoomAction.Invalid);
+        gm.LoadNewScene("Mall_WareHouse", 0f, 1f);
+        Seconds(1f);
+        gm.LoadNewScene("Room", 0f, 1f);
+        Seconds(1f);
+        Assert.Equal(RoomAction.SleepViolent, StartHandler.GetLastAction());
+
+        StartHandler.SetLastAction(RoomAction.Invalid);
+        gm.LoadNewScene("School_Entrance", 0f, 1f);
+        Seconds(1f);
+        gm.LoadNewScene("Room", 0f, 1f);
+        Seconds(1f);
+        Assert.Equal(RoomAction.Sleep, StartHandler.GetLastAction());
+    }
+
+    [Fact]
     public void ChangeSceneRollsTheRoomAndLoadSceneRunsOnEnableOrAfterItsDelay()
     {
         GameManagerScript gm = Boot();
