@@ -79,11 +79,6 @@ namespace Cinemachine
             components.Add(created);
             return created;
         }
-
-        public CinemachineComponentBase[] GetComponentPipeline()
-        {
-            return components.ToArray();
-        }
     }
 
     /// <summary>Base of the pipeline stages held by a virtual camera.</summary>
@@ -91,35 +86,12 @@ namespace Cinemachine
     public abstract class CinemachineComponentBase
     {
         internal CinemachineVirtualCameraBase VirtualCamera;
-
-        public CinemachineVirtualCameraBase VirtualCameraBase
-        {
-            get { return VirtualCamera; }
-        }
-
-        public Transform FollowTarget
-        {
-            get { return VirtualCamera == null ? null : VirtualCamera.Follow; }
-        }
-
-        public Transform LookAtTarget
-        {
-            get { return VirtualCamera == null ? null : VirtualCamera.LookAt; }
-        }
-
-        public virtual bool IsValid
-        {
-            get { return VirtualCamera != null; }
-        }
     }
 
     [Serializable]
     public class CinemachineTransposer : CinemachineComponentBase
     {
         public Vector3 m_FollowOffset = new Vector3(0f, 0f, -10f);
-        public float m_XDamping = 1f;
-        public float m_YDamping = 1f;
-        public float m_ZDamping = 1f;
     }
 
     [Serializable]
@@ -161,15 +133,6 @@ namespace Cinemachine
 
     public class CinemachineBlenderSettings : ScriptableObject
     {
-        [Serializable]
-        public struct CustomBlend
-        {
-            public string m_From;
-            public string m_To;
-            public CinemachineBlendDefinition m_Blend;
-        }
-
-        public CustomBlend[] m_CustomBlends = new CustomBlend[0];
     }
 
     public class CinemachineBrain : MonoBehaviour
@@ -215,11 +178,6 @@ namespace Cinemachine
                 }
                 return best;
             }
-        }
-
-        public Transform DefaultWorldUp
-        {
-            get { return m_WorldUpOverride != null ? m_WorldUpOverride : null; }
         }
     }
 }

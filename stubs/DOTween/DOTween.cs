@@ -37,30 +37,6 @@ namespace DG.Tweening
             return killed;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            Tween[] all = activeTweens.ToArray();
-            foreach (Tween tween in all)
-            {
-                tween.KillInternal(complete);
-            }
-            return all.Length;
-        }
-
-        /// <summary>Number of live top-level tweens (for the host and tests).</summary>
-        public static int TotalPlayingTweens()
-        {
-            int count = 0;
-            foreach (Tween tween in activeTweens)
-            {
-                if (tween.isActive && tween.isPlaying && !tween.isComplete)
-                {
-                    count++;
-                }
-            }
-            return count;
-        }
-
         internal static void Add(Tween tween)
         {
             activeTweens.Add(tween);
@@ -165,11 +141,6 @@ namespace DG.Tweening
             return DOTween.To(target, () => target.GetFloat(property), v => target.SetFloat(property, v), endValue, duration);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            return DOTween.Kill(target, complete);
-        }
-
         public static int DOKill(this Material target, bool complete = false)
         {
             return DOTween.Kill(target, complete);
@@ -250,27 +221,9 @@ namespace DG.Tweening
             t.isPlaying = true;
         }
 
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t != null && !t.isNested)
-            {
-                t.KillInternal(complete);
-            }
-        }
-
         public static bool IsPlaying(this Tween t)
         {
             return t != null && t.isActive && t.isPlaying && !t.isComplete;
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.isActive;
-        }
-
-        public static bool IsComplete(this Tween t)
-        {
-            return t != null && t.isComplete;
         }
     }
 }

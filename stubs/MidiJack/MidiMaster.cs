@@ -40,22 +40,6 @@ namespace MidiJack
             EngineHost.Resetting += Reset;
         }
 
-        public static float GetKnob(MidiChannel channel, int knobNumber, float defaultValue = 0f)
-        {
-            float value;
-            return s_Knobs[(int)channel].TryGetValue(knobNumber, out value) ? value : defaultValue;
-        }
-
-        public static float GetKnob(int knobNumber, float defaultValue = 0f)
-        {
-            return GetKnob(MidiChannel.All, knobNumber, defaultValue);
-        }
-
-        public static int[] GetKnobNumbers(MidiChannel channel)
-        {
-            return new List<int>(s_Knobs[(int)channel].Keys).ToArray();
-        }
-
         /// <summary>
         /// Host side: a control change arrived on <paramref name="channel"/> (Ch1..Ch16) with value 0..127.
         /// Stores it and raises knobDelegate, as the MIDI driver does.

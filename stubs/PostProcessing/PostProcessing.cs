@@ -376,12 +376,6 @@ namespace UnityEngine.PostProcessing
 
         public Settings m_Settings = Settings.defaultSettings;
 
-        public Settings settings
-        {
-            get { return m_Settings; }
-            set { m_Settings = value; }
-        }
-
         public override void Reset()
         {
             m_Settings = Settings.defaultSettings;

@@ -140,11 +140,6 @@ namespace Steamworks
             return new Callback<T>(func);
         }
 
-        public static Callback<T> CreateGameServer(DispatchDelegate func)
-        {
-            return new Callback<T>(func, true);
-        }
-
         public void Register(DispatchDelegate func)
         {
             if (func == null)
@@ -202,11 +197,6 @@ namespace Steamworks
             return new CallResult<T>(func);
         }
 
-        public SteamAPICall_t Handle
-        {
-            get { return m_hAPICall; }
-        }
-
         /// <summary>Waits for the call <paramref name="hAPICall"/>; a non-null <paramref name="func"/> replaces the handler.</summary>
         public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
         {
@@ -223,11 +213,6 @@ namespace Steamworks
             {
                 CallbackQueue.Register(this);
             }
-        }
-
-        public bool IsActive()
-        {
-            return m_hAPICall != SteamAPICall_t.Invalid;
         }
 
         public void Cancel()

@@ -42,10 +42,6 @@ namespace Steamworks
             }
             CallbackQueue.Run();
         }
-
-        public static void ReleaseCurrentThreadMemory()
-        {
-        }
     }
 
     public static class SteamClient

@@ -50,12 +50,6 @@ namespace Steamworks
             SteamClientState.RequireInit();
             return SteamClientState.LocalUser;
         }
-
-        public static bool BLoggedOn()
-        {
-            SteamClientState.RequireInit();
-            return true;
-        }
     }
 
     public static class SteamUtils

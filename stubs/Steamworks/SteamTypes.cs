@@ -66,17 +66,6 @@ namespace Steamworks
             m_SteamID = ulSteamID;
         }
 
-        /// <summary>The 32-bit account id held in the low bits.</summary>
-        public uint GetAccountID()
-        {
-            return (uint)(m_SteamID & 0xFFFFFFFFul);
-        }
-
-        public bool IsValid()
-        {
-            return m_SteamID != 0;
-        }
-
         public static explicit operator CSteamID(ulong value)
         {
             return new CSteamID(value);
@@ -136,11 +125,6 @@ namespace Steamworks
         public AppId_t AppID()
         {
             return new AppId_t((uint)(m_GameID & 0xFFFFFFul));
-        }
-
-        public bool IsValid()
-        {
-            return AppID() != AppId_t.Invalid;
         }
 
         public static explicit operator CGameID(ulong value)
@@ -403,9 +387,6 @@ namespace Steamworks
 
     public struct MicroTxnAuthorizationResponse_t
     {
-        public uint m_unAppID;
-        public ulong m_ulOrderID;
-        public byte m_bAuthorized;
     }
 
     public struct LeaderboardFindResult_t

@@ -72,27 +72,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetStat(string pchName, out float pData)
-        {
-            SteamClientState.RequireInit();
-            pData = 0f;
-            object value;
-            if (!statsLoaded || pchName == null)
-            {
-                return false;
-            }
-            if (!localStats.TryGetValue(pchName, out value))
-            {
-                return true;
-            }
-            if (!(value is float))
-            {
-                return false;
-            }
-            pData = (float)value;
-            return true;
-        }
-
         public static bool SetStat(string pchName, int nData)
         {
             SteamClientState.RequireInit();
@@ -102,18 +81,6 @@ namespace Steamworks
                 return false;
             }
             localStats[pchName] = nData;
-            return true;
-        }
-
-        public static bool SetStat(string pchName, float fData)
-        {
-            SteamClientState.RequireInit();
-            object value;
-            if (!statsLoaded || pchName == null || (localStats.TryGetValue(pchName, out value) && !(value is float)))
-            {
-                return false;
-            }
-            localStats[pchName] = fData;
             return true;
         }
 
@@ -270,45 +237,6 @@ namespace Steamworks
             return CallbackQueue.Call(new LeaderboardFindResult_t { m_hSteamLeaderboard = board.Handle, m_bLeaderboardFound = 1 });
         }
 
-        public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
-        {
-            SteamClientState.RequireInit();
-            Board board;
-            if (pchLeaderboardName != null && boardsByName.TryGetValue(pchLeaderboardName, out board))
-            {
-                return CallbackQueue.Call(new LeaderboardFindResult_t { m_hSteamLeaderboard = board.Handle, m_bLeaderboardFound = 1 });
-            }
-            return CallbackQueue.Call(new LeaderboardFindResult_t { m_hSteamLeaderboard = new SteamLeaderboard_t(0), m_bLeaderboardFound = 0 });
-        }
-
-        public static string GetLeaderboardName(SteamLeaderboard_t hSteamLeaderboard)
-        {
-            SteamClientState.RequireInit();
-            Board board;
-            return boardsByHandle.TryGetValue(hSteamLeaderboard.m_SteamLeaderboard, out board) ? board.Name : "";
-        }
-
-        public static int GetLeaderboardEntryCount(SteamLeaderboard_t hSteamLeaderboard)
-        {
-            SteamClientState.RequireInit();
-            Board board;
-            return boardsByHandle.TryGetValue(hSteamLeaderboard.m_SteamLeaderboard, out board) && board.HasScore ? 1 : 0;
-        }
-
-        public static ELeaderboardSortMethod GetLeaderboardSortMethod(SteamLeaderboard_t hSteamLeaderboard)
-        {
-            SteamClientState.RequireInit();
-            Board board;
-            return boardsByHandle.TryGetValue(hSteamLeaderboard.m_SteamLeaderboard, out board) ? board.SortMethod : ELeaderboardSortMethod.k_ELeaderboardSortMethodNone;
-        }
-
-        public static ELeaderboardDisplayType GetLeaderboardDisplayType(SteamLeaderboard_t hSteamLeaderboard)
-        {
-            SteamClientState.RequireInit();
-            Board board;
-            return boardsByHandle.TryGetValue(hSteamLeaderboard.m_SteamLeaderboard, out board) ? board.DisplayType : ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNone;
-        }
-
         /// <summary>
         /// Uploads the user's score. KeepBest keeps the stored score unless the new one is better for the
         /// board's sort order; ForceUpdate always replaces it.
@@ -356,19 +284,6 @@ namespace Steamworks
                 m_nGlobalRankNew = 1,
                 m_nGlobalRankPrevious = previousRank
             });
-        }
-
-        /// <summary>The user's stored score on a board (for the host and tests); false when none.</summary>
-        internal static bool TryGetLeaderboardScore(SteamLeaderboard_t board, out int score)
-        {
-            Board state;
-            score = 0;
-            if (boardsByHandle.TryGetValue(board.m_SteamLeaderboard, out state) && state.HasScore)
-            {
-                score = state.Score;
-                return true;
-            }
-            return false;
         }
 
         internal static void OnStatsArrived()

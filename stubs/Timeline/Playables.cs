@@ -55,7 +55,6 @@ namespace UnityEngine.Playables
         public double time;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         static PlayableDirector()
@@ -113,38 +112,6 @@ namespace UnityEngine.Playables
             }
         }
 
-        public void Play(PlayableAsset asset)
-        {
-            playableAsset = asset;
-            Play();
-        }
-
-        public void Play(PlayableAsset asset, DirectorWrapMode mode)
-        {
-            extrapolationMode = mode;
-            Play(asset);
-        }
-
-        public void Pause()
-        {
-            if (m_State != PlayState.Playing)
-            {
-                return;
-            }
-            m_State = PlayState.Paused;
-            s_Playing.Remove(this);
-            Action<PlayableDirector> handler = paused;
-            if (handler != null)
-            {
-                handler(this);
-            }
-        }
-
-        public void Resume()
-        {
-            Play();
-        }
-
         /// <summary>Stops playing and puts the time back to the initial time.</summary>
         public void Stop()
         {
@@ -162,18 +129,6 @@ namespace UnityEngine.Playables
             }
         }
 
-        public void Evaluate()
-        {
-        }
-
-        public void RebuildGraph()
-        {
-        }
-
-        public void DeferredEvaluate()
-        {
-        }
-
         public void SetGenericBinding(Object key, Object value)
         {
             if ((object)key == null)
@@ -181,24 +136,6 @@ namespace UnityEngine.Playables
                 return;
             }
             bindings[key] = value;
-        }
-
-        public Object GetGenericBinding(Object key)
-        {
-            Object value;
-            if ((object)key != null && bindings.TryGetValue(key, out value))
-            {
-                return value;
-            }
-            return null;
-        }
-
-        public void ClearGenericBinding(Object key)
-        {
-            if ((object)key != null)
-            {
-                bindings.Remove(key);
-            }
         }
 
         internal override void OnEngineEnabled()

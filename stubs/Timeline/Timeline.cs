@@ -31,16 +31,6 @@ namespace UnityEngine.Timeline
             }
         }
 
-        public int outputTrackCount
-        {
-            get { return m_Tracks.Count; }
-        }
-
-        public IEnumerable<TrackAsset> GetOutputTracks()
-        {
-            return m_Tracks.ToArray();
-        }
-
         public TrackAsset GetOutputTrack(int index)
         {
             if (index < 0 || index >= m_Tracks.Count)
@@ -57,16 +47,6 @@ namespace UnityEngine.Timeline
             track.timelineAsset = this;
             m_Tracks.Add(track);
             return track;
-        }
-
-        public T CreateTrack<T>(TrackAsset parent, string trackName) where T : TrackAsset, new()
-        {
-            return CreateTrack<T>(trackName);
-        }
-
-        public bool DeleteTrack(TrackAsset track)
-        {
-            return m_Tracks.Remove(track);
         }
 
         internal double ComputeDuration()
@@ -95,24 +75,13 @@ namespace UnityEngine.Timeline
     public class TrackAsset : PlayableAsset
     {
         public bool muted;
-        public double start;
         public double end;
 
         public TimelineAsset timelineAsset { get; internal set; }
-
-        public bool isEmpty
-        {
-            get { return end <= start; }
-        }
     }
 
     /// <summary>A track driving a GameObject's Animator; the kind the game binds objects to.</summary>
     public class AnimationTrack : TrackAsset
-    {
-    }
-
-    /// <summary>A track switching a GameObject on and off.</summary>
-    public class ActivationTrack : TrackAsset
     {
     }
 }

@@ -24,19 +24,6 @@ namespace UnityEngine.AI
 
         public NavMeshPathStatus status { get; internal set; }
 
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int n = System.Math.Min(results.Length, m_Corners.Length);
-            System.Array.Copy(m_Corners, results, n);
-            return n;
-        }
-
-        public void ClearCorners()
-        {
-            m_Corners = new Vector3[0];
-            status = NavMeshPathStatus.PathInvalid;
-        }
-
         internal void EngineSetStraight(Vector3 from, Vector3 to)
         {
             m_Corners = new[] { from, to };
@@ -61,10 +48,6 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        public static float avoidancePredictionTime { get; set; } = 2f;
-
-        public static int pathfindingIterationsPerFrame { get; set; } = 100;
-
         // A straight path of two corners, complete.
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
@@ -87,24 +70,6 @@ namespace UnityEngine.AI
             h.hit = true;
             hit = h;
             return true;
-        }
-
-        // No edges: a ray across the mesh is never blocked.
-        public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int areaMask)
-        {
-            NavMeshHit h = new NavMeshHit();
-            h.position = targetPosition;
-            h.normal = Vector3.zero;
-            h.distance = Vector3.Distance(sourcePosition, targetPosition);
-            h.mask = areaMask;
-            h.hit = false;
-            hit = h;
-            return false;
-        }
-
-        public static int GetAreaFromName(string areaName)
-        {
-            return areaName == "Walkable" ? 0 : (areaName == "Not Walkable" ? 1 : (areaName == "Jump" ? 2 : -1));
         }
     }
 }

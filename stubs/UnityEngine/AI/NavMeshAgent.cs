@@ -3,15 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
-    public enum ObstacleAvoidanceType
-    {
-        NoObstacleAvoidance = 0,
-        LowQualityObstacleAvoidance = 1,
-        MedQualityObstacleAvoidance = 2,
-        GoodQualityObstacleAvoidance = 3,
-        HighQualityObstacleAvoidance = 4
-    }
-
     public class NavMeshAgent : Behaviour
     {
         Vector3 m_Destination;
@@ -28,122 +19,13 @@ namespace UnityEngine.AI
         // Degrees per second.
         public float angularSpeed { get; set; } = 120f;
 
-        public float acceleration { get; set; } = 8f;
-
         public float stoppingDistance { get; set; }
-
-        public bool autoBraking { get; set; } = true;
-
-        public bool autoRepath { get; set; } = true;
-
-        public bool autoTraverseOffMeshLink { get; set; } = true;
 
         public bool updatePosition { get; set; } = true;
 
         public bool updateRotation { get; set; } = true;
 
-        public bool updateUpAxis { get; set; } = true;
-
-        public float baseOffset { get; set; }
-
-        public float radius { get; set; } = 0.5f;
-
-        public float height { get; set; } = 2f;
-
-        public int areaMask { get; set; } = NavMesh.AllAreas;
-
-        public int agentTypeID { get; set; }
-
-        public int avoidancePriority { get; set; } = 50;
-
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-
         public bool isStopped { get; set; }
-
-        public Vector3 destination
-        {
-            get { return m_HasPath ? m_Destination : transform.position; }
-            set { SetDestination(value); }
-        }
-
-        public bool hasPath
-        {
-            get { return m_HasPath; }
-        }
-
-        public bool pathPending
-        {
-            get { return false; }
-        }
-
-        public bool isOnNavMesh
-        {
-            get { return isActiveAndEnabled; }
-        }
-
-        public bool isOnOffMeshLink
-        {
-            get { return false; }
-        }
-
-        public bool isPathStale
-        {
-            get { return false; }
-        }
-
-        public NavMeshPathStatus pathStatus
-        {
-            get { return m_HasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; }
-        }
-
-        public NavMeshPath path
-        {
-            get
-            {
-                NavMeshPath p = new NavMeshPath();
-                if (m_HasPath)
-                {
-                    p.EngineSetStraight(transform.position, m_Destination);
-                }
-                return p;
-            }
-            set { SetPath(value); }
-        }
-
-        public float remainingDistance
-        {
-            get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; }
-        }
-
-        public Vector3 steeringTarget
-        {
-            get { return m_HasPath ? m_Destination : transform.position; }
-        }
-
-        public Vector3 nextPosition
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Vector3 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
-
-        public Vector3 desiredVelocity
-        {
-            get
-            {
-                if (!m_HasPath || isStopped)
-                {
-                    return Vector3.zero;
-                }
-                Vector3 d = m_Destination - transform.position;
-                return d.magnitude > stoppingDistance ? d.normalized * speed : Vector3.zero;
-            }
-        }
 
         public bool SetDestination(Vector3 target)
         {
@@ -157,27 +39,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public bool SetPath(NavMeshPath path)
-        {
-            if (path == null || path.m_Corners.Length == 0)
-            {
-                ResetPath();
-                return false;
-            }
-            return SetDestination(path.m_Corners[path.m_Corners.Length - 1]);
-        }
-
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
-        {
-            return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
-        }
-
-        public void ResetPath()
-        {
-            m_HasPath = false;
-            m_Velocity = Vector3.zero;
-        }
-
         // Moves the agent to the position; the current path is dropped.
         public bool Warp(Vector3 newPosition)
         {
@@ -185,16 +46,6 @@ namespace UnityEngine.AI
             m_HasPath = false;
             m_Velocity = Vector3.zero;
             return true;
-        }
-
-        public void Move(Vector3 offset)
-        {
-            transform.position = transform.position + offset;
-        }
-
-        public bool SamplePathPosition(int areaMask, float maxDistance, out NavMeshHit hit)
-        {
-            return NavMesh.SamplePosition(transform.position, out hit, maxDistance, areaMask);
         }
 
         internal override void OnEngineDisabled()

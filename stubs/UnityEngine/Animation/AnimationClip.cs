@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Motion, AnimationClip, RuntimeAnimatorController and Avatar (UnityEngine): assets that keep their name and length; nothing is animated.
+// Stand-in for the Unity engine's Motion, AnimationClip and RuntimeAnimatorController (UnityEngine): assets that keep their name and length; nothing is animated.
 namespace UnityEngine
 {
     public class Motion : Object
@@ -31,12 +31,6 @@ namespace UnityEngine
             get { return m_Length; }
         }
 
-        public float frameRate { get; set; } = 60f;
-
-        public WrapMode wrapMode { get; set; }
-
-        public bool legacy { get; set; }
-
         public override bool isLooping
         {
             get { return m_Loop; }
@@ -51,18 +45,6 @@ namespace UnityEngine
         {
         }
 
-        // Host side: a controller holding the given clips (its state machine is not modelled).
-        public RuntimeAnimatorController(string name, params AnimationClip[] clips)
-        {
-            this.name = name;
-            m_Clips = clips ?? new AnimationClip[0];
-        }
-
-        public AnimationClip[] animationClips
-        {
-            get { return (AnimationClip[])m_Clips.Clone(); }
-        }
-
         internal AnimationClip EngineFindClip(string clipName)
         {
             foreach (AnimationClip c in m_Clips)
@@ -73,31 +55,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-    }
-
-    public class Avatar : Object
-    {
-        public Avatar()
-        {
-        }
-
-        public Avatar(string name, bool isHuman)
-        {
-            this.name = name;
-            m_IsHuman = isHuman;
-        }
-
-        bool m_IsHuman;
-
-        public bool isHuman
-        {
-            get { return m_IsHuman; }
-        }
-
-        public bool isValid
-        {
-            get { return true; }
         }
     }
 }

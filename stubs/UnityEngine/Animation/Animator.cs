@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator (UnityEngine): keeps parameters, the state set by Play/CrossFade and its normalized time (frame tick), declared exit-time transitions, and calls the StateMachineBehaviours it holds; poses nothing.
+// Stand-in for the Unity engine's Animator (UnityEngine): keeps parameters, the state set by Play and its normalized time (frame tick), declared exit-time transitions, and calls the StateMachineBehaviours it holds; poses nothing.
 using System;
 using System.Collections.Generic;
 
@@ -132,12 +132,6 @@ namespace UnityEngine
         float m_LookAtClampWeight = 0.5f;
         bool m_HasBodyPosition;
         Vector3 m_BodyPosition;
-        bool m_HasBodyRotation;
-        Quaternion m_BodyRotation = Quaternion.identity;
-        bool m_HasRootPosition;
-        Vector3 m_RootPosition;
-        bool m_HasRootRotation;
-        Quaternion m_RootRotation = Quaternion.identity;
 
         public Animator()
         {
@@ -152,70 +146,9 @@ namespace UnityEngine
 
         public AnimatorUpdateMode updateMode { get; set; }
 
-        public AnimatorCullingMode cullingMode { get; set; }
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-        public Avatar avatar { get; set; }
-
         public bool keepAnimatorControllerStateOnDisable { get; set; }
-
-        public bool fireEvents { get; set; } = true;
-
-        public bool logWarnings { get; set; } = true;
-
-        public bool stabilizeFeet { get; set; }
-
-        public float feetPivotActive { get; set; }
-
-        public bool layersAffectMassCenter { get; set; }
-
-        public float playbackTime { get; set; } = -1f;
-
-        public bool isHuman
-        {
-            get { return avatar != null && avatar.isHuman; }
-        }
-
-        public bool isInitialized
-        {
-            get { return isActiveAndEnabled; }
-        }
-
-        public bool hasRootMotion
-        {
-            get { return false; }
-        }
-
-        public bool hasBoundPlayables
-        {
-            get { return false; }
-        }
-
-        public float humanScale
-        {
-            get { return 1f; }
-        }
-
-        public Vector3 deltaPosition
-        {
-            get { return Vector3.zero; }
-        }
-
-        public Quaternion deltaRotation
-        {
-            get { return Quaternion.identity; }
-        }
-
-        public Vector3 velocity
-        {
-            get { return Vector3.zero; }
-        }
-
-        public Vector3 angularVelocity
-        {
-            get { return Vector3.zero; }
-        }
 
         public Vector3 bodyPosition
         {
@@ -224,36 +157,6 @@ namespace UnityEngine
             {
                 m_HasBodyPosition = true;
                 m_BodyPosition = value;
-            }
-        }
-
-        public Quaternion bodyRotation
-        {
-            get { return m_HasBodyRotation ? m_BodyRotation : transform.rotation; }
-            set
-            {
-                m_HasBodyRotation = true;
-                m_BodyRotation = value;
-            }
-        }
-
-        public Vector3 rootPosition
-        {
-            get { return m_HasRootPosition ? m_RootPosition : transform.position; }
-            set
-            {
-                m_HasRootPosition = true;
-                m_RootPosition = value;
-            }
-        }
-
-        public Quaternion rootRotation
-        {
-            get { return m_HasRootRotation ? m_RootRotation : transform.rotation; }
-            set
-            {
-                m_HasRootRotation = true;
-                m_RootRotation = value;
             }
         }
 
@@ -307,12 +210,6 @@ namespace UnityEngine
             s.ExitDuration = duration;
         }
 
-        public int AddLayer(string name, float weight = 0f)
-        {
-            m_Layers.Add(new LayerState { Name = name, Weight = weight });
-            return m_Layers.Count - 1;
-        }
-
         // Gives the Animator a StateMachineBehaviour the controller asset would hold. With a state name it only hears
         // about that state; without one it hears about every state.
         public void AddBehaviour(StateMachineBehaviour behaviour, string stateName = null)
@@ -336,19 +233,6 @@ namespace UnityEngine
         public int parameterCount
         {
             get { return m_Params.Count; }
-        }
-
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                AnimatorControllerParameter[] result = new AnimatorControllerParameter[m_Params.Count];
-                for (int i = 0; i < result.Length; i++)
-                {
-                    result[i] = m_Params[i].Decl.EngineCopy();
-                }
-                return result;
-            }
         }
 
         public AnimatorControllerParameter GetParameter(int index)
@@ -416,22 +300,6 @@ namespace UnityEngine
         {
             Param p = ParamForSet(id, null, AnimatorControllerParameterType.Float);
             Store(p, value, (int)value, value != 0f);
-        }
-
-        // Damped form: moves the value towards `value`, reaching it in about dampTime seconds.
-        public void SetFloat(string name, float value, float dampTime, float deltaTime)
-        {
-            SetFloat(StringToHash(name), value, dampTime, deltaTime);
-        }
-
-        public void SetFloat(int id, float value, float dampTime, float deltaTime)
-        {
-            Param p = ParamForSet(id, null, AnimatorControllerParameterType.Float);
-            float current = AsFloat(p);
-            float next = dampTime > 0f
-                ? Mathf.SmoothDamp(current, value, ref p.DampVelocity, dampTime, float.PositiveInfinity, deltaTime)
-                : value;
-            Store(p, next, (int)next, next != 0f);
         }
 
         public float GetFloat(string name)
@@ -522,16 +390,6 @@ namespace UnityEngine
             Store(p, 0f, 0, false);
         }
 
-        public bool IsParameterControlledByCurve(string name)
-        {
-            return false;
-        }
-
-        public bool IsParameterControlledByCurve(int id)
-        {
-            return false;
-        }
-
         // ---- states ----
 
         StateDef MakeState(string name, int layer)
@@ -581,18 +439,6 @@ namespace UnityEngine
             return null;
         }
 
-        StateDef FindState(int hash, int layer)
-        {
-            foreach (StateDef s in m_States)
-            {
-                if ((layer < 0 || s.Layer == layer) && (s.FullHash == hash || s.ShortHash == hash))
-                {
-                    return s;
-                }
-            }
-            return null;
-        }
-
         StateDef ResolveState(string name, ref int layer)
         {
             StateDef s = FindState(name, layer);
@@ -606,28 +452,6 @@ namespace UnityEngine
                 layer = 0;
             }
             return MakeState(name, layer);
-        }
-
-        StateDef ResolveState(int hash, ref int layer)
-        {
-            StateDef s = FindState(hash, layer);
-            if (s != null)
-            {
-                layer = s.Layer;
-                return s;
-            }
-            if (layer < 0)
-            {
-                layer = 0;
-            }
-            string name = NameOfHash(hash);
-            if (name != null)
-            {
-                return MakeState(name, layer);
-            }
-            StateDef def = new StateDef { Name = null, ShortHash = hash, FullHash = hash, Layer = layer, TagHash = StringToHash("") };
-            m_States.Add(def);
-            return def;
         }
 
         StateDef DefaultState(int layer)
@@ -646,49 +470,6 @@ namespace UnityEngine
         {
             StateDef s = ResolveState(stateName, ref layer);
             EnterState(layer, s, normalizedTime);
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            StateDef s = ResolveState(stateNameHash, ref layer);
-            EnterState(layer, s, normalizedTime);
-        }
-
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            StateDef s = ResolveState(stateName, ref layer);
-            EnterState(layer, s, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / s.Length);
-        }
-
-        public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            StateDef s = ResolveState(stateNameHash, ref layer);
-            EnterState(layer, s, float.IsNegativeInfinity(fixedTime) ? fixedTime : fixedTime / s.Length);
-        }
-
-        // Cross-fades are instant here: the target state becomes current at once.
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
-        {
-            StateDef s = ResolveState(stateName, ref layer);
-            EnterState(layer, s, float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset, true);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
-        {
-            StateDef s = ResolveState(stateHashName, ref layer);
-            EnterState(layer, s, float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset, true);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
-        {
-            StateDef s = ResolveState(stateName, ref layer);
-            EnterState(layer, s, fixedTimeOffset / s.Length, true);
-        }
-
-        public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
-        {
-            StateDef s = ResolveState(stateHashName, ref layer);
-            EnterState(layer, s, fixedTimeOffset / s.Length, true);
         }
 
         // Play with no time given leaves a state that is already playing alone; otherwise the state is (re)entered:
@@ -725,11 +506,6 @@ namespace UnityEngine
             return s.Name == null || s.Name.Length > 0;
         }
 
-        public bool HasState(int layerIndex, int stateID)
-        {
-            return FindState(stateID, layerIndex) != null;
-        }
-
         AnimatorStateInfo MakeInfo(int layer)
         {
             AnimatorStateInfo info = new AnimatorStateInfo();
@@ -764,11 +540,6 @@ namespace UnityEngine
             return MakeInfo(layerIndex);
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo();
-        }
-
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
         {
             AnimatorTransitionInfo info = new AnimatorTransitionInfo();
@@ -789,45 +560,6 @@ namespace UnityEngine
 
         // ---- layers ----
 
-        public int layerCount
-        {
-            get { return m_Layers.Count; }
-        }
-
-        public string GetLayerName(int layerIndex)
-        {
-            return layerIndex >= 0 && layerIndex < m_Layers.Count ? m_Layers[layerIndex].Name : null;
-        }
-
-        public int GetLayerIndex(string layerName)
-        {
-            for (int i = 0; i < m_Layers.Count; i++)
-            {
-                if (m_Layers[i].Name == layerName)
-                {
-                    return i;
-                }
-            }
-            return -1;
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            if (layerIndex == 0)
-            {
-                return 1f;
-            }
-            return layerIndex > 0 && layerIndex < m_Layers.Count ? m_Layers[layerIndex].Weight : 0f;
-        }
-
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-            if (layerIndex > 0 && layerIndex < m_Layers.Count)
-            {
-                m_Layers[layerIndex].Weight = weight;
-            }
-        }
-
         // ---- behaviours ----
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
@@ -841,20 +573,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            List<T> result = new List<T>();
-            foreach (BehaviourEntry e in m_Behaviours)
-            {
-                T t = e.Behaviour as T;
-                if (t != null)
-                {
-                    result.Add(t);
-                }
-            }
-            return result.ToArray();
         }
 
         enum Callback
@@ -1034,36 +752,7 @@ namespace UnityEngine
             }
         }
 
-        public void Rebind()
-        {
-            ResetToDefaults();
-            if (isActiveAndEnabled)
-            {
-                OnEngineEnabled();
-            }
-        }
-
-        public void WriteDefaultValues()
-        {
-        }
-
-        public void StartPlayback()
-        {
-        }
-
         public void StopPlayback()
-        {
-        }
-
-        public void StartRecording(int frameCount)
-        {
-        }
-
-        public void StopRecording()
-        {
-        }
-
-        public void ApplyBuiltinRootMotion()
         {
         }
 
@@ -1074,18 +763,9 @@ namespace UnityEngine
             return null;
         }
 
-        public void SetBoneLocalRotation(HumanBodyBones humanBoneId, Quaternion rotation)
-        {
-        }
-
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
         {
             m_IKPosition[(int)goal] = goalPosition;
-        }
-
-        public Vector3 GetIKPosition(AvatarIKGoal goal)
-        {
-            return m_IKPosition[(int)goal];
         }
 
         public void SetIKPositionWeight(AvatarIKGoal goal, float value)
@@ -1093,19 +773,9 @@ namespace UnityEngine
             m_IKPositionWeight[(int)goal] = Mathf.Clamp01(value);
         }
 
-        public float GetIKPositionWeight(AvatarIKGoal goal)
-        {
-            return m_IKPositionWeight[(int)goal];
-        }
-
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation)
         {
             m_IKRotation[(int)goal] = goalRotation;
-        }
-
-        public Quaternion GetIKRotation(AvatarIKGoal goal)
-        {
-            return m_IKRotation[(int)goal];
         }
 
         public void SetIKRotationWeight(AvatarIKGoal goal, float value)
@@ -1113,29 +783,14 @@ namespace UnityEngine
             m_IKRotationWeight[(int)goal] = Mathf.Clamp01(value);
         }
 
-        public float GetIKRotationWeight(AvatarIKGoal goal)
-        {
-            return m_IKRotationWeight[(int)goal];
-        }
-
         public void SetIKHintPosition(AvatarIKHint hint, Vector3 hintPosition)
         {
             m_IKHintPosition[(int)hint] = hintPosition;
         }
 
-        public Vector3 GetIKHintPosition(AvatarIKHint hint)
-        {
-            return m_IKHintPosition[(int)hint];
-        }
-
         public void SetIKHintPositionWeight(AvatarIKHint hint, float value)
         {
             m_IKHintPositionWeight[(int)hint] = Mathf.Clamp01(value);
-        }
-
-        public float GetIKHintPositionWeight(AvatarIKHint hint)
-        {
-            return m_IKHintPositionWeight[(int)hint];
         }
 
         public void SetLookAtPosition(Vector3 lookAtPosition)
@@ -1150,17 +805,6 @@ namespace UnityEngine
             m_LookAtHeadWeight = Mathf.Clamp01(headWeight);
             m_LookAtEyesWeight = Mathf.Clamp01(eyesWeight);
             m_LookAtClampWeight = Mathf.Clamp01(clampWeight);
-        }
-
-        // Host/test view of the look-at values the code set.
-        public Vector3 EngineLookAtPosition
-        {
-            get { return m_LookAtPosition; }
-        }
-
-        public float EngineLookAtWeight
-        {
-            get { return m_LookAtWeight; }
         }
     }
 }

@@ -15,11 +15,6 @@ namespace UnityEngine
 
         public string name { get; set; } = "";
 
-        public int nameHash
-        {
-            get { return Animator.StringToHash(name); }
-        }
-
         public AnimatorControllerParameterType type { get; set; } = AnimatorControllerParameterType.Float;
 
         public float defaultFloat { get; set; }

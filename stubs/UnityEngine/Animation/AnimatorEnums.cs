@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's animation enums (UnityEngine): AnimatorControllerParameterType, AnimatorUpdateMode, AnimatorCullingMode, AvatarIKGoal, AvatarIKHint, HumanBodyBones.
+// Stand-in for the Unity engine's animation enums (UnityEngine): AnimatorControllerParameterType, AnimatorUpdateMode, AvatarIKGoal, AvatarIKHint, HumanBodyBones.
 namespace UnityEngine
 {
     public enum AnimatorControllerParameterType
@@ -14,13 +14,6 @@ namespace UnityEngine
         Normal = 0,
         AnimatePhysics = 1,
         UnscaledTime = 2
-    }
-
-    public enum AnimatorCullingMode
-    {
-        AlwaysAnimate = 0,
-        CullUpdateTransforms = 1,
-        CullCompletely = 2
     }
 
     public enum AvatarIKGoal

@@ -19,26 +19,6 @@ namespace UnityEngine
             return hash == m_FullPath || hash == m_ShortName;
         }
 
-        public bool IsTag(string tag)
-        {
-            return Animator.StringToHash(tag) == m_Tag;
-        }
-
-        public int fullPathHash
-        {
-            get { return m_FullPath; }
-        }
-
-        public int shortNameHash
-        {
-            get { return m_ShortName; }
-        }
-
-        public int nameHash
-        {
-            get { return m_FullPath; }
-        }
-
         public float normalizedTime
         {
             get { return m_NormalizedTime; }
@@ -52,21 +32,6 @@ namespace UnityEngine
         public float speed
         {
             get { return m_Speed; }
-        }
-
-        public float speedMultiplier
-        {
-            get { return m_SpeedMultiplier; }
-        }
-
-        public int tagHash
-        {
-            get { return m_Tag; }
-        }
-
-        public bool loop
-        {
-            get { return m_Loop; }
         }
     }
 
@@ -82,39 +47,9 @@ namespace UnityEngine
             return m_Name != 0 && Animator.StringToHash(name) == m_Name;
         }
 
-        public bool IsUserName(string name)
-        {
-            return false;
-        }
-
-        public int fullPathHash
-        {
-            get { return m_Name; }
-        }
-
-        public int nameHash
-        {
-            get { return m_Name; }
-        }
-
-        public int userNameHash
-        {
-            get { return 0; }
-        }
-
         public float normalizedTime
         {
             get { return m_NormalizedTime; }
-        }
-
-        public float duration
-        {
-            get { return m_Duration; }
-        }
-
-        public bool anyState
-        {
-            get { return false; }
         }
     }
 }

@@ -1,21 +1,6 @@
 // Stand-in for the Unity engine's AudioClip (UnityEngine): a named clip with a length in samples; no sound data is played.
 namespace UnityEngine
 {
-    public enum AudioDataLoadState
-    {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
-    }
-
-    public enum AudioClipLoadType
-    {
-        DecompressOnLoad = 0,
-        CompressedInMemory = 1,
-        Streaming = 2
-    }
-
     public sealed class AudioClip : Object
     {
         int m_Samples;
@@ -47,46 +32,6 @@ namespace UnityEngine
         public float length
         {
             get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; }
-        }
-
-        public int samples
-        {
-            get { return m_Samples; }
-        }
-
-        public int channels
-        {
-            get { return m_Channels; }
-        }
-
-        public int frequency
-        {
-            get { return m_Frequency; }
-        }
-
-        public AudioDataLoadState loadState
-        {
-            get { return AudioDataLoadState.Loaded; }
-        }
-
-        public AudioClipLoadType loadType
-        {
-            get { return m_Stream ? AudioClipLoadType.Streaming : AudioClipLoadType.DecompressOnLoad; }
-        }
-
-        public bool preloadAudioData
-        {
-            get { return true; }
-        }
-
-        public bool LoadAudioData()
-        {
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            return true;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's audio enums (UnityEngine): FFTWindow, AudioRolloffMode.
+// Stand-in for the Unity engine's audio enums (UnityEngine): FFTWindow.
 namespace UnityEngine
 {
     public enum FFTWindow
@@ -9,12 +9,5 @@ namespace UnityEngine
         Hanning = 3,
         Blackman = 4,
         BlackmanHarris = 5
-    }
-
-    public enum AudioRolloffMode
-    {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool mute { get; set; }
-
         public bool playOnAwake { get; set; } = true;
 
         public float spatialBlend { get; set; }
@@ -52,25 +50,7 @@ namespace UnityEngine
 
         public int priority { get; set; } = 128;
 
-        public float panStereo { get; set; }
-
-        public float spread { get; set; }
-
-        public float dopplerLevel { get; set; } = 1f;
-
-        public float reverbZoneMix { get; set; } = 1f;
-
-        public AudioRolloffMode rolloffMode { get; set; }
-
         public bool ignoreListenerPause { get; set; }
-
-        public bool ignoreListenerVolume { get; set; }
-
-        public bool bypassEffects { get; set; }
-
-        public bool bypassListenerEffects { get; set; }
-
-        public bool bypassReverbZones { get; set; }
 
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
@@ -78,34 +58,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return m_Playing && !m_Paused; }
-        }
-
-        public bool isVirtual
-        {
-            get { return false; }
-        }
-
-        // Playback position in seconds.
-        public float time
-        {
-            get { return m_Time; }
-            set
-            {
-                float len = (object)m_Clip != null ? m_Clip.length : 0f;
-                m_Time = Mathf.Clamp(value, 0f, len);
-            }
-        }
-
-        public int timeSamples
-        {
-            get { return (object)m_Clip != null ? (int)(m_Time * m_Clip.frequency) : 0; }
-            set
-            {
-                if ((object)m_Clip != null && m_Clip.frequency > 0)
-                {
-                    time = (float)value / m_Clip.frequency;
-                }
-            }
         }
 
         public void Play()
@@ -138,11 +90,6 @@ namespace UnityEngine
             }
         }
 
-        public void PlayScheduled(double time)
-        {
-            Play();
-        }
-
         public void PlayOneShot(AudioClip clip)
         {
             PlayOneShot(clip, 1f);
@@ -167,12 +114,6 @@ namespace UnityEngine
             }
         }
 
-        // Host/test view: the last (up to 64) clips given to PlayOneShot on this source, in order.
-        public IReadOnlyList<AudioClip> EngineOneShots
-        {
-            get { return m_OneShots; }
-        }
-
         public void Stop()
         {
             m_Playing = false;
@@ -186,50 +127,6 @@ namespace UnityEngine
             if (m_Playing)
             {
                 m_Paused = true;
-            }
-        }
-
-        public void UnPause()
-        {
-            m_Paused = false;
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-            PlayClipAtPoint(clip, position, 1f);
-        }
-
-        // As the engine: a temporary "One shot audio" object plays the clip and is destroyed after it.
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
-            if (clip == null)
-            {
-                return;
-            }
-            GameObject go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.spatialBlend = 1f;
-            source.volume = volume;
-            source.Play();
-            Object.Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));
-        }
-
-        // No sound is mixed, so the spectrum and output are silence.
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
-        {
-            if (samples != null)
-            {
-                System.Array.Clear(samples, 0, samples.Length);
-            }
-        }
-
-        public void GetOutputData(float[] samples, int channel)
-        {
-            if (samples != null)
-            {
-                System.Array.Clear(samples, 0, samples.Length);
             }
         }
 

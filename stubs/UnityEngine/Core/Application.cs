@@ -26,21 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.GetTempPath(); }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.LinuxPlayer; }
@@ -50,53 +35,9 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isFocused
-        {
-            get { return true; }
-        }
-
-        public static bool isBatchMode
-        {
-            get { return true; }
-        }
-
         public static bool runInBackground { get; set; }
 
         public static string productName { get; set; } = "Game";
-
-        public static string companyName { get; set; } = "Company";
-
-        public static string version { get; set; } = "1.0";
-
-        public static string unityVersion
-        {
-            get { return "2019.4.0f1"; }
-        }
-
-        public static string identifier
-        {
-            get { return "com." + companyName + "." + productName; }
-        }
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.NotReachable; }
-        }
-
-        public static void OpenURL(string url)
-        {
-            Debug.Log("Application.OpenURL " + url);
-        }
 
         public static void Quit()
         {
@@ -146,12 +87,5 @@ namespace UnityEngine
             targetFrameRate = -1;
             runInBackground = false;
         }
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
     }
 }

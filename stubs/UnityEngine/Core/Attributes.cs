@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = false)]
@@ -39,17 +38,6 @@ namespace UnityEngine
         {
             this.min = min;
             this.max = max;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = false)]
-    public sealed class MinAttribute : PropertyAttribute
-    {
-        public readonly float min;
-
-        public MinAttribute(float min)
-        {
-            this.min = min;
         }
     }
 
@@ -99,45 +87,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = false)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-
-        public MultilineAttribute()
-        {
-            lines = 3;
-        }
-
-        public MultilineAttribute(int lines)
-        {
-            this.lines = lines;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = false)]
-    public sealed class DelayedAttribute : PropertyAttribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = false)]
-    public sealed class ColorUsageAttribute : PropertyAttribute
-    {
-        public readonly bool showAlpha;
-        public readonly bool hdr;
-
-        public ColorUsageAttribute(bool showAlpha)
-        {
-            this.showAlpha = showAlpha;
-        }
-
-        public ColorUsageAttribute(bool showAlpha, bool hdr)
-        {
-            this.showAlpha = showAlpha;
-            this.hdr = hdr;
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
@@ -157,19 +106,6 @@ namespace UnityEngine
         {
             m_Type0 = requiredComponent;
         }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
@@ -183,11 +119,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public sealed class ExecuteAlways : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName)
@@ -195,19 +126,7 @@ namespace UnityEngine
             componentMenu = menuName;
         }
 
-        public AddComponentMenu(string menuName, int order)
-        {
-            componentMenu = menuName;
-            componentOrder = order;
-        }
-
         public string componentMenu { get; }
-        public int componentOrder { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public sealed class SelectionBaseAttribute : Attribute
-    {
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
@@ -220,138 +139,12 @@ namespace UnityEngine
 
         public int order { get; }
     }
-
-    [AttributeUsage(AttributeTargets.Method, Inherited = true, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public readonly string menuItem;
-
-        public ContextMenu(string itemName)
-        {
-            menuItem = itemName;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = true)]
-    public class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name;
-        public readonly string function;
-
-        public ContextMenuItemAttribute(string name, string function)
-        {
-            this.name = name;
-            this.function = function;
-        }
-    }
-
-    public enum RuntimeInitializeLoadType
-    {
-        AfterSceneLoad = 0,
-        BeforeSceneLoad = 1
-    }
-
-    [AttributeUsage(AttributeTargets.Method, Inherited = false, AllowMultiple = false)]
-    public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
-    {
-        public RuntimeInitializeOnLoadMethodAttribute()
-        {
-        }
-
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
-        {
-            this.loadType = loadType;
-        }
-
-        public RuntimeInitializeLoadType loadType { get; }
-    }
 }
 
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.All, Inherited = true, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : System.Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
-    }
-}
-
+// The game only imports UnityEngine.Assertions, so the namespace just has to exist.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : System.Exception
+    internal static class NamespacePlaceholder
     {
-        public AssertionException(string message, string userMessage) : base(message + (userMessage == null ? "" : " " + userMessage))
-        {
-        }
-    }
-
-    // Unity's Assert: failures are logged (as the engine does by default), not thrown.
-    public static class Assert
-    {
-        public static bool raiseExceptions = false;
-
-        static void Fail(string message, string userMessage)
-        {
-            if (raiseExceptions)
-            {
-                throw new AssertionException(message, userMessage);
-            }
-            Debug.LogAssertion(message + (userMessage == null ? "" : " " + userMessage));
-        }
-
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                Fail("Assertion failed. Value was False", message);
-            }
-        }
-
-        public static void IsFalse(bool condition, string message = null)
-        {
-            if (condition)
-            {
-                Fail("Assertion failed. Value was True", message);
-            }
-        }
-
-        public static void IsNull<T>(T value, string message = null) where T : class
-        {
-            bool isNull = value is Object ? (Object)(object)value == null : value == null;
-            if (!isNull)
-            {
-                Fail("Assertion failed. Value was not Null", message);
-            }
-        }
-
-        public static void IsNotNull<T>(T value, string message = null) where T : class
-        {
-            bool isNull = value is Object ? (Object)(object)value == null : value == null;
-            if (isNull)
-            {
-                Fail("Assertion failed. Value was Null", message);
-            }
-        }
-
-        public static void AreEqual<T>(T expected, T actual, string message = null)
-        {
-            if (!System.Collections.Generic.EqualityComparer<T>.Default.Equals(expected, actual))
-            {
-                Fail("Assertion failure. Values are not equal. Expected: " + expected + " == " + actual, message);
-            }
-        }
-
-        public static void AreNotEqual<T>(T expected, T actual, string message = null)
-        {
-            if (System.Collections.Generic.EqualityComparer<T>.Default.Equals(expected, actual))
-            {
-                Fail("Assertion failure. Values are equal. Expected: " + expected + " != " + actual, message);
-            }
-        }
     }
 }

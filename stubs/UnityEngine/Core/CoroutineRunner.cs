@@ -297,18 +297,6 @@ namespace UnityEngine
             s_Entries.RemoveAll(e => e.Cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Entry e in s_Entries)
-            {
-                if (!e.Cancelled && (object)e.Owner == owner && (method == null || e.Method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         internal static void Run()
         {
             float now = Time.time;

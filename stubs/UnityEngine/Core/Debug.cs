@@ -5,13 +5,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild
-        {
-            get { return false; }
-        }
-
-        public static bool developerConsoleVisible { get; set; }
-
         static string Text(object message)
         {
             if (message == null)
@@ -42,34 +35,9 @@ namespace UnityEngine
             Log(message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogFormat(Object context, string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write("Warning", Text(message), LogType.Warning);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
-        public static void LogWarningFormat(Object context, string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
         }
 
         public static void LogError(object message)
@@ -80,16 +48,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context)
         {
             LogError(message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(Object context, string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
@@ -110,32 +68,6 @@ namespace UnityEngine
             Application.RaiseLog(text, exception.StackTrace ?? "", LogType.Exception);
         }
 
-        public static void LogAssertion(object message)
-        {
-            Write("Assert", Text(message), LogType.Assert);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                LogAssertion("Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                LogAssertion(message);
-            }
-        }
-
-        public static void Assert(bool condition, object message, Object context)
-        {
-            Assert(condition, message);
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
         {
         }
@@ -152,10 +84,6 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
         public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {
         }
@@ -164,19 +92,11 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
-        {
-        }
-
         public static void Break()
         {
         }
 
         public static void DebugBreak()
-        {
-        }
-
-        public static void ClearDeveloperConsole()
         {
         }
     }

@@ -41,11 +41,6 @@ namespace UnityEngine
             Input.SetJoystickNames(names);
         }
 
-        public static void SetMousePosition(Vector3 position)
-        {
-            Input.SetMousePosition(position);
-        }
-
         public static void SetMouseButton(int button, bool down)
         {
             Input.SetKey(KeyCode.Mouse0 + button, down);

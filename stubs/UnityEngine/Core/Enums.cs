@@ -153,11 +153,4 @@ namespace UnityEngine
         {
         }
     }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message)
-        {
-        }
-    }
 }

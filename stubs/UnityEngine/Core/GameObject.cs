@@ -79,13 +79,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("Use activeSelf/activeInHierarchy")]
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         public int layer { get; set; }
 
         public bool isStatic { get; set; }
@@ -94,15 +87,6 @@ namespace UnityEngine
         {
             get { return m_Tag; }
             set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-        }
-
-        public Scene scene
-        {
-            get
-            {
-                SceneData data = m_Transform.root.m_GameObject.m_Scene;
-                return data == null ? default(Scene) : data.AsScene();
-            }
         }
 
         public bool CompareTag(string tag)
@@ -144,12 +128,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
@@ -160,30 +138,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && HasTypeName(c.GetType(), type))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        static bool HasTypeName(Type t, string name)
-        {
-            for (; t != null; t = t.BaseType)
-            {
-                if (t.Name == name || t.FullName == name)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public T[] GetComponents<T>()
@@ -205,19 +159,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
-                }
-            }
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -227,11 +168,6 @@ namespace UnityEngine
         {
             Component c = GetComponentInChildren(typeof(T), includeInactive);
             return c == null ? default(T) : (T)(object)c;
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -317,11 +253,6 @@ namespace UnityEngine
             return c == null ? default(T) : (T)(object)c;
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            return GetComponentInParent(type, false);
-        }
-
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
@@ -339,40 +270,7 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-            {
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                {
-                    list.AddRange(t.m_GameObject.GetComponents<T>());
-                }
-            }
-            return list.ToArray();
-        }
-
         // ---- Messages ----
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -381,57 +279,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-            {
-                received |= EngineMessages.SendToObject(t.m_GameObject, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(this, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        static bool Broadcast(GameObject go, string methodName, object parameter)
-        {
-            if (!go.activeInHierarchy)
-            {
-                return false;
-            }
-            bool received = EngineMessages.SendToObject(go, methodName, parameter);
-            foreach (Transform child in go.m_Transform.m_Children.ToArray())
-            {
-                received |= Broadcast(child.m_GameObject, methodName, parameter);
-            }
-            return received;
         }
 
         // ---- Statics ----

@@ -60,11 +60,6 @@ namespace UnityEngine
             s_JoystickNames = names;
         }
 
-        internal static void SetMousePosition(Vector3 position)
-        {
-            s_MousePosition = position;
-        }
-
         internal static void BeginFrame()
         {
             s_KeysDown.Clear();
@@ -156,19 +151,9 @@ namespace UnityEngine
             return s_KeysUp.Contains(key);
         }
 
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
         public static bool GetKeyDown(string name)
         {
             return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
         }
 
         // Unity's key names: "a", "1", "space", "left shift", "up", "[1]", "f1", "mouse 0", "joystick button 0"...
@@ -271,26 +256,11 @@ namespace UnityEngine
             return GetAxis(axisName);
         }
 
-        public static void ResetInputAxes()
-        {
-            s_Axes.Clear();
-        }
-
         // ---- Mouse ----
 
         public static Vector3 mousePosition
         {
             get { return s_MousePosition; }
-        }
-
-        public static Vector2 mouseScrollDelta
-        {
-            get { return Vector2.zero; }
-        }
-
-        public static bool mousePresent
-        {
-            get { return true; }
         }
 
         public static bool GetMouseButton(int button)
@@ -328,11 +298,6 @@ namespace UnityEngine
         public static string[] GetJoystickNames()
         {
             return (string[])s_JoystickNames.Clone();
-        }
-
-        public static int touchCount
-        {
-            get { return 0; }
         }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -15,11 +13,6 @@ namespace UnityEngine
                 return null;
             }
             return CoroutineRunner.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
         }
 
         public Coroutine StartCoroutine(string methodName, object value)
@@ -63,34 +56,9 @@ namespace UnityEngine
             InvokeScheduler.Add(this, methodName, time, -1f);
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            InvokeScheduler.Add(this, methodName, time, repeatRate);
-        }
-
         public void CancelInvoke()
         {
             InvokeScheduler.Cancel(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            InvokeScheduler.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return InvokeScheduler.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return InvokeScheduler.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -115,26 +115,6 @@ namespace UnityEngine
             return ObjectCloner.Instantiate(original, null, false, null, null);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return ObjectCloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return ObjectCloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCloner.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)ObjectCloner.Instantiate(original, null, false, null, null);
@@ -143,11 +123,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)ObjectCloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)ObjectCloner.Instantiate(original, parent, worldPositionStays, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -174,20 +149,6 @@ namespace UnityEngine
                 return;
             }
             EngineHost.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (!IsAlive(obj))
-            {
-                return;
-            }
-            EngineHost.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -221,11 +182,6 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T), false);
         }
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
         public static Object FindObjectOfType(Type type)
         {
             return FindObjectOfType(type, false);
@@ -251,21 +207,6 @@ namespace UnityEngine
             foreach (Object o in EngineHost.FindObjects(typeof(T), includeInactive))
             {
                 list.Add((T)o);
-            }
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindObjectsOfType(type, false);
-        }
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            List<Object> list = new List<Object>();
-            foreach (Object o in EngineHost.FindObjects(type, includeInactive))
-            {
-                list.Add(o);
             }
             return list.ToArray();
         }

@@ -119,11 +119,6 @@ namespace UnityEngine
             Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             string s;
@@ -133,11 +128,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, 's', value ?? "");
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
         }
 
         public static string GetString(string key, string defaultValue)

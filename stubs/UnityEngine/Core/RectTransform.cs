@@ -51,53 +51,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector3(a.x, a.y, m_LocalPosition.z);
-            }
-            set
-            {
-                anchoredPosition = new Vector2(value.x, value.y);
-                m_LocalPosition = new Vector3(m_LocalPosition.x, m_LocalPosition.y, value.z);
-            }
-        }
-
-        public Vector2 anchorMin
-        {
-            get { return m_AnchorMin; }
-            set
-            {
-                Vector2 a = anchoredPosition;
-                m_AnchorMin = value;
-                anchoredPosition = a;
-            }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return m_AnchorMax; }
-            set
-            {
-                Vector2 a = anchoredPosition;
-                m_AnchorMax = value;
-                anchoredPosition = a;
-            }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-            set
-            {
-                Vector2 a = anchoredPosition;
-                m_Pivot = value;
-                anchoredPosition = a;
-            }
-        }
-
         public Vector2 sizeDelta
         {
             get { return m_SizeDelta; }
@@ -149,57 +102,12 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 ps = ParentSize();
-            if (axis == Axis.Horizontal)
-            {
-                m_SizeDelta = new Vector2(size - ps.x * (m_AnchorMax.x - m_AnchorMin.x), m_SizeDelta.y);
-            }
-            else
-            {
-                m_SizeDelta = new Vector2(m_SizeDelta.x, size - ps.y * (m_AnchorMax.y - m_AnchorMin.y));
-            }
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
         internal void EngineCopyRect(RectTransform other)
         {
             m_AnchorMin = other.m_AnchorMin;
             m_AnchorMax = other.m_AnchorMax;
             m_Pivot = other.m_Pivot;
             m_SizeDelta = other.m_SizeDelta;
-        }
-
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
         }
     }
 }

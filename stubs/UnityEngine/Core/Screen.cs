@@ -35,11 +35,6 @@ namespace UnityEngine
             get { return s_Height; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static Resolution currentResolution
         {
             get { return new Resolution { width = s_Width, height = s_Height, refreshRate = s_RefreshRate }; }
@@ -65,27 +60,11 @@ namespace UnityEngine
             set { s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
 
-        public static FullScreenMode fullScreenMode
-        {
-            get { return s_Mode; }
-            set { s_Mode = value; }
-        }
-
         public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, preferredRefreshRate);
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode, 0);
         }
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
@@ -120,11 +99,6 @@ namespace UnityEngine
             EngineReset();
         }
 
-        public static string[] names
-        {
-            get { return (string[])s_Names.Clone(); }
-        }
-
         public static int GetQualityLevel()
         {
             return s_Level;
@@ -148,19 +122,9 @@ namespace UnityEngine
             s_Level = index;
         }
 
-        public static void IncreaseLevel()
-        {
-            IncreaseLevel(false);
-        }
-
         public static void IncreaseLevel(bool applyExpensiveChanges)
         {
             SetQualityLevel(s_Level + 1, applyExpensiveChanges);
-        }
-
-        public static void DecreaseLevel()
-        {
-            DecreaseLevel(false);
         }
 
         public static void DecreaseLevel(bool applyExpensiveChanges)
@@ -213,59 +177,9 @@ namespace UnityEngine
             get { return "Stand-in"; }
         }
 
-        public static string graphicsDeviceName
-        {
-            get { return "Stand-in Graphics Device"; }
-        }
-
-        public static string graphicsDeviceVersion
-        {
-            get { return "Stand-in 1.0"; }
-        }
-
         public static int graphicsMemorySize
         {
             get { return 4096; }
-        }
-
-        public static int systemMemorySize
-        {
-            get { return 8192; }
-        }
-
-        public static string operatingSystem
-        {
-            get { return System.Environment.OSVersion.ToString(); }
-        }
-
-        public static int processorCount
-        {
-            get { return System.Environment.ProcessorCount; }
-        }
-
-        public static string processorType
-        {
-            get { return "Stand-in CPU"; }
-        }
-
-        public static string deviceModel
-        {
-            get { return "Stand-in"; }
-        }
-
-        public static string deviceName
-        {
-            get { return System.Environment.MachineName; }
-        }
-
-        public static string deviceUniqueIdentifier
-        {
-            get { return "00000000000000000000000000000000"; }
-        }
-
-        public static bool supportsImageEffects
-        {
-            get { return true; }
         }
     }
 }

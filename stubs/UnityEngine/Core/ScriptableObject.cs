@@ -18,22 +18,5 @@ namespace UnityEngine
             EngineHost.WakeScriptableObject(so);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (System.Reflection.Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = asm.GetType(className, false);
-                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
-                {
-                    return CreateInstance(t);
-                }
-            }
-            return null;
-        }
-
-        public void SetDirty()
-        {
-        }
     }
 }

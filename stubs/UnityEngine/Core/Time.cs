@@ -25,11 +25,6 @@ namespace UnityEngine
             get { return s_UnscaledDeltaTime; }
         }
 
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
         public static float time
         {
             get { return (float)(s_InFixedStep ? s_FixedTime : s_Time); }
@@ -38,16 +33,6 @@ namespace UnityEngine
         public static float unscaledTime
         {
             get { return (float)s_UnscaledTime; }
-        }
-
-        public static float fixedTime
-        {
-            get { return (float)s_FixedTime; }
-        }
-
-        public static float fixedUnscaledDeltaTime
-        {
-            get { return s_FixedDeltaTime; }
         }
 
         public static float timeSinceLevelLoad
@@ -59,16 +44,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup
         {
             get { return (float)s_UnscaledTime; }
-        }
-
-        public static double realtimeSinceStartupAsDouble
-        {
-            get { return s_UnscaledTime; }
-        }
-
-        public static double timeAsDouble
-        {
-            get { return s_InFixedStep ? s_FixedTime : s_Time; }
         }
 
         public static float timeScale
@@ -96,11 +71,6 @@ namespace UnityEngine
         public static int frameCount
         {
             get { return s_FrameCount; }
-        }
-
-        public static bool inFixedTimeStep
-        {
-            get { return s_InFixedStep; }
         }
 
         public static int captureFramerate { get; set; }

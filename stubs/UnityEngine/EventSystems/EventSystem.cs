@@ -14,9 +14,6 @@ namespace UnityEngine.EventSystems
         [SerializeField]
         private bool m_sendNavigationEvents = true;
 
-        [SerializeField]
-        private int m_DragThreshold = 10;
-
         private GameObject m_CurrentSelected;
         private BaseInputModule m_CurrentInputModule;
         private bool m_SelectionGuard;
@@ -48,17 +45,6 @@ namespace UnityEngine.EventSystems
             set { m_sendNavigationEvents = value; }
         }
 
-        public int pixelDragThreshold
-        {
-            get { return m_DragThreshold; }
-            set { m_DragThreshold = value; }
-        }
-
-        public BaseInputModule currentInputModule
-        {
-            get { return m_CurrentInputModule; }
-        }
-
         public GameObject firstSelectedGameObject
         {
             get { return m_FirstSelected; }
@@ -68,17 +54,6 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }
-        }
-
-        [System.Obsolete("lastSelectedGameObject is no longer supported")]
-        public GameObject lastSelectedGameObject
-        {
-            get { return null; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return m_SelectionGuard; }
         }
 
         private BaseEventData baseEventDataCache
@@ -120,21 +95,6 @@ namespace UnityEngine.EventSystems
             {
                 m_SelectionGuard = false;
             }
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
-        }
-
-        public void UpdateModules()
-        {
-            m_CurrentInputModule = null;
         }
 
         internal override void OnEngineEnabled()

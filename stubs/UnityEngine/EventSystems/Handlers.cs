@@ -61,31 +61,6 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler
-        {
-            get { return (h, d) => h.OnPointerEnter((PointerEventData)d); }
-        }
-
-        public static EventFunction<IPointerExitHandler> pointerExitHandler
-        {
-            get { return (h, d) => h.OnPointerExit((PointerEventData)d); }
-        }
-
-        public static EventFunction<IPointerDownHandler> pointerDownHandler
-        {
-            get { return (h, d) => h.OnPointerDown((PointerEventData)d); }
-        }
-
-        public static EventFunction<IPointerUpHandler> pointerUpHandler
-        {
-            get { return (h, d) => h.OnPointerUp((PointerEventData)d); }
-        }
-
-        public static EventFunction<IPointerClickHandler> pointerClickHandler
-        {
-            get { return (h, d) => h.OnPointerClick((PointerEventData)d); }
-        }
-
         public static EventFunction<ISelectHandler> selectHandler
         {
             get { return (h, d) => h.OnSelect(d); }
@@ -131,50 +106,6 @@ namespace UnityEngine.EventSystems
                 functor(handler, eventData);
             }
             return handlers.Count > 0;
-        }
-
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-        {
-            if (go == null)
-            {
-                return false;
-            }
-            foreach (Component c in go.GetComponents<Component>())
-            {
-                if (c is T && ShouldSendToComponent(c))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            if (root == null)
-            {
-                return null;
-            }
-            Transform t = root.transform;
-            while (t != null)
-            {
-                if (CanHandleEvent<T>(t.gameObject))
-                {
-                    return t.gameObject;
-                }
-                t = t.parent;
-            }
-            return null;
-        }
-
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            GameObject handler = GetEventHandler<T>(root);
-            if (handler != null)
-            {
-                Execute(handler, eventData, callbackFunction);
-            }
-            return handler;
         }
 
         private static bool ShouldSendToComponent(Component c)

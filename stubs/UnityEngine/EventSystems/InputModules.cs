@@ -32,15 +32,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public virtual void UpdateModule()
-        {
-        }
-
-        public virtual bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
-        }
-
         protected virtual BaseEventData GetBaseEventData()
         {
             if (m_BaseEventData == null)
@@ -63,11 +54,6 @@ namespace UnityEngine.EventSystems
             return m_AxisEventData;
         }
 
-        protected static MoveDirection DetermineMoveDirection(float x, float y)
-        {
-            return DetermineMoveDirection(x, y, 0.6f);
-        }
-
         protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
         {
             if (new Vector2(x, y).sqrMagnitude < deadZone * deadZone)
@@ -84,10 +70,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class PointerInputModule : BaseInputModule
     {
-        public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
-        public const int kFakeTouchesId = -4;
     }
 
     [AddComponentMenu("Event/Standalone Input Module")]
@@ -110,9 +92,6 @@ namespace UnityEngine.EventSystems
 
         [SerializeField]
         private float m_RepeatDelay = 0.5f;
-
-        [SerializeField]
-        private bool m_ForceModuleActive;
 
         private int m_ConsecutiveMoveCount;
         private Vector2 m_LastMoveVector;
@@ -140,24 +119,6 @@ namespace UnityEngine.EventSystems
         {
             get { return m_CancelButton; }
             set { m_CancelButton = value; }
-        }
-
-        public float inputActionsPerSecond
-        {
-            get { return m_InputActionsPerSecond; }
-            set { m_InputActionsPerSecond = value; }
-        }
-
-        public float repeatDelay
-        {
-            get { return m_RepeatDelay; }
-            set { m_RepeatDelay = value; }
-        }
-
-        public bool forceModuleActive
-        {
-            get { return m_ForceModuleActive; }
-            set { m_ForceModuleActive = value; }
         }
 
         public override bool ShouldActivateModule()

@@ -7,26 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
-    public enum PersistentListenerMode
-    {
-        EventDefined,
-        Void,
-        Object,
-        Int,
-        Float,
-        String,
-        Bool
-    }
-
-    public enum UnityEventCallState
-    {
-        Off,
-        EditorAndRuntime,
-        RuntimeOnly
-    }
 
     [Serializable]
     public abstract class UnityEventBase
@@ -53,26 +33,6 @@ namespace UnityEngine.Events
             return 0;
         }
 
-        public string GetPersistentMethodName(int index)
-        {
-            throw new ArgumentOutOfRangeException(nameof(index), "No persistent listeners without a scene.");
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            throw new ArgumentOutOfRangeException(nameof(index), "No persistent listeners without a scene.");
-        }
-
-        public void SetPersistentListenerState(int index, UnityEventCallState state)
-        {
-            throw new ArgumentOutOfRangeException(nameof(index), "No persistent listeners without a scene.");
-        }
-
-        public void RemoveAllListeners()
-        {
-            runtimeListeners.Clear();
-        }
-
         internal void AddDelegate(Delegate call)
         {
             if (call == null)
@@ -82,24 +42,9 @@ namespace UnityEngine.Events
             runtimeListeners.Add(call);
         }
 
-        internal void RemoveDelegate(Delegate call)
-        {
-            if (call == null)
-            {
-                return;
-            }
-            // Unity removes every registration of the same target+method.
-            runtimeListeners.RemoveAll(d => d.Method == call.Method && Equals(d.Target, call.Target));
-        }
-
         internal Delegate[] Snapshot()
         {
             return runtimeListeners.ToArray();
-        }
-
-        internal int ListenerCount
-        {
-            get { return runtimeListeners.Count; }
         }
 
         public override string ToString()
@@ -118,11 +63,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke()
@@ -146,68 +86,11 @@ namespace UnityEngine.Events
             AddDelegate(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in Snapshot())
             {
                 ((UnityAction<T0>)d)(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public UnityEvent()
-        {
-        }
-
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction<T0, T1>)d)(arg0, arg1);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public UnityEvent()
-        {
-        }
-
-        public void AddListener(UnityAction<T0, T1, T2> call)
-        {
-            AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call)
-        {
-            RemoveDelegate(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in Snapshot())
-            {
-                ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
             }
         }
     }

@@ -32,20 +32,6 @@ namespace UnityEngine
 
         public int length { get { return m_Keys.Count; } }
 
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public WrapMode preWrapMode
-        {
-            get { return m_PreWrapMode; }
-            set { m_PreWrapMode = value; }
-        }
-
-        public WrapMode postWrapMode
-        {
-            get { return m_PostWrapMode; }
-            set { m_PostWrapMode = value; }
-        }
-
         private void SortKeys()
         {
             // Stable sort by time.
@@ -60,60 +46,6 @@ namespace UnityEngine
                 sorted.Insert(i, k);
             }
             m_Keys = sorted;
-        }
-
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        // Answers the index of the new key, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++)
-            {
-                if (m_Keys[i].time == key.time)
-                {
-                    return -1;
-                }
-            }
-            int index = 0;
-            while (index < m_Keys.Count && m_Keys[index].time < key.time)
-            {
-                index++;
-            }
-            m_Keys.Insert(index, key);
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            if (index < 0 || index >= m_Keys.Count)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            m_Keys.RemoveAt(index);
-            int newIndex = AddKey(key);
-            if (newIndex == -1)
-            {
-                // Another key already sits at that time: put the old one back unchanged, as the engine refuses the move.
-                return index;
-            }
-            return newIndex;
-        }
-
-        public void RemoveKey(int index)
-        {
-            if (index < 0 || index >= m_Keys.Count)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            m_Keys.RemoveAt(index);
-        }
-
-        public void ClearKeys()
-        {
-            m_Keys.Clear();
         }
 
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
@@ -131,17 +63,6 @@ namespace UnityEngine
             return new AnimationCurve(
                 new Keyframe(timeStart, valueStart, 0f, tangent),
                 new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, 0f),
-                new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public float Evaluate(float time)

@@ -58,46 +58,6 @@ namespace UnityEngine
             planes[5] = new Plane(-f, p + f * far);
         }
 
-        // From a world-to-clip matrix (OpenGL clip space, z in -w..w), Gribb-Hartmann extraction.
-        public static Plane[] CalculateFrustumPlanes(Matrix4x4 worldToProjectionMatrix)
-        {
-            Plane[] planes = new Plane[6];
-            CalculateFrustumPlanes(worldToProjectionMatrix, planes);
-            return planes;
-        }
-
-        public static void CalculateFrustumPlanes(Matrix4x4 worldToProjectionMatrix, Plane[] planes)
-        {
-            if (planes == null || planes.Length != 6)
-            {
-                throw new ArgumentException("Planes array must be of length 6.", "planes");
-            }
-            Vector4 r0 = worldToProjectionMatrix.GetRow(0);
-            Vector4 r1 = worldToProjectionMatrix.GetRow(1);
-            Vector4 r2 = worldToProjectionMatrix.GetRow(2);
-            Vector4 r3 = worldToProjectionMatrix.GetRow(3);
-            planes[0] = FromVector(r3 + r0);
-            planes[1] = FromVector(r3 - r0);
-            planes[2] = FromVector(r3 + r1);
-            planes[3] = FromVector(r3 - r1);
-            planes[4] = FromVector(r3 + r2);
-            planes[5] = FromVector(r3 - r2);
-        }
-
-        private static Plane FromVector(Vector4 v)
-        {
-            Vector3 n = new Vector3(v.x, v.y, v.z);
-            float mag = n.magnitude;
-            if (mag < 1e-12f)
-            {
-                return new Plane(Vector3.zero, 0f);
-            }
-            Plane plane = new Plane();
-            plane.normal = n / mag;
-            plane.distance = v.w / mag;
-            return plane;
-        }
-
         // True when the box is inside or crosses every plane (on the positive side of each).
         public static bool TestPlanesAABB(Plane[] planes, Bounds bounds)
         {
@@ -114,48 +74,6 @@ namespace UnityEngine
                 }
             }
             return true;
-        }
-
-        public static bool TryCreatePlaneFromPolygon(Vector3[] vertices, out Plane plane)
-        {
-            plane = new Plane();
-            if (vertices == null || vertices.Length < 3)
-            {
-                return false;
-            }
-            // Newell's method.
-            Vector3 normal = Vector3.zero;
-            Vector3 centroid = Vector3.zero;
-            for (int i = 0; i < vertices.Length; i++)
-            {
-                Vector3 a = vertices[i];
-                Vector3 b = vertices[(i + 1) % vertices.Length];
-                normal.x += (a.y - b.y) * (a.z + b.z);
-                normal.y += (a.z - b.z) * (a.x + b.x);
-                normal.z += (a.x - b.x) * (a.y + b.y);
-                centroid += a;
-            }
-            if (normal.sqrMagnitude < 1e-12f)
-            {
-                return false;
-            }
-            plane = new Plane(normal, centroid / vertices.Length);
-            return true;
-        }
-
-        public static Bounds CalculateBounds(Vector3[] positions, Matrix4x4 transform)
-        {
-            if (positions == null || positions.Length == 0)
-            {
-                return new Bounds(transform.MultiplyPoint3x4(Vector3.zero), Vector3.zero);
-            }
-            Vector3 first = transform.MultiplyPoint3x4(positions[0]);
-            Bounds b = new Bounds(first, Vector3.zero);
-            for (int i = 1; i < positions.Length; i++)
-            {
-                b.Encapsulate(transform.MultiplyPoint3x4(positions[i]));
-            }
-            return b;
         }
     }
 }

@@ -47,18 +47,6 @@ namespace UnityEngine
             m_TangentMode = 0;
         }
 
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-            m_InWeight = inWeight;
-            m_OutWeight = outWeight;
-            m_WeightedMode = (int)WeightedMode.Both;
-            m_TangentMode = 0;
-        }
-
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
@@ -66,6 +54,5 @@ namespace UnityEngine
         public float inWeight { get { return m_InWeight; } set { m_InWeight = value; } }
         public float outWeight { get { return m_OutWeight; } set { m_OutWeight = value; } }
         public WeightedMode weightedMode { get { return (WeightedMode)m_WeightedMode; } set { m_WeightedMode = (int)value; } }
-        public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
     }
 }

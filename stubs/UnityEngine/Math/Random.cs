@@ -35,24 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public static State state
-        {
-            get
-            {
-                lock (s_Lock)
-                {
-                    return s_State;
-                }
-            }
-            set
-            {
-                lock (s_Lock)
-                {
-                    s_State = value;
-                }
-            }
-        }
-
         private static uint NextUInt()
         {
             lock (s_Lock)
@@ -118,50 +100,9 @@ namespace UnityEngine
             }
         }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, Mathf.PI * 2f);
-                float radius = (float)Math.Sqrt(NextFloat01());
-                return new Vector2(radius * (float)Math.Cos(angle), radius * (float)Math.Sin(angle));
-            }
-        }
-
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                // Shoemake's uniform random unit quaternion.
-                double u1 = NextFloat01();
-                double u2 = NextFloat01() * Math.PI * 2.0;
-                double u3 = NextFloat01() * Math.PI * 2.0;
-                double a = Math.Sqrt(1.0 - u1);
-                double b = Math.Sqrt(u1);
-                return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-            }
-        }
-
-        public static Quaternion rotation { get { return rotationUniform; } }
-
         public static Color ColorHSV()
         {
             return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax)
-        {
-            return ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
         }
 
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)

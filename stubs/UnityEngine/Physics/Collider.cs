@@ -29,12 +29,6 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
-        public float contactOffset { get; set; } = 0.01f;
-
-        public PhysicMaterial material { get; set; }
-
-        public PhysicMaterial sharedMaterial { get; set; }
-
         public Rigidbody attachedRigidbody
         {
             get
@@ -73,46 +67,5 @@ namespace UnityEngine
         {
             return PhysicsMath.ClosestPointOnBox(EngineWorldBounds(), position);
         }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            Vector3 dir = ray.direction;
-            if (dir.sqrMagnitude < 1e-12f)
-            {
-                return false;
-            }
-            dir = dir.normalized;
-            float t;
-            Vector3 normal;
-            if (!PhysicsMath.RayBox(EngineWorldBounds(), ray.origin, dir, out t, out normal) || t > maxDistance)
-            {
-                return false;
-            }
-            hitInfo.m_Point = ray.origin + dir * t;
-            hitInfo.m_Normal = normal;
-            hitInfo.m_Distance = t;
-            hitInfo.m_Collider = this;
-            return true;
-        }
-    }
-
-    // Stand-in for the Unity engine's PhysicMaterial: keeps its values only.
-    public class PhysicMaterial : Object
-    {
-        public PhysicMaterial()
-        {
-        }
-
-        public PhysicMaterial(string name)
-        {
-            this.name = name;
-        }
-
-        public float dynamicFriction { get; set; } = 0.6f;
-
-        public float staticFriction { get; set; } = 0.6f;
-
-        public float bounciness { get; set; }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 
         public Vector2 offset { get; set; }
 
-        public bool usedByEffector { get; set; }
-
         public Rigidbody2D attachedRigidbody
         {
             get
@@ -21,11 +19,6 @@ namespace UnityEngine
             }
         }
 
-        public Bounds bounds
-        {
-            get { return EngineWorldBounds(); }
-        }
-
         internal virtual Bounds EngineWorldBounds()
         {
             return new Bounds(transform.TransformPoint(new Vector3(offset.x, offset.y, 0f)), Vector3.zero);
@@ -34,17 +27,6 @@ namespace UnityEngine
         internal bool EngineTakesPart
         {
             get { return isActiveAndEnabled; }
-        }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            Bounds b = EngineWorldBounds();
-            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-        }
-
-        public bool IsTouching(Collider2D collider)
-        {
-            return (object)collider != null && PhysicsMath.BoxBox(EngineWorldBounds(), collider.EngineWorldBounds(), 0f, true);
         }
     }
 

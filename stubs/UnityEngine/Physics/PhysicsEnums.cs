@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics enums (UnityEngine): ForceMode, ForceMode2D, RigidbodyConstraints, QueryTriggerInteraction, RigidbodyType2D, CollisionDetectionMode.
+// Stand-in for the Unity engine's physics enums (UnityEngine): ForceMode, ForceMode2D, RigidbodyConstraints, QueryTriggerInteraction, RigidbodyType2D.
 using System;
 
 namespace UnityEngine
@@ -55,20 +55,5 @@ namespace UnityEngine
         Dynamic = 0,
         Kinematic = 1,
         Static = 2
-    }
-
-    public enum CollisionDetectionMode
-    {
-        Discrete = 0,
-        Continuous = 1,
-        ContinuousDynamic = 2,
-        ContinuousSpeculative = 3
-    }
-
-    public enum RigidbodyInterpolation
-    {
-        None = 0,
-        Interpolate = 1,
-        Extrapolate = 2
     }
 }

@@ -43,25 +43,5 @@ namespace UnityEngine
                 return body != null ? body.transform : m_Collider.transform;
             }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return (object)m_Collider == null ? null : m_Collider.attachedRigidbody; }
-        }
-
-        public int triangleIndex
-        {
-            get { return -1; }
-        }
-
-        public Vector3 barycentricCoordinate
-        {
-            get { return Vector3.zero; }
-        }
-
-        public Vector2 textureCoord
-        {
-            get { return Vector2.zero; }
-        }
     }
 }

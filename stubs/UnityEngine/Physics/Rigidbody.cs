@@ -46,73 +46,17 @@ namespace UnityEngine
 
         public RigidbodyConstraints constraints { get; set; }
 
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set
-            {
-                constraints = value
-                    ? constraints | RigidbodyConstraints.FreezeRotation
-                    : constraints & ~RigidbodyConstraints.FreezeRotation;
-            }
-        }
-
         public float maxAngularVelocity { get; set; } = 7f;
 
         public float maxDepenetrationVelocity { get; set; } = 10f;
 
         public bool detectCollisions { get; set; } = true;
 
-        public RigidbodyInterpolation interpolation { get; set; }
-
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
-
         public Vector3 centerOfMass { get; set; }
 
         public Vector3 worldCenterOfMass
         {
             get { return transform.TransformPoint(centerOfMass); }
-        }
-
-        public float sleepThreshold { get; set; } = 0.005f;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            m_HasMovePosition = true;
-            m_MovePosition = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            m_HasMoveRotation = true;
-            m_MoveRotation = rot;
-        }
-
-        public void Sleep()
-        {
-            m_Sleeping = true;
-        }
-
-        public void WakeUp()
-        {
-            m_Sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return m_Sleeping;
         }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -138,21 +82,6 @@ namespace UnityEngine
                     m_Velocity += force;
                     break;
             }
-        }
-
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(new Vector3(x, y, z), mode);
-        }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(transform.rotation * force, mode);
-        }
-
-        public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-        {
-            AddRelativeForce(new Vector3(x, y, z), mode);
         }
 
         // The stand-in has no inertia tensor: torque is divided by the mass.
@@ -181,21 +110,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
-        {
-            AddTorque(new Vector3(x, y, z), mode);
-        }
-
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            AddTorque(transform.rotation * torque, mode);
-        }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(force, mode);
-        }
-
         // As documented: the force falls off linearly to zero at explosionRadius (radius 0 = no fall-off), pushes
         // away from the explosion, whose position is lowered by upwardsModifier for the direction.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
@@ -212,11 +126,6 @@ namespace UnityEngine
             dir = dir.sqrMagnitude > 1e-12f ? dir.normalized : Vector3.up;
             float scale = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
             AddForce(dir * (explosionForce * scale), mode);
-        }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint)
-        {
-            return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
         }
 
         // One fixed step of motion: gravity, pending forces, drag, constraints, then position and rotation.

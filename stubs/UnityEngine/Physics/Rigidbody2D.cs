@@ -20,24 +20,7 @@ namespace UnityEngine
             }
         }
 
-        // Degrees per second, as in the engine.
-        public float angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set
-            {
-                m_AngularVelocity = value;
-                m_Sleeping = false;
-            }
-        }
-
         public RigidbodyType2D bodyType { get; set; }
-
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
 
         public bool simulated { get; set; } = true;
 
@@ -47,20 +30,7 @@ namespace UnityEngine
 
         public float drag { get; set; }
 
-        public float angularDrag { get; set; } = 0.05f;
-
         public RigidbodyConstraints2D constraints { get; set; }
-
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
-            set
-            {
-                constraints = value
-                    ? constraints | RigidbodyConstraints2D.FreezeRotation
-                    : constraints & ~RigidbodyConstraints2D.FreezeRotation;
-            }
-        }
 
         public Vector2 position
         {
@@ -82,17 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public void MovePosition(Vector2 position)
-        {
-            m_HasMovePosition = true;
-            m_MovePosition = position;
-        }
-
-        public void MoveRotation(float angle)
-        {
-            rotation = angle;
-        }
-
         public void Sleep()
         {
             m_Sleeping = true;
@@ -101,16 +60,6 @@ namespace UnityEngine
         public void WakeUp()
         {
             m_Sleeping = false;
-        }
-
-        public bool IsSleeping()
-        {
-            return m_Sleeping;
-        }
-
-        public bool IsAwake()
-        {
-            return !m_Sleeping;
         }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -129,24 +78,6 @@ namespace UnityEngine
             {
                 m_PendingAcceleration += force / m;
             }
-        }
-
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
-        {
-            Vector3 f = transform.rotation * new Vector3(relativeForce.x, relativeForce.y, 0f);
-            AddForce(new Vector2(f.x, f.y), mode);
-        }
-
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (bodyType != RigidbodyType2D.Dynamic)
-            {
-                return;
-            }
-            m_Sleeping = false;
-            float m = mass > 0f ? mass : 1f;
-            float dt = mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime;
-            m_AngularVelocity += torque / m * dt * Mathf.Rad2Deg;
         }
 
         internal void EngineIntegrate(float dt)

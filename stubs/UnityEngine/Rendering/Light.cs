@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Light: keeps type, colour, intensity, range, spot angle and shadow settings.
+// Stand-in for UnityEngine.Light: keeps type, colour, intensity, range and spot angle.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -40,46 +40,5 @@ namespace UnityEngine
             get { return m_SpotAngle; }
             set { m_SpotAngle = value; }
         }
-
-        public float colorTemperature { get; set; } = 6570f;
-
-        public float bounceIntensity { get; set; } = 1f;
-
-        public LightShadows shadows { get; set; } = LightShadows.None;
-
-        public float shadowStrength { get; set; } = 1f;
-
-        public float shadowBias { get; set; } = 0.05f;
-
-        public float shadowNormalBias { get; set; } = 0.4f;
-
-        public float shadowNearPlane { get; set; } = 0.2f;
-
-        public LightRenderMode renderMode { get; set; } = LightRenderMode.Auto;
-
-        public int cullingMask { get; set; } = -1;
-
-        public Texture cookie { get; set; }
-
-        public float cookieSize { get; set; } = 10f;
-
-        public Flare flare { get; set; }
-    }
-
-    // Stand-in for UnityEngine.Flare (a lens flare asset).
-    public sealed class Flare : Object
-    {
-    }
-
-    // Stand-in for UnityEngine.LensFlare: keeps brightness, colour and fade speed.
-    public sealed class LensFlare : Behaviour
-    {
-        public Flare flare { get; set; }
-
-        public float brightness { get; set; } = 1f;
-
-        public Color color { get; set; } = Color.white;
-
-        public float fadeSpeed { get; set; } = 3f;
     }
 }

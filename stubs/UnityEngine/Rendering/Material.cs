@@ -36,18 +36,6 @@ namespace UnityEngine
             name = source.name;
         }
 
-        [System.Obsolete("Creating materials from shader source string is no longer supported. Use Shader assets instead.")]
-        public Material(string contents)
-        {
-            m_Shader = Shader.Find(contents);
-        }
-
-        public Shader shader
-        {
-            get { return m_Shader; }
-            set { m_Shader = value; }
-        }
-
         public Color color
         {
             get { return GetColor("_Color"); }
@@ -60,18 +48,6 @@ namespace UnityEngine
             set { SetTexture("_MainTex", value); }
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
         // -1 means "use the shader's queue" (what Unity answers through the getter is the shader's value then).
         public int renderQueue
         {
@@ -79,45 +55,9 @@ namespace UnityEngine
             set { m_RenderQueue = value; }
         }
 
-        public string[] shaderKeywords
-        {
-            get
-            {
-                return m_Keywords.ToArray();
-            }
-            set
-            {
-                m_Keywords.Clear();
-                if (value != null)
-                {
-                    foreach (string k in value)
-                    {
-                        EnableKeyword(k);
-                    }
-                }
-            }
-        }
-
         public bool enableInstancing { get; set; }
 
         public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; } = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
-
-        public int passCount
-        {
-            get { return 1; }
-        }
-
-        // Properties this material has a value for (set on it, or copied from the material it was made from).
-        public bool HasProperty(string name)
-        {
-            return HasProperty(Shader.PropertyToID(name));
-        }
-
-        public bool HasProperty(int nameID)
-        {
-            return m_Colors.ContainsKey(nameID) || m_Floats.ContainsKey(nameID) || m_Vectors.ContainsKey(nameID)
-                || m_Textures.ContainsKey(nameID) || m_TextureOffsets.ContainsKey(nameID) || m_TextureScales.ContainsKey(nameID);
-        }
 
         // Colours: a colour and a vector property are the same slot in Unity.
         public void SetColor(string name, Color value)
@@ -210,21 +150,6 @@ namespace UnityEngine
             SetFloat(Shader.PropertyToID(name), value);
         }
 
-        public void SetInt(int nameID, int value)
-        {
-            SetFloat(nameID, value);
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(Shader.PropertyToID(name));
-        }
-
-        public int GetInt(int nameID)
-        {
-            return (int)GetFloat(nameID);
-        }
-
         public void SetTexture(string name, Texture value)
         {
             SetTexture(Shader.PropertyToID(name), value);
@@ -256,36 +181,10 @@ namespace UnityEngine
             m_TextureOffsets[nameID] = value;
         }
 
-        public Vector2 GetTextureOffset(string name)
-        {
-            return GetTextureOffset(Shader.PropertyToID(name));
-        }
-
         public Vector2 GetTextureOffset(int nameID)
         {
             Vector2 v;
             return m_TextureOffsets.TryGetValue(nameID, out v) ? v : Vector2.zero;
-        }
-
-        public void SetTextureScale(string name, Vector2 value)
-        {
-            SetTextureScale(Shader.PropertyToID(name), value);
-        }
-
-        public void SetTextureScale(int nameID, Vector2 value)
-        {
-            m_TextureScales[nameID] = value;
-        }
-
-        public Vector2 GetTextureScale(string name)
-        {
-            return GetTextureScale(Shader.PropertyToID(name));
-        }
-
-        public Vector2 GetTextureScale(int nameID)
-        {
-            Vector2 v;
-            return m_TextureScales.TryGetValue(nameID, out v) ? v : new Vector2(1f, 1f);
         }
 
         public void EnableKeyword(string keyword)
@@ -301,11 +200,6 @@ namespace UnityEngine
             m_Keywords.Remove(keyword);
         }
 
-        public bool IsKeywordEnabled(string keyword)
-        {
-            return m_Keywords.Contains(keyword);
-        }
-
         public void SetOverrideTag(string tag, string val)
         {
             if (string.IsNullOrEmpty(val))
@@ -315,37 +209,6 @@ namespace UnityEngine
             else
             {
                 m_Tags[tag] = val;
-            }
-        }
-
-        public string GetTag(string tag, bool searchFallbacks)
-        {
-            return GetTag(tag, searchFallbacks, string.Empty);
-        }
-
-        public string GetTag(string tag, bool searchFallbacks, string defaultValue)
-        {
-            string v;
-            return m_Tags.TryGetValue(tag, out v) ? v : defaultValue;
-        }
-
-        public void SetPass(int pass)
-        {
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            HashSet<int> ids = new HashSet<int>(start.m_Colors.Keys);
-            ids.UnionWith(end.m_Colors.Keys);
-            foreach (int id in ids)
-            {
-                SetColor(id, Color.Lerp(start.GetColor(id), end.GetColor(id), t));
-            }
-            ids = new HashSet<int>(start.m_Floats.Keys);
-            ids.UnionWith(end.m_Floats.Keys);
-            foreach (int id in ids)
-            {
-                SetFloat(id, Mathf.Lerp(start.GetFloat(id), end.GetFloat(id), t));
             }
         }
 

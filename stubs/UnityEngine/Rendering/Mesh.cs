@@ -33,16 +33,6 @@ namespace UnityEngine
             name = string.Empty;
         }
 
-        public bool isReadable
-        {
-            get { return true; }
-        }
-
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
-        }
-
         public Vector3[] vertices
         {
             get { return (Vector3[])m_Vertices.Clone(); }
@@ -55,55 +45,10 @@ namespace UnityEngine
             set { m_Normals = CheckChannel(value, "normals"); }
         }
 
-        public Vector4[] tangents
-        {
-            get { return (Vector4[])m_Tangents.Clone(); }
-            set { m_Tangents = CheckChannel(value, "tangents"); }
-        }
-
         public Vector2[] uv
         {
             get { return (Vector2[])m_UV.Clone(); }
             set { m_UV = CheckChannel(value, "uv"); }
-        }
-
-        public Vector2[] uv2
-        {
-            get { return (Vector2[])m_UV2.Clone(); }
-            set { m_UV2 = CheckChannel(value, "uv2"); }
-        }
-
-        public Color[] colors
-        {
-            get { return (Color[])m_Colors.Clone(); }
-            set { m_Colors = CheckChannel(value, "colors"); }
-        }
-
-        public Color32[] colors32
-        {
-            get
-            {
-                Color32[] result = new Color32[m_Colors.Length];
-                for (int i = 0; i < result.Length; i++)
-                {
-                    result[i] = m_Colors[i];
-                }
-                return result;
-            }
-            set
-            {
-                if (value == null)
-                {
-                    m_Colors = new Color[0];
-                    return;
-                }
-                Color[] c = new Color[value.Length];
-                for (int i = 0; i < c.Length; i++)
-                {
-                    c[i] = value[i];
-                }
-                m_Colors = CheckChannel(c, "colors32");
-            }
         }
 
         public BoneWeight[] boneWeights
@@ -174,34 +119,6 @@ namespace UnityEngine
             }
         }
 
-        public int blendShapeCount
-        {
-            get { return m_BlendShapeNames.Count; }
-        }
-
-        public string GetBlendShapeName(int shapeIndex)
-        {
-            return m_BlendShapeNames[shapeIndex];
-        }
-
-        public int GetBlendShapeIndex(string blendShapeName)
-        {
-            return m_BlendShapeNames.IndexOf(blendShapeName);
-        }
-
-        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
-        {
-            if (!m_BlendShapeNames.Contains(shapeName))
-            {
-                m_BlendShapeNames.Add(shapeName);
-            }
-        }
-
-        public void ClearBlendShapes()
-        {
-            m_BlendShapeNames.Clear();
-        }
-
         public int[] GetTriangles(int submesh)
         {
             CheckSubmesh(submesh);
@@ -228,87 +145,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetTriangles(List<int> triangles, int submesh)
-        {
-            SetTriangles(triangles.ToArray(), submesh, true);
-        }
-
-        public int[] GetIndices(int submesh)
-        {
-            CheckSubmesh(submesh);
-            return (int[])m_SubMeshes[submesh].Clone();
-        }
-
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh)
-        {
-            CheckSubmesh(submesh);
-            if (!CheckIndices(indices, 1))
-            {
-                return;
-            }
-            m_SubMeshes[submesh] = (int[])indices.Clone();
-            m_Topologies[submesh] = topology;
-            RecalculateBounds();
-        }
-
-        public MeshTopology GetTopology(int submesh)
-        {
-            CheckSubmesh(submesh);
-            return m_Topologies[submesh];
-        }
-
-        public void SetVertices(List<Vector3> inVertices)
-        {
-            vertices = inVertices.ToArray();
-        }
-
-        public void GetVertices(List<Vector3> outVertices)
-        {
-            outVertices.Clear();
-            outVertices.AddRange(m_Vertices);
-        }
-
-        public void SetNormals(List<Vector3> inNormals)
-        {
-            normals = inNormals.ToArray();
-        }
-
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            if (channel == 0)
-            {
-                uv = uvs.ToArray();
-            }
-            else if (channel == 1)
-            {
-                uv2 = uvs.ToArray();
-            }
-        }
-
-        public void SetColors(List<Color> inColors)
-        {
-            colors = inColors.ToArray();
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool keepVertexLayout)
-        {
-            m_Vertices = new Vector3[0];
-            m_Normals = new Vector3[0];
-            m_Tangents = new Vector4[0];
-            m_UV = new Vector2[0];
-            m_UV2 = new Vector2[0];
-            m_Colors = new Color[0];
-            m_BoneWeights = new BoneWeight[0];
-            m_SubMeshes = new List<int[]> { new int[0] };
-            m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
-            m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0)
@@ -324,52 +160,6 @@ namespace UnityEngine
                 max = Vector3.Max(max, v);
             }
             m_Bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        // Per-vertex normals from the area-weighted normals of the triangles that use each vertex.
-        public void RecalculateNormals()
-        {
-            Vector3[] sum = new Vector3[m_Vertices.Length];
-            for (int s = 0; s < m_SubMeshes.Count; s++)
-            {
-                if (m_Topologies[s] != MeshTopology.Triangles)
-                {
-                    continue;
-                }
-                int[] tris = m_SubMeshes[s];
-                for (int i = 0; i + 2 < tris.Length; i += 3)
-                {
-                    Vector3 a = m_Vertices[tris[i]];
-                    Vector3 b = m_Vertices[tris[i + 1]];
-                    Vector3 c = m_Vertices[tris[i + 2]];
-                    Vector3 n = Vector3.Cross(b - a, c - a);
-                    sum[tris[i]] += n;
-                    sum[tris[i + 1]] += n;
-                    sum[tris[i + 2]] += n;
-                }
-            }
-            for (int i = 0; i < sum.Length; i++)
-            {
-                sum[i] = sum[i].sqrMagnitude > 0f ? sum[i].normalized : Vector3.zero;
-            }
-            m_Normals = sum;
-        }
-
-        public void RecalculateTangents()
-        {
-            m_Tangents = new Vector4[m_Vertices.Length];
-        }
-
-        public void MarkDynamic()
-        {
-        }
-
-        public void UploadMeshData(bool markNoLongerReadable)
-        {
-        }
-
-        public void Optimize()
-        {
         }
 
         internal Mesh Copy()

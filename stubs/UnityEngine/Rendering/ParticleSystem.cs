@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem (+ its modules, Particle, MinMaxCurve), ParticleSystemRenderer, ParticleCollisionEvent and ParticlePhysicsExtensions: a simple particle simulation stepped each frame.
+// Stand-in for UnityEngine.ParticleSystem (+ its modules, Particle, MinMaxCurve), ParticleCollisionEvent and ParticlePhysicsExtensions: a simple particle simulation stepped each frame.
 using System;
 using System.Collections.Generic;
 
@@ -28,13 +28,6 @@ namespace UnityEngine
         Custom = 2
     }
 
-    public enum ParticleSystemScalingMode
-    {
-        Hierarchy = 0,
-        Local = 1,
-        Shape = 2
-    }
-
     public enum ParticleSystemStopBehavior
     {
         StopEmittingAndClear = 0,
@@ -60,28 +53,6 @@ namespace UnityEngine
         Edge = 12
     }
 
-    public enum ParticleSystemCollisionType
-    {
-        Planes = 0,
-        World = 1
-    }
-
-    public enum ParticleSystemCollisionMode
-    {
-        Collision3D = 0,
-        Collision2D = 1
-    }
-
-    public enum ParticleSystemRenderMode
-    {
-        Billboard = 0,
-        Stretch = 1,
-        HorizontalBillboard = 2,
-        VerticalBillboard = 3,
-        Mesh = 4,
-        None = 5
-    }
-
     public sealed class ParticleSystem : Component
     {
         [Serializable]
@@ -104,87 +75,10 @@ namespace UnityEngine
                 m_ConstantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoConstants;
-                m_CurveMultiplier = 0f;
-                m_CurveMin = null;
-                m_CurveMax = null;
-                m_ConstantMin = min;
-                m_ConstantMax = max;
-            }
-
-            public MinMaxCurve(float multiplier, AnimationCurve curve)
-            {
-                m_Mode = ParticleSystemCurveMode.Curve;
-                m_CurveMultiplier = multiplier;
-                m_CurveMin = null;
-                m_CurveMax = curve;
-                m_ConstantMin = 0f;
-                m_ConstantMax = 0f;
-            }
-
-            public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoCurves;
-                m_CurveMultiplier = multiplier;
-                m_CurveMin = min;
-                m_CurveMax = max;
-                m_ConstantMin = 0f;
-                m_ConstantMax = 0f;
-            }
-
-            public ParticleSystemCurveMode mode
-            {
-                get { return m_Mode; }
-                set { m_Mode = value; }
-            }
-
             public float constant
             {
                 get { return m_ConstantMax; }
                 set { m_ConstantMax = value; }
-            }
-
-            public float constantMin
-            {
-                get { return m_ConstantMin; }
-                set { m_ConstantMin = value; }
-            }
-
-            public float constantMax
-            {
-                get { return m_ConstantMax; }
-                set { m_ConstantMax = value; }
-            }
-
-            public float curveMultiplier
-            {
-                get { return m_CurveMultiplier; }
-                set { m_CurveMultiplier = value; }
-            }
-
-            public AnimationCurve curve
-            {
-                get { return m_CurveMax; }
-                set { m_CurveMax = value; }
-            }
-
-            public AnimationCurve curveMin
-            {
-                get { return m_CurveMin; }
-                set { m_CurveMin = value; }
-            }
-
-            public AnimationCurve curveMax
-            {
-                get { return m_CurveMax; }
-                set { m_CurveMax = value; }
-            }
-
-            public float Evaluate(float time)
-            {
-                return Evaluate(time, 1f);
             }
 
             // lerpFactor picks between the min and max forms (0 = min, 1 = max).
@@ -225,37 +119,6 @@ namespace UnityEngine
                 m_ColorMax = color;
             }
 
-            public MinMaxGradient(Color min, Color max)
-            {
-                m_Mode = ParticleSystemGradientMode.TwoColors;
-                m_ColorMin = min;
-                m_ColorMax = max;
-            }
-
-            public ParticleSystemGradientMode mode
-            {
-                get { return m_Mode; }
-                set { m_Mode = value; }
-            }
-
-            public Color color
-            {
-                get { return m_ColorMax; }
-                set { m_ColorMax = value; }
-            }
-
-            public Color colorMin
-            {
-                get { return m_ColorMin; }
-                set { m_ColorMin = value; }
-            }
-
-            public Color colorMax
-            {
-                get { return m_ColorMax; }
-                set { m_ColorMax = value; }
-            }
-
             public Color Evaluate(float time, float lerpFactor)
             {
                 return m_Mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor) : m_ColorMax;
@@ -269,21 +132,9 @@ namespace UnityEngine
 
         public struct Burst
         {
-            public Burst(float time, short count)
-            {
-                this.time = time;
-                this.count = count;
-                cycleCount = 1;
-                repeatInterval = 0.01f;
-            }
-
             public float time { get; set; }
 
             public MinMaxCurve count { get; set; }
-
-            public int cycleCount { get; set; }
-
-            public float repeatInterval { get; set; }
         }
 
         [Serializable]
@@ -292,7 +143,6 @@ namespace UnityEngine
             private Vector3 m_Position;
             private Vector3 m_Velocity;
             private Vector3 m_Rotation;
-            private Vector3 m_AngularVelocity;
             private Vector3 m_StartSize;
             private Color32 m_StartColor;
             private uint m_RandomSeed;
@@ -311,19 +161,7 @@ namespace UnityEngine
                 set { m_Velocity = value; }
             }
 
-            public Vector3 totalVelocity
-            {
-                get { return m_Velocity; }
-            }
-
             public float remainingLifetime
-            {
-                get { return m_Lifetime; }
-                set { m_Lifetime = value; }
-            }
-
-            [Obsolete("Please use Particle.remainingLifetime instead.")]
-            public float lifetime
             {
                 get { return m_Lifetime; }
                 set { m_Lifetime = value; }
@@ -341,12 +179,6 @@ namespace UnityEngine
                 set { m_StartSize = new Vector3(value, value, value); }
             }
 
-            public Vector3 startSize3D
-            {
-                get { return m_StartSize; }
-                set { m_StartSize = value; }
-            }
-
             public Color32 startColor
             {
                 get { return m_StartColor; }
@@ -359,43 +191,10 @@ namespace UnityEngine
                 set { m_Rotation = new Vector3(0f, 0f, value); }
             }
 
-            public Vector3 rotation3D
-            {
-                get { return m_Rotation; }
-                set { m_Rotation = value; }
-            }
-
-            public float angularVelocity
-            {
-                get { return m_AngularVelocity.z; }
-                set { m_AngularVelocity = new Vector3(0f, 0f, value); }
-            }
-
-            public Vector3 angularVelocity3D
-            {
-                get { return m_AngularVelocity; }
-                set { m_AngularVelocity = value; }
-            }
-
             public uint randomSeed
             {
                 get { return m_RandomSeed; }
                 set { m_RandomSeed = value; }
-            }
-
-            public float GetCurrentSize(ParticleSystem system)
-            {
-                return m_StartSize.x;
-            }
-
-            public Vector3 GetCurrentSize3D(ParticleSystem system)
-            {
-                return m_StartSize;
-            }
-
-            public Color32 GetCurrentColor(ParticleSystem system)
-            {
-                return m_StartColor;
             }
         }
 
@@ -465,116 +264,16 @@ namespace UnityEngine
                 set { m_ParticleSystem.m_Loop = value; }
             }
 
-            public bool prewarm { get; set; }
-
-            public MinMaxCurve startDelay
-            {
-                get { return m_ParticleSystem.m_StartDelay; }
-                set { m_ParticleSystem.m_StartDelay = value; }
-            }
-
             public MinMaxCurve startLifetime
             {
                 get { return m_ParticleSystem.m_StartLifetime; }
                 set { m_ParticleSystem.m_StartLifetime = value; }
             }
 
-            public float startLifetimeMultiplier
-            {
-                get { return m_ParticleSystem.m_StartLifetime.constant; }
-                set { m_ParticleSystem.m_StartLifetime.constant = value; }
-            }
-
-            public MinMaxCurve startSpeed
-            {
-                get { return m_ParticleSystem.m_StartSpeed; }
-                set { m_ParticleSystem.m_StartSpeed = value; }
-            }
-
-            public float startSpeedMultiplier
-            {
-                get { return m_ParticleSystem.m_StartSpeed.constant; }
-                set { m_ParticleSystem.m_StartSpeed.constant = value; }
-            }
-
-            public MinMaxCurve startSize
-            {
-                get { return m_ParticleSystem.m_StartSize; }
-                set { m_ParticleSystem.m_StartSize = value; }
-            }
-
-            public float startSizeMultiplier
-            {
-                get { return m_ParticleSystem.m_StartSize.constant; }
-                set { m_ParticleSystem.m_StartSize.constant = value; }
-            }
-
-            public MinMaxCurve startRotation
-            {
-                get { return m_ParticleSystem.m_StartRotation; }
-                set { m_ParticleSystem.m_StartRotation = value; }
-            }
-
-            public MinMaxGradient startColor
-            {
-                get { return m_ParticleSystem.m_StartColor; }
-                set { m_ParticleSystem.m_StartColor = value; }
-            }
-
-            public MinMaxCurve gravityModifier
-            {
-                get { return m_ParticleSystem.m_GravityModifier; }
-                set { m_ParticleSystem.m_GravityModifier = value; }
-            }
-
-            public float gravityModifierMultiplier
-            {
-                get { return m_ParticleSystem.m_GravityModifier.constant; }
-                set { m_ParticleSystem.m_GravityModifier.constant = value; }
-            }
-
-            public ParticleSystemSimulationSpace simulationSpace
-            {
-                get { return m_ParticleSystem.m_SimulationSpace; }
-                set { m_ParticleSystem.m_SimulationSpace = value; }
-            }
-
-            public Transform customSimulationSpace { get; set; }
-
-            public float simulationSpeed
-            {
-                get { return m_ParticleSystem.m_SimulationSpeed; }
-                set { m_ParticleSystem.m_SimulationSpeed = value; }
-            }
-
-            public bool useUnscaledTime
-            {
-                get { return m_ParticleSystem.m_UseUnscaledTime; }
-                set { m_ParticleSystem.m_UseUnscaledTime = value; }
-            }
-
-            public ParticleSystemScalingMode scalingMode
-            {
-                get { return m_ParticleSystem.m_ScalingMode; }
-                set { m_ParticleSystem.m_ScalingMode = value; }
-            }
-
-            public bool playOnAwake
-            {
-                get { return m_ParticleSystem.m_PlayOnAwake; }
-                set { m_ParticleSystem.m_PlayOnAwake = value; }
-            }
-
             public int maxParticles
             {
                 get { return m_ParticleSystem.m_MaxParticles; }
                 set { m_ParticleSystem.m_MaxParticles = Math.Max(0, value); }
-            }
-
-            public ParticleSystemStopAction stopAction
-            {
-                get { return m_ParticleSystem.m_StopAction; }
-                set { m_ParticleSystem.m_StopAction = value; }
             }
         }
 
@@ -598,144 +297,6 @@ namespace UnityEngine
                 get { return m_ParticleSystem.m_RateOverTime; }
                 set { m_ParticleSystem.m_RateOverTime = value; }
             }
-
-            public float rateOverTimeMultiplier
-            {
-                get { return m_ParticleSystem.m_RateOverTime.constant; }
-                set { m_ParticleSystem.m_RateOverTime.constant = value; }
-            }
-
-            public MinMaxCurve rateOverDistance
-            {
-                get { return m_ParticleSystem.m_RateOverDistance; }
-                set { m_ParticleSystem.m_RateOverDistance = value; }
-            }
-
-            public float rateOverDistanceMultiplier
-            {
-                get { return m_ParticleSystem.m_RateOverDistance.constant; }
-                set { m_ParticleSystem.m_RateOverDistance.constant = value; }
-            }
-
-            [Obsolete("rate property is deprecated. Use rateOverTime or rateOverDistance instead.")]
-            public MinMaxCurve rate
-            {
-                get { return rateOverTime; }
-                set { rateOverTime = value; }
-            }
-
-            public int burstCount
-            {
-                get { return m_ParticleSystem.m_Bursts.Count; }
-            }
-
-            public void SetBursts(Burst[] bursts)
-            {
-                m_ParticleSystem.m_Bursts.Clear();
-                if (bursts != null)
-                {
-                    m_ParticleSystem.m_Bursts.AddRange(bursts);
-                }
-            }
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = Math.Min(bursts.Length, m_ParticleSystem.m_Bursts.Count);
-                m_ParticleSystem.m_Bursts.CopyTo(0, bursts, 0, n);
-                return n;
-            }
-        }
-
-        public struct ShapeModule
-        {
-            private readonly ParticleSystem m_ParticleSystem;
-
-            internal ShapeModule(ParticleSystem ps)
-            {
-                m_ParticleSystem = ps;
-            }
-
-            public bool enabled
-            {
-                get { return m_ParticleSystem.m_ShapeEnabled; }
-                set { m_ParticleSystem.m_ShapeEnabled = value; }
-            }
-
-            public ParticleSystemShapeType shapeType
-            {
-                get { return m_ParticleSystem.m_ShapeType; }
-                set { m_ParticleSystem.m_ShapeType = value; }
-            }
-
-            public float radius
-            {
-                get { return m_ParticleSystem.m_ShapeRadius; }
-                set { m_ParticleSystem.m_ShapeRadius = value; }
-            }
-
-            public float angle
-            {
-                get { return m_ParticleSystem.m_ShapeAngle; }
-                set { m_ParticleSystem.m_ShapeAngle = value; }
-            }
-
-            public float arc
-            {
-                get { return m_ParticleSystem.m_ShapeArc; }
-                set { m_ParticleSystem.m_ShapeArc = value; }
-            }
-
-            public Vector3 position
-            {
-                get { return m_ParticleSystem.m_ShapePosition; }
-                set { m_ParticleSystem.m_ShapePosition = value; }
-            }
-
-            public Vector3 scale
-            {
-                get { return m_ParticleSystem.m_ShapeScale; }
-                set { m_ParticleSystem.m_ShapeScale = value; }
-            }
-        }
-
-        public struct CollisionModule
-        {
-            private readonly ParticleSystem m_ParticleSystem;
-
-            internal CollisionModule(ParticleSystem ps)
-            {
-                m_ParticleSystem = ps;
-            }
-
-            public bool enabled
-            {
-                get { return m_ParticleSystem.m_CollisionEnabled; }
-                set { m_ParticleSystem.m_CollisionEnabled = value; }
-            }
-
-            public ParticleSystemCollisionType type
-            {
-                get { return m_ParticleSystem.m_CollisionType; }
-                set { m_ParticleSystem.m_CollisionType = value; }
-            }
-
-            public ParticleSystemCollisionMode mode
-            {
-                get { return m_ParticleSystem.m_CollisionMode; }
-                set { m_ParticleSystem.m_CollisionMode = value; }
-            }
-
-            public bool sendCollisionMessages
-            {
-                get { return m_ParticleSystem.m_SendCollisionMessages; }
-                set { m_ParticleSystem.m_SendCollisionMessages = value; }
-            }
-
-            public LayerMask collidesWith
-            {
-                get { return m_ParticleSystem.m_CollidesWith; }
-                set { m_ParticleSystem.m_CollidesWith = value; }
-            }
         }
 
         private static readonly List<ParticleSystem> s_Simulating = new List<ParticleSystem>();
@@ -743,7 +304,6 @@ namespace UnityEngine
         // Settings (module state); defaults are Unity's for a new particle system.
         private float m_Duration = 5f;
         private bool m_Loop = true;
-        private MinMaxCurve m_StartDelay = 0f;
         private MinMaxCurve m_StartLifetime = 5f;
         private MinMaxCurve m_StartSpeed = 5f;
         private MinMaxCurve m_StartSize = 1f;
@@ -753,13 +313,11 @@ namespace UnityEngine
         private ParticleSystemSimulationSpace m_SimulationSpace = ParticleSystemSimulationSpace.Local;
         private float m_SimulationSpeed = 1f;
         private bool m_UseUnscaledTime;
-        private ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
         private bool m_PlayOnAwake = true;
         private int m_MaxParticles = 1000;
         private ParticleSystemStopAction m_StopAction = ParticleSystemStopAction.None;
         private bool m_EmissionEnabled = true;
         private MinMaxCurve m_RateOverTime = 10f;
-        private MinMaxCurve m_RateOverDistance = 0f;
         private readonly List<Burst> m_Bursts = new List<Burst>();
         private bool m_ShapeEnabled = true;
         private ParticleSystemShapeType m_ShapeType = ParticleSystemShapeType.Cone;
@@ -767,12 +325,6 @@ namespace UnityEngine
         private float m_ShapeAngle = 25f;
         private float m_ShapeArc = 360f;
         private Vector3 m_ShapePosition = Vector3.zero;
-        private Vector3 m_ShapeScale = Vector3.one;
-        private bool m_CollisionEnabled;
-        private ParticleSystemCollisionType m_CollisionType = ParticleSystemCollisionType.Planes;
-        private ParticleSystemCollisionMode m_CollisionMode = ParticleSystemCollisionMode.Collision3D;
-        private bool m_SendCollisionMessages;
-        private LayerMask m_CollidesWith = -1;
 
         // Run state.
         [NonSerialized]
@@ -811,51 +363,6 @@ namespace UnityEngine
         {
             get { return new EmissionModule(this); }
         }
-
-        public ShapeModule shape
-        {
-            get { return new ShapeModule(this); }
-        }
-
-        public CollisionModule collision
-        {
-            get { return new CollisionModule(this); }
-        }
-
-        public bool isPlaying
-        {
-            get { return m_Playing && !m_Paused; }
-        }
-
-        public bool isEmitting
-        {
-            get { return m_Playing && !m_Paused && m_Emitting; }
-        }
-
-        public bool isStopped
-        {
-            get { return !m_Playing && !m_Paused && Particles.Count == 0; }
-        }
-
-        public bool isPaused
-        {
-            get { return m_Paused; }
-        }
-
-        public int particleCount
-        {
-            get { return Particles.Count; }
-        }
-
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = value; }
-        }
-
-        public uint randomSeed { get; set; }
-
-        public bool useAutoRandomSeed { get; set; } = true;
 
         private IEnumerable<ParticleSystem> Family(bool withChildren)
         {
@@ -901,11 +408,6 @@ namespace UnityEngine
             Stop(true, ParticleSystemStopBehavior.StopEmitting);
         }
 
-        public void Stop(bool withChildren)
-        {
-            Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-        }
-
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (ParticleSystem ps in Family(withChildren))
@@ -917,32 +419,6 @@ namespace UnityEngine
                 {
                     ps.Particles.Clear();
                 }
-            }
-        }
-
-        public void Pause()
-        {
-            Pause(true);
-        }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Family(withChildren))
-            {
-                ps.m_Paused = true;
-            }
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Family(withChildren))
-            {
-                ps.Particles.Clear();
             }
         }
 
@@ -1007,29 +483,6 @@ namespace UnityEngine
             Register();
         }
 
-        public void Simulate(float t)
-        {
-            Simulate(t, true, true);
-        }
-
-        public void Simulate(float t, bool withChildren, bool restart)
-        {
-            foreach (ParticleSystem ps in Family(withChildren))
-            {
-                if (restart)
-                {
-                    ps.Particles.Clear();
-                    ps.m_Time = 0f;
-                    ps.m_EmitAccumulator = 0f;
-                    ps.m_Emitting = true;
-                }
-                ps.m_Playing = true;
-                ps.Step(t);
-                ps.m_Paused = true;
-                ps.Register();
-            }
-        }
-
         public int GetParticles(Particle[] particles)
         {
             if (particles == null)
@@ -1058,11 +511,6 @@ namespace UnityEngine
                 }
             }
             Register();
-        }
-
-        public void SetParticles(Particle[] particles)
-        {
-            SetParticles(particles, particles != null ? particles.Length : 0);
         }
 
         // No particle physics here, so no collision is ever recorded.
@@ -1246,29 +694,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ParticleSystemRenderer : Renderer
-    {
-        public ParticleSystemRenderMode renderMode { get; set; } = ParticleSystemRenderMode.Billboard;
-
-        public Mesh mesh { get; set; }
-
-        public float lengthScale { get; set; } = 2f;
-
-        public float velocityScale { get; set; }
-
-        public float minParticleSize { get; set; }
-
-        public float maxParticleSize { get; set; } = 0.5f;
-
-        public Material trailMaterial { get; set; }
-    }
-
     public struct ParticleCollisionEvent
     {
         internal Vector3 m_Intersection;
         internal Vector3 m_Normal;
-        internal Vector3 m_Velocity;
-        internal Component m_ColliderComponent;
 
         public Vector3 intersection
         {
@@ -1278,16 +707,6 @@ namespace UnityEngine
         public Vector3 normal
         {
             get { return m_Normal; }
-        }
-
-        public Vector3 velocity
-        {
-            get { return m_Velocity; }
-        }
-
-        public Component colliderComponent
-        {
-            get { return m_ColliderComponent; }
         }
     }
 
@@ -1300,11 +719,6 @@ namespace UnityEngine
                 throw new ArgumentNullException(nameof(ps));
             }
             return ps.CollisionEventsFor(go, collisionEvents);
-        }
-
-        public static int GetSafeCollisionEventSize(this ParticleSystem ps)
-        {
-            return 0;
         }
     }
 }

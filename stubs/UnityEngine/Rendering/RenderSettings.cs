@@ -98,35 +98,7 @@ namespace UnityEngine
 
     public class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-        }
-
         public static void Blit(Texture source, RenderTexture dest, Material mat)
-        {
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
-        {
-        }
-
-        public static void Blit(Texture source, Material mat)
-        {
-        }
-
-        public static void Blit(Texture source, Material mat, int pass)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
-        {
-        }
-
-        public static void DrawTexture(Rect screenRect, Texture texture)
         {
         }
     }
@@ -149,12 +121,6 @@ namespace UnityEngine
         {
             get { return s_Color; }
             set { s_Color = value; }
-        }
-
-        public static Matrix4x4 matrix
-        {
-            get { return s_Matrix; }
-            set { s_Matrix = value; }
         }
 
         public static void DrawLine(Vector3 from, Vector3 to)
@@ -181,48 +147,14 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale)
-        {
-        }
-
-        public static void DrawWireMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale)
-        {
-        }
-
         public static void DrawIcon(Vector3 center, string name)
-        {
-        }
-
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling)
-        {
-        }
-
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect)
-        {
-        }
-
-        public static void DrawGUITexture(Rect screenRect, Texture texture)
         {
         }
     }
 
     public sealed class DynamicGI
     {
-        public static float indirectScale { get; set; } = 1f;
-
-        public static float updateThreshold { get; set; } = 1f;
-
-        public static bool synchronousMode { get; set; }
-
         public static void SetEmissive(Renderer renderer, Color color)
-        {
-        }
-
-        public static void UpdateEnvironment()
         {
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer, TrailRenderer) and Projector: keep materials (instanced on first .material access), sorting, bounds.
+// Stand-in for UnityEngine renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer) and Projector: keep materials (instanced on first .material access), sorting, bounds.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
@@ -93,66 +93,10 @@ namespace UnityEngine
             return instance;
         }
 
-        public bool isVisible
-        {
-            get
-            {
-                if (!m_Enabled || !gameObject.activeInHierarchy)
-                {
-                    return false;
-                }
-                Bounds b = bounds;
-                foreach (Camera cam in Camera.allCameras)
-                {
-                    if ((cam.cullingMask & (1 << gameObject.layer)) != 0 && SeenBy(cam, b))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        // Inside the view volume if the centre or any corner of the box projects into it.
-        private static bool SeenBy(Camera cam, Bounds b)
-        {
-            Vector3 c = b.center;
-            Vector3 e = b.extents;
-            for (int i = 0; i < 9; i++)
-            {
-                Vector3 p = i == 8 ? c : new Vector3(
-                    c.x + ((i & 1) == 0 ? -e.x : e.x),
-                    c.y + ((i & 2) == 0 ? -e.y : e.y),
-                    c.z + ((i & 4) == 0 ? -e.z : e.z));
-                Vector3 v = cam.WorldToViewportPoint(p);
-                if (v.z >= cam.nearClipPlane && v.z <= cam.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, Vector3.zero); }
         }
-
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-
-        public bool receiveShadows { get; set; } = true;
-
-        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-
-        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-
-        public Transform probeAnchor { get; set; }
-
-        public int lightmapIndex { get; set; } = -1;
-
-        public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-
-        public int sortingLayerID { get; set; }
 
         public string sortingLayerName
         {
@@ -167,17 +111,10 @@ namespace UnityEngine
         public void UpdateGIMaterials()
         {
         }
-
-        public bool HasPropertyBlock()
-        {
-            return false;
-        }
     }
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
-
         public override Bounds bounds
         {
             get
@@ -190,14 +127,6 @@ namespace UnityEngine
                 return base.bounds;
             }
         }
-    }
-
-    public enum SkinQuality
-    {
-        Auto = 0,
-        Bone1 = 1,
-        Bone2 = 2,
-        Bone4 = 4
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -216,12 +145,6 @@ namespace UnityEngine
         public Transform rootBone { get; set; }
 
         public Mesh sharedMesh { get; set; }
-
-        public SkinQuality quality { get; set; } = SkinQuality.Auto;
-
-        public bool updateWhenOffscreen { get; set; }
-
-        public bool skinnedMotionVectors { get; set; } = true;
 
         public Bounds localBounds
         {
@@ -249,29 +172,6 @@ namespace UnityEngine
         {
             m_BlendShapeWeights[index] = value;
         }
-
-        public float GetBlendShapeWeight(int index)
-        {
-            float w;
-            return m_BlendShapeWeights.TryGetValue(index, out w) ? w : 0f;
-        }
-
-        public void BakeMesh(Mesh mesh)
-        {
-            if (mesh == null || sharedMesh == null)
-            {
-                return;
-            }
-            mesh.Clear();
-            mesh.vertices = sharedMesh.vertices;
-            mesh.normals = sharedMesh.normals;
-            mesh.uv = sharedMesh.uv;
-            mesh.subMeshCount = sharedMesh.subMeshCount;
-            for (int i = 0; i < sharedMesh.subMeshCount; i++)
-            {
-                mesh.SetTriangles(sharedMesh.GetTriangles(i), i);
-            }
-        }
     }
 
     public enum SpriteDrawMode
@@ -279,19 +179,6 @@ namespace UnityEngine
         Simple = 0,
         Sliced = 1,
         Tiled = 2
-    }
-
-    public enum SpriteMaskInteraction
-    {
-        None = 0,
-        VisibleInsideMask = 1,
-        VisibleOutsideMask = 2
-    }
-
-    public enum SpriteSortPoint
-    {
-        Center = 0,
-        Pivot = 1
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -316,25 +203,7 @@ namespace UnityEngine
 
         public bool flipX { get; set; }
 
-        public bool flipY { get; set; }
-
         private SpriteDrawMode m_DrawMode = SpriteDrawMode.Simple;
-
-        public SpriteDrawMode drawMode
-        {
-            get { return m_DrawMode; }
-            set { m_DrawMode = value; }
-        }
-
-        public Vector2 size
-        {
-            get { return m_Size; }
-            set { m_Size = value; }
-        }
-
-        public SpriteMaskInteraction maskInteraction { get; set; }
-
-        public SpriteSortPoint spriteSortPoint { get; set; }
 
         public override Bounds bounds
         {
@@ -347,21 +216,6 @@ namespace UnityEngine
                 return Mesh.TransformBounds(m_Sprite.bounds, transform);
             }
         }
-    }
-
-    public enum LineAlignment
-    {
-        View = 0,
-        Local = 1,
-        TransformZ = 1
-    }
-
-    public enum LineTextureMode
-    {
-        Stretch = 0,
-        Tile = 1,
-        DistributePerSegment = 2,
-        RepeatPerSegment = 3
     }
 
     public sealed class LineRenderer : Renderer
@@ -382,38 +236,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("Use positionCount instead.")]
-        public int numPositions
-        {
-            get { return positionCount; }
-            set { positionCount = value; }
-        }
-
-        public void SetVertexCount(int count)
-        {
-            positionCount = count;
-        }
-
-        public void SetPosition(int index, Vector3 position)
-        {
-            if (index < 0 || index >= m_Positions.Length)
-            {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
-                return;
-            }
-            m_Positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            if (index < 0 || index >= m_Positions.Length)
-            {
-                Debug.LogError("LineRenderer.GetPosition index out of bounds!");
-                return Vector3.zero;
-            }
-            return m_Positions[index];
-        }
-
         // Writes as many points as fit in positionCount (Unity does not grow the line).
         public void SetPositions(Vector3[] positions)
         {
@@ -425,50 +247,7 @@ namespace UnityEngine
             Array.Copy(positions, m_Positions, n);
         }
 
-        public int GetPositions(Vector3[] positions)
-        {
-            if (positions == null)
-            {
-                return 0;
-            }
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
-        }
-
-        public float startWidth { get; set; } = 1f;
-
-        public float endWidth { get; set; } = 1f;
-
-        public float widthMultiplier { get; set; } = 1f;
-
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
-
-        public Color startColor { get; set; } = Color.white;
-
-        public Color endColor { get; set; } = Color.white;
-
-        public void SetColors(Color start, Color end)
-        {
-            startColor = start;
-            endColor = end;
-        }
-
         public bool useWorldSpace { get; set; } = true;
-
-        public bool loop { get; set; }
-
-        public int numCornerVertices { get; set; }
-
-        public int numCapVertices { get; set; }
-
-        public LineAlignment alignment { get; set; } = LineAlignment.View;
-
-        public LineTextureMode textureMode { get; set; } = LineTextureMode.Stretch;
 
         public override Bounds bounds
         {
@@ -491,52 +270,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-
-        public float startWidth { get; set; } = 1f;
-
-        public float endWidth { get; set; } = 1f;
-
-        public float widthMultiplier { get; set; } = 1f;
-
-        public Color startColor { get; set; } = Color.white;
-
-        public Color endColor { get; set; } = Color.white;
-
-        public float minVertexDistance { get; set; } = 0.1f;
-
-        public bool autodestruct { get; set; }
-
-        public bool emitting { get; set; } = true;
-
-        public int positionCount
-        {
-            get { return 0; }
-        }
-
-        public void Clear()
-        {
-        }
-    }
-
     public sealed class Projector : Behaviour
     {
         public float nearClipPlane { get; set; } = 0.1f;
 
         public float farClipPlane { get; set; } = 100f;
-
-        public float fieldOfView { get; set; } = 60f;
-
-        public float aspectRatio { get; set; } = 1f;
-
-        public bool orthographic { get; set; }
-
-        public float orthographicSize { get; set; } = 2f;
-
-        public int ignoreLayers { get; set; }
-
-        public Material material { get; set; }
     }
 }

@@ -29,13 +29,6 @@ namespace UnityEngine
             name = shaderName;
         }
 
-        public int maximumLOD { get; set; } = -1;
-
-        public bool isSupported
-        {
-            get { return true; }
-        }
-
         public int renderQueue
         {
             get { return 2000; }
@@ -83,60 +76,6 @@ namespace UnityEngine
             {
                 return id >= 0 && id < s_Names.Count ? s_Names[id] : null;
             }
-        }
-
-        public static void SetGlobalFloat(string name, float value)
-        {
-            SetGlobalFloat(PropertyToID(name), value);
-        }
-
-        public static void SetGlobalFloat(int nameID, float value)
-        {
-            s_GlobalFloats[nameID] = value;
-        }
-
-        public static float GetGlobalFloat(string name)
-        {
-            return GetGlobalFloat(PropertyToID(name));
-        }
-
-        public static float GetGlobalFloat(int nameID)
-        {
-            float v;
-            return s_GlobalFloats.TryGetValue(nameID, out v) ? v : 0f;
-        }
-
-        public static void SetGlobalColor(string name, Color value)
-        {
-            s_GlobalColors[PropertyToID(name)] = value;
-        }
-
-        public static Color GetGlobalColor(string name)
-        {
-            Color v;
-            return s_GlobalColors.TryGetValue(PropertyToID(name), out v) ? v : new Color(0f, 0f, 0f, 0f);
-        }
-
-        public static void SetGlobalVector(string name, Vector4 value)
-        {
-            s_GlobalVectors[PropertyToID(name)] = value;
-        }
-
-        public static Vector4 GetGlobalVector(string name)
-        {
-            Vector4 v;
-            return s_GlobalVectors.TryGetValue(PropertyToID(name), out v) ? v : Vector4.zero;
-        }
-
-        public static void SetGlobalTexture(string name, Texture value)
-        {
-            s_GlobalTextures[PropertyToID(name)] = value;
-        }
-
-        public static Texture GetGlobalTexture(string name)
-        {
-            Texture v;
-            return s_GlobalTextures.TryGetValue(PropertyToID(name), out v) ? v : null;
         }
     }
 }

@@ -25,21 +25,6 @@ namespace UnityEngine
             return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
-        }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null)
@@ -64,57 +49,14 @@ namespace UnityEngine
             return s;
         }
 
-        // A sprite that stands for a whole image loaded from a file (used by the Resources stand-in).
-        internal static Sprite FromTexture(Texture2D texture, string spriteName)
-        {
-            Sprite s = Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
-            s.name = spriteName;
-            return s;
-        }
-
         public Texture2D texture
         {
             get { return m_Texture; }
         }
 
-        public Texture2D associatedAlphaSplitTexture
-        {
-            get { return null; }
-        }
-
         public Rect rect
         {
             get { return m_Rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return m_Rect; }
-        }
-
-        public Vector2 textureRectOffset
-        {
-            get { return Vector2.zero; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return m_Pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return m_PixelsPerUnit; }
-        }
-
-        public Vector4 border
-        {
-            get { return m_Border; }
-        }
-
-        public bool packed
-        {
-            get { return false; }
         }
 
         // Local-space bounds: the rect in world units, offset so the pivot is at the origin.

@@ -4,21 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3
-    }
-
     public enum TextureFormat
     {
         Alpha8 = 1,
@@ -60,24 +45,6 @@ namespace UnityEngine
         R8 = 16
     }
 
-    public enum RenderTextureReadWrite
-    {
-        Default = 0,
-        Linear = 1,
-        sRGB = 2
-    }
-
-    public enum CubemapFace
-    {
-        Unknown = -1,
-        PositiveX = 0,
-        NegativeX = 1,
-        PositiveY = 2,
-        NegativeY = 3,
-        PositiveZ = 4,
-        NegativeZ = 5
-    }
-
     public class Texture : Object
     {
         private int m_Width;
@@ -99,31 +66,6 @@ namespace UnityEngine
             set { m_Height = value; }
         }
 
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-
-        public TextureWrapMode wrapModeU
-        {
-            get { return wrapMode; }
-            set { wrapMode = value; }
-        }
-
-        public TextureWrapMode wrapModeV
-        {
-            get { return wrapMode; }
-            set { wrapMode = value; }
-        }
-
-        public int anisoLevel { get; set; } = 1;
-
-        public float mipMapBias { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); }
-        }
-
         internal void SetSize(int w, int h)
         {
             m_Width = w;
@@ -134,7 +76,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private static Texture2D s_White;
-        private static Texture2D s_Black;
 
         private Color[] m_Pixels;
         private TextureFormat m_Format;
@@ -177,18 +118,6 @@ namespace UnityEngine
             }
         }
 
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                if (s_Black == null)
-                {
-                    s_Black = Filled(Color.black, "UnityBlack");
-                }
-                return s_Black;
-            }
-        }
-
         private static Texture2D Filled(Color c, string n)
         {
             Texture2D t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
@@ -212,72 +141,6 @@ namespace UnityEngine
             set { throw new NotSupportedException("Texture2D height is read-only; use Resize."); }
         }
 
-        public TextureFormat format
-        {
-            get { return m_Format; }
-        }
-
-        public int mipmapCount
-        {
-            get { return m_MipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1; }
-        }
-
-        public bool isReadable
-        {
-            get { return true; }
-        }
-
-        private int Index(int x, int y)
-        {
-            // Unity wraps or clamps out-of-range coordinates according to wrapMode.
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Mathf.Clamp(x, 0, width - 1);
-                y = Mathf.Clamp(y, 0, height - 1);
-            }
-            else
-            {
-                x = ((x % width) + width) % width;
-                y = ((y % height) + height) % height;
-            }
-            return y * width + x;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (width == 0 || height == 0)
-            {
-                return Color.clear;
-            }
-            return m_Pixels[Index(x, y)];
-        }
-
-        public Color GetPixelBilinear(float u, float v)
-        {
-            if (width == 0 || height == 0)
-            {
-                return Color.clear;
-            }
-            float fx = u * width - 0.5f;
-            float fy = v * height - 0.5f;
-            int x0 = Mathf.FloorToInt(fx);
-            int y0 = Mathf.FloorToInt(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.Lerp(a, b, ty);
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height)
-            {
-                return;
-            }
-            m_Pixels[y * width + x] = color;
-        }
-
         public Color[] GetPixels()
         {
             return GetPixels(0);
@@ -286,17 +149,6 @@ namespace UnityEngine
         public Color[] GetPixels(int miplevel)
         {
             return (Color[])m_Pixels.Clone();
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            Color[] result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-            {
-                Array.Copy(m_Pixels, (y + j) * width + x, result, j * blockWidth, blockWidth);
-            }
-            return result;
         }
 
         public void SetPixels(Color[] colors)
@@ -317,72 +169,13 @@ namespace UnityEngine
             Array.Copy(colors, m_Pixels, m_Pixels.Length);
         }
 
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-            {
-                throw new ArgumentException("Array size must be at least blockWidth*blockHeight");
-            }
-            for (int j = 0; j < blockHeight; j++)
-            {
-                Array.Copy(colors, j * blockWidth, m_Pixels, (y + j) * width + x, blockWidth);
-            }
-        }
-
-        public Color32[] GetPixels32()
-        {
-            Color32[] result = new Color32[m_Pixels.Length];
-            for (int i = 0; i < result.Length; i++)
-            {
-                result[i] = m_Pixels[i];
-            }
-            return result;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < m_Pixels.Length)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int i = 0; i < m_Pixels.Length; i++)
-            {
-                m_Pixels[i] = colors[i];
-            }
-        }
-
-        private void CheckBlock(int x, int y, int w, int h)
-        {
-            if (x < 0 || y < 0 || w < 0 || h < 0 || x + w > width || y + h > height)
-            {
-                throw new ArgumentException("Texture rectangle is out of bounds (" + x + "," + y + "," + w + "," + h + ")");
-            }
-        }
-
         public void Apply()
         {
             Apply(true, false);
         }
 
-        public void Apply(bool updateMipmaps)
-        {
-            Apply(updateMipmaps, false);
-        }
-
         // Nothing is uploaded anywhere; the pixel array already is the texture.
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-        }
-
-        public bool Resize(int width, int height)
-        {
-            SetSize(width, height);
-            m_Pixels = new Color[width * height];
-            return true;
-        }
-
-        public void ReadPixels(Rect source, int destX, int destY)
         {
         }
     }
@@ -404,25 +197,11 @@ namespace UnityEngine
             };
         }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-        {
-        }
-
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             SetSize(width, height);
             this.depth = depth;
             this.format = format;
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-            : this(width, height, depth, format)
-        {
-        }
-
-        public RenderTexture(RenderTexture textureToCopy)
-            : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format)
-        {
         }
 
         public static RenderTexture active { get; set; }
@@ -431,33 +210,10 @@ namespace UnityEngine
 
         public RenderTextureFormat format { get; set; }
 
-        public int antiAliasing { get; set; } = 1;
-
-        public bool useMipMap { get; set; }
-
-        public bool IsCreated()
-        {
-            return m_Created;
-        }
-
         public bool Create()
         {
             m_Created = true;
             return true;
-        }
-
-        public void Release()
-        {
-            m_Created = false;
-        }
-
-        public void DiscardContents()
-        {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height)
-        {
-            return GetTemporary(width, height, 0, RenderTextureFormat.Default);
         }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
@@ -485,11 +241,6 @@ namespace UnityEngine
             return created;
         }
 
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite)
-        {
-            return GetTemporary(width, height, depthBuffer, format);
-        }
-
         public static void ReleaseTemporary(RenderTexture temp)
         {
             if (temp != null)
@@ -501,40 +252,5 @@ namespace UnityEngine
 
     public sealed class Cubemap : Texture
     {
-        private readonly Color[][] m_Faces = new Color[6][];
-
-        public Cubemap(int width, TextureFormat textureFormat, bool mipChain)
-        {
-            SetSize(width, width);
-            this.format = textureFormat;
-            for (int i = 0; i < 6; i++)
-            {
-                m_Faces[i] = new Color[width * width];
-            }
-        }
-
-        public TextureFormat format { get; private set; }
-
-        public Color GetPixel(CubemapFace face, int x, int y)
-        {
-            if (face < CubemapFace.PositiveX || x < 0 || y < 0 || x >= width || y >= height)
-            {
-                return Color.clear;
-            }
-            return m_Faces[(int)face][y * width + x];
-        }
-
-        public void SetPixel(CubemapFace face, int x, int y, Color color)
-        {
-            if (face < CubemapFace.PositiveX || x < 0 || y < 0 || x >= width || y >= height)
-            {
-                return;
-            }
-            m_Faces[(int)face][y * width + x] = color;
-        }
-
-        public void Apply()
-        {
-        }
     }
 }

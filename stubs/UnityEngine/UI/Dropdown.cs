@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Dropdown: option list, clamped value with onValueChanged, caption refresh; the pop-up list is a flag.
+// Stand-in for UnityEngine.UI.Dropdown: option list and caption refresh; the pop-up list is a flag.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -24,17 +24,6 @@ namespace UnityEngine.UI
             public OptionData(string text)
             {
                 this.text = text;
-            }
-
-            public OptionData(Sprite image)
-            {
-                this.image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                this.text = text;
-                this.image = image;
             }
 
             public string text
@@ -68,14 +57,6 @@ namespace UnityEngine.UI
             }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        [SerializeField]
-        private RectTransform m_Template;
-
         [SerializeField]
         private Text m_CaptionText;
 
@@ -83,62 +64,12 @@ namespace UnityEngine.UI
         private Image m_CaptionImage;
 
         [SerializeField]
-        private Text m_ItemText;
-
-        [SerializeField]
-        private Image m_ItemImage;
-
-        [SerializeField]
         private int m_Value;
 
         [SerializeField]
         private OptionDataList m_Options = new OptionDataList();
 
-        [SerializeField]
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        [SerializeField]
-        private float m_AlphaFadeSpeed = 0.15f;
-
         private bool m_Expanded;
-
-        public RectTransform template
-        {
-            get { return m_Template; }
-            set { m_Template = value; }
-        }
-
-        public Text captionText
-        {
-            get { return m_CaptionText; }
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
-
-        public Image captionImage
-        {
-            get { return m_CaptionImage; }
-            set
-            {
-                m_CaptionImage = value;
-                RefreshShownValue();
-            }
-        }
-
-        public Text itemText
-        {
-            get { return m_ItemText; }
-            set { m_ItemText = value; }
-        }
-
-        public Image itemImage
-        {
-            get { return m_ItemImage; }
-            set { m_ItemImage = value; }
-        }
 
         public List<OptionData> options
         {
@@ -158,48 +89,6 @@ namespace UnityEngine.UI
                 }
                 m_Options.options = value;
                 RefreshShownValue();
-            }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public float alphaFadeSpeed
-        {
-            get { return m_AlphaFadeSpeed; }
-            set { m_AlphaFadeSpeed = value; }
-        }
-
-        public int value
-        {
-            get { return m_Value; }
-            set { Set(value, true); }
-        }
-
-        public bool IsExpanded
-        {
-            get { return m_Expanded; }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(int input, bool sendCallback)
-        {
-            if (input == m_Value || options.Count == 0)
-            {
-                return;
-            }
-            m_Value = Mathf.Clamp(input, 0, options.Count - 1);
-            RefreshShownValue();
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Value);
             }
         }
 
@@ -224,24 +113,6 @@ namespace UnityEngine.UI
         public void AddOptions(List<OptionData> options)
         {
             this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string s in options)
-            {
-                this.options.Add(new OptionData(s));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite s in options)
-            {
-                this.options.Add(new OptionData(s));
-            }
             RefreshShownValue();
         }
 

@@ -9,35 +9,9 @@ namespace UnityEngine
     {
         private Color m_Color = Color.white;
 
-        public bool cull { get; set; }
-
-        public bool hasMoved
-        {
-            get { return false; }
-        }
-
         public void SetColor(Color color)
         {
             m_Color = color;
-        }
-
-        public Color GetColor()
-        {
-            return m_Color;
-        }
-
-        public void SetAlpha(float alpha)
-        {
-            m_Color.a = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return m_Color.a;
-        }
-
-        public void Clear()
-        {
         }
     }
 }
@@ -61,9 +35,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private Color m_Color = Color.white;
-
-        [SerializeField]
-        private bool m_RaycastTarget = true;
 
         private CanvasRenderer m_CanvasRenderer;
 
@@ -120,17 +91,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
-        public int depth
-        {
-            get { return rectTransform != null ? rectTransform.GetSiblingIndex() : -1; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
@@ -171,11 +131,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
         public virtual Texture mainTexture
         {
             get { return s_WhiteTexture2D; }
@@ -202,61 +157,6 @@ namespace UnityEngine.UI
 
         public virtual void SetNativeSize()
         {
-        }
-
-        public virtual void Rebuild(CanvasUpdate update)
-        {
-        }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera)
-        {
-            return isActiveAndEnabled && raycastTarget;
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            if (!useRGB && !useAlpha)
-            {
-                return;
-            }
-            Color current = canvasRenderer.GetColor();
-            if (current.Equals(targetColor))
-            {
-                m_Fading = false;
-                s_Fading.Remove(this);
-                return;
-            }
-            m_FadeFrom = current;
-            m_FadeTo = targetColor;
-            m_FadeRGB = useRGB;
-            m_FadeAlpha = useAlpha;
-            m_FadeIgnoreTimeScale = ignoreTimeScale;
-            m_FadeDuration = duration;
-            m_FadeElapsed = 0f;
-            if (duration <= 0f)
-            {
-                ApplyFade(1f);
-                m_Fading = false;
-                s_Fading.Remove(this);
-                return;
-            }
-            m_Fading = true;
-            if (!s_Fading.Contains(this))
-            {
-                s_Fading.Add(this);
-            }
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color target = canvasRenderer.GetColor();
-            target.a = alpha;
-            CrossFadeColor(target, duration, ignoreTimeScale, true, false);
         }
 
         private void ApplyFade(float t)
@@ -301,30 +201,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public enum CanvasUpdate
-    {
-        Prelayout = 0,
-        Layout = 1,
-        PostLayout = 2,
-        PreRender = 3,
-        LatePreRender = 4,
-        MaxUpdateValue = 5
-    }
-
     public abstract class MaskableGraphic : Graphic
     {
-        [SerializeField]
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-
-        public virtual Material GetModifiedMaterial(Material baseMaterial)
-        {
-            return baseMaterial;
-        }
     }
 }

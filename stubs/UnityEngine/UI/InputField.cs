@@ -54,9 +54,6 @@ namespace UnityEngine.UI
         private int m_CharacterLimit = 0;
 
         [SerializeField]
-        private bool m_ReadOnly = false;
-
-        [SerializeField]
         private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         [SerializeField]
@@ -67,81 +64,10 @@ namespace UnityEngine.UI
 
         private bool m_Focused;
 
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set
-            {
-                m_TextComponent = value;
-                UpdateLabel();
-            }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; }
-        }
-
-        public ContentType contentType
-        {
-            get { return m_ContentType; }
-            set { m_ContentType = value; }
-        }
-
-        public LineType lineType
-        {
-            get { return m_LineType; }
-            set { m_LineType = value; }
-        }
-
-        public bool multiLine
-        {
-            get { return m_LineType != LineType.SingleLine; }
-        }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
-        public bool readOnly
-        {
-            get { return m_ReadOnly; }
-            set { m_ReadOnly = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public bool isFocused
-        {
-            get { return m_Focused; }
-        }
-
         public string text
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         private void SetText(string value, bool sendCallback)

@@ -6,24 +6,10 @@ namespace UnityEngine.UI
 {
     public class Scrollbar : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         [Serializable]
         public class ScrollEvent : UnityEvent<float>
         {
         }
-
-        [SerializeField]
-        private RectTransform m_HandleRect;
-
-        [SerializeField]
-        private Direction m_Direction = Direction.LeftToRight;
 
         [Range(0f, 1f)]
         [SerializeField]
@@ -39,18 +25,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public RectTransform handleRect
-        {
-            get { return m_HandleRect; }
-            set { m_HandleRect = value; }
-        }
-
-        public Direction direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
 
         public float value
         {
@@ -72,27 +46,6 @@ namespace UnityEngine.UI
             set { m_Size = Mathf.Clamp01(value); }
         }
 
-        public int numberOfSteps
-        {
-            get { return m_NumberOfSteps; }
-            set
-            {
-                m_NumberOfSteps = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public ScrollEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
         private void Set(float input, bool sendCallback)
         {
             float currentValue = value;
@@ -105,11 +58,6 @@ namespace UnityEngine.UI
             {
                 m_OnValueChanged.Invoke(value);
             }
-        }
-
-        public void SetDirection(Direction direction, bool includeRectLayouts)
-        {
-            m_Direction = direction;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable, Navigation, ColorBlock and Button: interactable state, selection, keyboard navigation and clicks.
+// Stand-in for UnityEngine.UI.Selectable, Navigation and Button: interactable state, selection, keyboard navigation and clicks.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -81,107 +81,11 @@ namespace UnityEngine.UI
         }
     }
 
-    [Serializable]
-    public struct ColorBlock : IEquatable<ColorBlock>
-    {
-        [SerializeField]
-        private Color m_NormalColor;
-
-        [SerializeField]
-        private Color m_HighlightedColor;
-
-        [SerializeField]
-        private Color m_PressedColor;
-
-        [SerializeField]
-        private Color m_DisabledColor;
-
-        [SerializeField]
-        private float m_ColorMultiplier;
-
-        [SerializeField]
-        private float m_FadeDuration;
-
-        public Color normalColor
-        {
-            get { return m_NormalColor; }
-            set { m_NormalColor = value; }
-        }
-
-        public Color highlightedColor
-        {
-            get { return m_HighlightedColor; }
-            set { m_HighlightedColor = value; }
-        }
-
-        public Color pressedColor
-        {
-            get { return m_PressedColor; }
-            set { m_PressedColor = value; }
-        }
-
-        public Color disabledColor
-        {
-            get { return m_DisabledColor; }
-            set { m_DisabledColor = value; }
-        }
-
-        public float colorMultiplier
-        {
-            get { return m_ColorMultiplier; }
-            set { m_ColorMultiplier = value; }
-        }
-
-        public float fadeDuration
-        {
-            get { return m_FadeDuration; }
-            set { m_FadeDuration = value; }
-        }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                ColorBlock c = new ColorBlock();
-                c.m_NormalColor = new Color32(255, 255, 255, 255);
-                c.m_HighlightedColor = new Color32(245, 245, 245, 255);
-                c.m_PressedColor = new Color32(200, 200, 200, 255);
-                c.m_DisabledColor = new Color32(200, 200, 200, 128);
-                c.m_ColorMultiplier = 1f;
-                c.m_FadeDuration = 0.1f;
-                return c;
-            }
-        }
-
-        public bool Equals(ColorBlock other)
-        {
-            return normalColor.Equals(other.normalColor) && highlightedColor.Equals(other.highlightedColor)
-                && pressedColor.Equals(other.pressedColor) && disabledColor.Equals(other.disabledColor)
-                && colorMultiplier == other.colorMultiplier && fadeDuration == other.fadeDuration;
-        }
-    }
-
     [DisallowMultipleComponent]
     [ExecuteInEditMode]
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
         IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
-        }
-
-        protected enum SelectionState
-        {
-            Normal,
-            Highlighted,
-            Pressed,
-            Disabled
-        }
-
         // Live selectables (active object, enabled component), as Unity's Selectable.allSelectables.
         private static readonly List<Selectable> s_List = new List<Selectable>();
 
@@ -189,16 +93,7 @@ namespace UnityEngine.UI
         private Navigation m_Navigation = Navigation.defaultNavigation;
 
         [SerializeField]
-        private Transition m_Transition = Transition.ColorTint;
-
-        [SerializeField]
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-
-        [SerializeField]
         private bool m_Interactable = true;
-
-        [SerializeField]
-        private Graphic m_TargetGraphic;
 
         private bool m_Selected;
         private bool m_PointerInside;
@@ -224,24 +119,6 @@ namespace UnityEngine.UI
             set { m_Navigation = value; }
         }
 
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; }
-        }
-
-        public ColorBlock colors
-        {
-            get { return m_Colors; }
-            set { m_Colors = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
         public bool interactable
         {
             get { return m_Interactable; }
@@ -259,45 +136,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
-
-        protected SelectionState currentSelectionState
-        {
-            get
-            {
-                if (!IsInteractable())
-                {
-                    return SelectionState.Disabled;
-                }
-                if (m_PointerDown)
-                {
-                    return SelectionState.Pressed;
-                }
-                if (m_Selected || m_PointerInside)
-                {
-                    return SelectionState.Highlighted;
-                }
-                return SelectionState.Normal;
-            }
-        }
-
         public virtual bool IsInteractable()
         {
             return m_Interactable;
-        }
-
-        protected bool IsHighlighted()
-        {
-            return IsActive() && IsInteractable() && (m_Selected || m_PointerInside);
-        }
-
-        protected bool IsPressed()
-        {
-            return IsActive() && IsInteractable() && m_PointerDown;
         }
 
         internal override void OnEngineEnabled()
@@ -315,15 +156,6 @@ namespace UnityEngine.UI
             m_PointerDown = false;
             m_PointerInside = false;
             base.OnEngineDisabled();
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-            {
-                return;
-            }
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         // Unity's automatic navigation: the live, interactable selectable that lies most nearly along the

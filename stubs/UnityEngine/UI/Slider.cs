@@ -21,12 +21,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private RectTransform m_FillRect;
-
-        [SerializeField]
-        private RectTransform m_HandleRect;
-
-        [SerializeField]
         private Direction m_Direction = Direction.LeftToRight;
 
         [SerializeField]
@@ -43,24 +37,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public RectTransform fillRect
-        {
-            get { return m_FillRect; }
-            set { m_FillRect = value; }
-        }
-
-        public RectTransform handleRect
-        {
-            get { return m_HandleRect; }
-            set { m_HandleRect = value; }
-        }
-
-        public Direction direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
 
         public float minValue
         {
@@ -107,33 +83,9 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        public float normalizedValue
-        {
-            get
-            {
-                if (Mathf.Approximately(minValue, maxValue))
-                {
-                    return 0;
-                }
-                return Mathf.InverseLerp(minValue, maxValue, value);
-            }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         private float stepSize
         {
             get { return wholeNumbers ? 1 : (maxValue - minValue) * 0.1f; }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private float ClampValue(float input)
@@ -262,11 +214,6 @@ namespace UnityEngine.UI
                 return null;
             }
             return base.FindSelectableOnDown();
-        }
-
-        public void SetDirection(Direction direction, bool includeRectLayouts)
-        {
-            m_Direction = direction;
         }
     }
 }

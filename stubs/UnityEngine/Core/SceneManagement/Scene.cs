@@ -36,35 +36,12 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.DataOf(m_Handle); }
         }
 
-        public int handle
-        {
-            get { return m_Handle; }
-        }
-
         public string name
         {
             get
             {
                 SceneData d = Data;
                 return d == null ? null : d.Name;
-            }
-        }
-
-        public string path
-        {
-            get
-            {
-                SceneData d = Data;
-                return d == null ? null : d.Path;
-            }
-        }
-
-        public int buildIndex
-        {
-            get
-            {
-                SceneData d = Data;
-                return d == null ? -1 : d.BuildIndex;
             }
         }
 
@@ -75,38 +52,6 @@ namespace UnityEngine.SceneManagement
                 SceneData d = Data;
                 return d != null && d.IsLoaded;
             }
-        }
-
-        public bool isDirty
-        {
-            get { return false; }
-        }
-
-        public int rootCount
-        {
-            get
-            {
-                SceneData d = Data;
-                return d == null ? 0 : EngineHost.RootsOf(d).Count;
-            }
-        }
-
-        public bool IsValid()
-        {
-            SceneData d = Data;
-            return d != null && !d.IsUnloaded;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData d = Data;
-            return d == null ? new GameObject[0] : EngineHost.RootsOf(d).ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs)
@@ -141,28 +86,12 @@ namespace UnityEngine.SceneManagement
         Additive = 1
     }
 
-    public enum UnloadSceneOptions
-    {
-        None = 0,
-        UnloadAllEmbeddedSceneObjects = 1
-    }
-
     public static class SceneUtility
     {
         public static string GetScenePathByBuildIndex(int buildIndex)
         {
             string name = SceneManager.RegisteredName(buildIndex);
             return name == null ? "" : "Assets/Scenes/" + name + ".unity";
-        }
-
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            if (string.IsNullOrEmpty(scenePath))
-            {
-                return -1;
-            }
-            string name = System.IO.Path.GetFileNameWithoutExtension(scenePath);
-            return SceneManager.RegisteredIndex(name);
         }
     }
 }

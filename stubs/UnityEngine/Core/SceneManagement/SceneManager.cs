@@ -118,27 +118,6 @@ namespace UnityEngine.SceneManagement
 
         // ---- Queries ----
 
-        public static int sceneCount
-        {
-            get { return s_Scenes.Count; }
-        }
-
-        public static int loadedSceneCount
-        {
-            get
-            {
-                int n = 0;
-                foreach (SceneData s in s_Scenes)
-                {
-                    if (s.IsLoaded)
-                    {
-                        n++;
-                    }
-                }
-                return n;
-            }
-        }
-
         public static int sceneCountInBuildSettings
         {
             get { return s_Registered.Count; }
@@ -188,71 +167,7 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData s in s_Scenes)
-            {
-                if (s.BuildIndex == buildIndex && buildIndex >= 0)
-                {
-                    return s.AsScene();
-                }
-            }
-            return default(Scene);
-        }
-
-        public static Scene GetSceneByPath(string scenePath)
-        {
-            return GetSceneByName(System.IO.Path.GetFileNameWithoutExtension(scenePath ?? ""));
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            if (index < 0 || index >= s_Scenes.Count)
-            {
-                throw new ArgumentException("Index out of range: " + index);
-            }
-            return s_Scenes[index].AsScene();
-        }
-
-        public static Scene CreateScene(string sceneName)
-        {
-            SceneData d = NewScene(sceneName, -1);
-            d.IsLoaded = true;
-            s_Scenes.Add(d);
-            return d.AsScene();
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            SceneData d = scene.Data;
-            if (go == null || d == null || !d.IsLoaded || go.transform.parent != null)
-            {
-                throw new ArgumentException("MoveGameObjectToScene: the GameObject must be a valid root and the scene loaded.");
-            }
-            go.m_Scene = d;
-        }
-
         // ---- Loading ----
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Queue(sceneName, -1, mode);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Queue(null, sceneBuildIndex, mode);
-        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -262,16 +177,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return Queue(sceneName, -1, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return Queue(null, sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            return Queue(null, sceneBuildIndex, mode);
         }
 
         static AsyncOperation Queue(string name, int buildIndex, LoadSceneMode mode)
@@ -304,33 +209,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             return QueueUnload(GetSceneByName(sceneName).Data, sceneName);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-        {
-            return QueueUnload(GetSceneByBuildIndex(sceneBuildIndex).Data, "#" + sceneBuildIndex);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            return QueueUnload(scene.Data, scene.name);
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options)
-        {
-            return QueueUnload(scene.Data, scene.name);
-        }
-
-        [Obsolete("Use UnloadSceneAsync")]
-        public static bool UnloadScene(string sceneName)
-        {
-            SceneData d = GetSceneByName(sceneName).Data;
-            if (d == null)
-            {
-                return false;
-            }
-            UnloadNow(d);
-            return true;
         }
 
         static AsyncOperation QueueUnload(SceneData d, string label)
