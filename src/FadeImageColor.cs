@@ -138,7 +138,7 @@ public class FadeImageColor : MonoBehaviour
         float progress = 0f;
         float increment = smoothness / duration;
 
-        while (progress <= 1f)
+        while (progress <= 1f + increment)
         {
             Color fadingColor = Color.Lerp(targetColor, originColor, progress);
             targetImage.color = fadingColor;
@@ -179,7 +179,7 @@ public class FadeImageColor : MonoBehaviour
         float progress = 0f;
         float increment = smoothness / duration;
 
-        while (progress <= 1f)
+        while (progress <= 1f + increment)
         {
             Color fadingColor = Color.Lerp(targetColor, originColor, progress);
             targetImage.color = fadingColor;
