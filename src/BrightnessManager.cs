@@ -62,13 +62,11 @@ public class BrightnessManager : MonoBehaviour
 			float savedBrightness = ObscuredPrefs.GetFloat("BrightnessV");
 			CurrentBrightnessValue = savedBrightness - Offset;
 		}
-		// Saved gamma is loaded into CurrentGammaValue but never applied through SetGamma, unlike
-		// brightness.
 		SetBrightness(CurrentBrightnessValue);
 		if (ObscuredPrefs.HasKey("GammaV"))
 		{
 			float savedGamma = ObscuredPrefs.GetFloat("GammaV");
-			CurrentGammaValue = savedGamma;
+			SetGamma(savedGamma - GammaOffset);
 		}
 		GameManagerScript.Instant.CurrentGameSettings.Brightness = CurrentBrightnessValue;
 	}

@@ -50,8 +50,7 @@ public class Knife : MonoBehaviour
 
         if (other.tag == "CanBeStabbed" && knifeSoundReady && handAudioSource != null)
         {
-            // audioToPlayCounter is never changed here, so StabSound1 is always chosen.
-            handAudioSource.clip = audioToPlayCounter % 2 == 0 ? StabSound1 : StabSound2;
+            handAudioSource.clip = audioToPlayCounter++ % 2 == 0 ? StabSound1 : StabSound2;
             handAudioSource.Play();
             knifeSoundReady = false;
             StartCoroutine(KnifeSoundTimer());

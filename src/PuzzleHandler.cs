@@ -115,7 +115,7 @@ public class PuzzleHandler : MonoBehaviour {
 
 		moving = true;
 		float weightTimer = 0f;
-		float currentAnimatorWeight = puzzleAnimator.GetFloat(side == Side.left ? "WeightLeft" : "WeightRight");
+		float currentAnimatorWeight = puzzleAnimator.GetFloat("WeightLeft");
 
 		if(targetWeight > 1f)
 			targetWeight = 1f;
@@ -135,7 +135,6 @@ public class PuzzleHandler : MonoBehaviour {
 					topSide = side == Side.left ? Side.left : Side.right;
 					newWeight = 1f;
 				}
-				// Only WeightLeft is written, even when WeightRight was read as the start value.
 				puzzleAnimator.SetFloat("WeightLeft", newWeight);
 				weightTimer += Time.deltaTime * liftSpeed;
 				currentAnimatorWeight = puzzleAnimator.GetFloat("WeightLeft");
