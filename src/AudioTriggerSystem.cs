@@ -17,11 +17,9 @@ public class AudioTriggerSystem : AudioTrigger
         {
             return;
         }
-        StopAllCoroutines();
-        bool wasInstant = playInstant;
-        playInstant = true;
         Play();
-        playInstant = wasInstant;
+        // Drops the fade-in Play may start, and any fade still running.
+        StopAllCoroutines();
         targetSource.volume = 0;
     }
 

@@ -15,8 +15,6 @@ public class Controller2D : RaycastController
     /// </summary>
     [HideInInspector]
     public bool DisableMovements;
-    [HideInInspector]
-    public Vector3 playerInput;
 
     public override void Start()
     {
@@ -43,7 +41,6 @@ public class Controller2D : RaycastController
 
         collisions.Reset();
         collisions.moveAmountOld = moveAmount;
-        playerInput = input;
 
         if (moveAmount.y < 0)
         {
@@ -62,7 +59,7 @@ public class Controller2D : RaycastController
         }
         if (moveAmount.y != 0)
         {
-            VerticalCollisions(ref moveAmount);
+            VerticalCollisions(ref moveAmount, input);
         }
 
         transform.Translate(moveAmount, Space.World);
@@ -129,7 +126,7 @@ public class Controller2D : RaycastController
         }
     }
 
-    void VerticalCollisions(ref Vector3 moveAmount)
+    void VerticalCollisions(ref Vector3 moveAmount, Vector3 input)
     {
         float directionY = Mathf.Sign(moveAmount.y);
         float rayLength = Mathf.Abs(moveAmount.y) + skinWidth;
@@ -152,7 +149,7 @@ public class Controller2D : RaycastController
                 {
                     continue;
                 }
-                if (playerInput.y == -1)
+                if (input.y == -1)
                 {
                     collisions.fallingThroughPlatform = true;
                     Invoke("ResetFallingThroughPlatform", 0.5f);

@@ -11,7 +11,7 @@ namespace ObjPoolSystem
         class Entry
         {
             public GameObject prefab;
-            public GameObject parent;
+            public Transform parent;
             public Stack<GameObject> inactive = new Stack<GameObject>();
             public int created;
         }
@@ -23,11 +23,11 @@ namespace ObjPoolSystem
         /// </summary>
         public void CreateNewObjectPoolEntry(GameObject prefab, int key, int count, GameObject parent)
         {
-            Entry entry = new Entry { prefab = prefab, parent = parent };
+            Entry entry = new Entry { prefab = prefab, parent = parent.transform };
             entries.Add(key, entry);
             for (int i = 0; i < count; i++)
             {
-                GameObject obj = Object.Instantiate(prefab, parent != null ? parent.transform : null);
+                GameObject obj = Object.Instantiate(prefab, entry.parent);
                 obj.SetActive(false);
                 entry.inactive.Push(obj);
                 entry.created++;
@@ -44,15 +44,14 @@ namespace ObjPoolSystem
             {
                 return null;
             }
-            GameObject obj = null;
-            // Instances destroyed while out of the pool come back as null and are skipped.
-            while (obj == null && entry.inactive.Count > 0)
+            GameObject obj;
+            if (entry.inactive.Count > 0)
             {
                 obj = entry.inactive.Pop();
             }
-            if (obj == null)
+            else
             {
-                obj = Object.Instantiate(entry.prefab, entry.parent != null ? entry.parent.transform : null);
+                obj = Object.Instantiate(entry.prefab, entry.parent);
                 entry.created++;
             }
             obj.hideFlags = HideFlags.None;
@@ -66,17 +65,13 @@ namespace ObjPoolSystem
         public void ReturnObject(GameObject obj, ObjectType objType, bool hideInHierarchy)
         {
             Entry entry;
-            PoolObject poolObject = obj.GetComponent<PoolObject>();
-            if (poolObject == null || poolObject.objectType != objType || !entries.TryGetValue((int)objType, out entry))
+            if (obj.GetComponent<PoolObject>().objectType != objType || !entries.TryGetValue((int)objType, out entry))
             {
                 return;
             }
             obj.SetActive(false);
             obj.hideFlags = hideInHierarchy ? HideFlags.HideInHierarchy : HideFlags.None;
-            if (!entry.inactive.Contains(obj))
-            {
-                entry.inactive.Push(obj);
-            }
+            entry.inactive.Push(obj);
         }
 
         public void PrintStats()

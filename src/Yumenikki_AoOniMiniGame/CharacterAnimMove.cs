@@ -12,7 +12,6 @@ namespace Yumenikki_AoOniMiniGame
         /// Added to the sorting order of both renderers while SetPriority(true) is on.
         /// </summary>
         [SerializeField] private int priorityOrder = 100;
-        private bool hasPriority;
 
         public void MoveDirection(eMoveDir dir)
         {
@@ -57,24 +56,14 @@ namespace Yumenikki_AoOniMiniGame
         }
 
         /// <summary>
-        /// Puts both renderers priorityOrder above where they were, or back; repeated calls with
-        /// the same value change nothing.
+        /// Puts both renderers priorityOrder above where they were, or back; calls come in pairs.
         /// </summary>
         public void SetPriority(bool priority)
         {
-            if (priority == hasPriority)
-            {
-                return;
-            }
-
-            hasPriority = priority;
             int change = priority ? priorityOrder : -priorityOrder;
 
             GetComponent<SpriteRenderer>().sortingOrder += change;
-            if (idlespriteR != null)
-            {
-                idlespriteR.sortingOrder += change;
-            }
+            idlespriteR.sortingOrder += change;
         }
 
         private void SetFacing(int up, int right, int spriteIndex)

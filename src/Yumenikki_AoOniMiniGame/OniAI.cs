@@ -13,7 +13,6 @@ namespace Yumenikki_AoOniMiniGame
     /// </summary>
     public class OniAI : Oni
     {
-        public bool isSameRoomWithPlayer;
         public List<Tile> followTiles = new List<Tile>();
         // Saw the player hide.
         public bool bFindout;
@@ -28,29 +27,29 @@ namespace Yumenikki_AoOniMiniGame
         private float searchTime = 2.0f;
 
         private Tile targetTile;
-        private bool walking;
         private bool searching;
         private OniAnimMove anim;
-        private AudioSource audioSource;
+
+        /// <summary>
+        /// A chasing oni follows the player from room to room.
+        /// </summary>
+        public bool isSameRoomWithPlayer
+        {
+            get
+            {
+                return bChase;
+            }
+        }
 
         void Awake()
         {
             anim = GetComponentInChildren<OniAnimMove>();
-            audioSource = GetComponent<AudioSource>();
         }
 
         void Update()
         {
-            if (currentTile == null || !OniManager.instance.CanMove)
+            if (!bChase || !OniManager.instance.CanMove)
             {
-                return;
-            }
-
-            CheckPlayerRoom();
-
-            if (!bChase)
-            {
-                StopWalking();
                 return;
             }
 
@@ -58,7 +57,7 @@ namespace Yumenikki_AoOniMiniGame
 
             if (targetTile == null && !NextTarget())
             {
-                StopWalking();
+                anim.StopMoving();
                 CheckCatch();
                 return;
             }
@@ -75,34 +74,25 @@ namespace Yumenikki_AoOniMiniGame
         }
 
         /// <summary>
-        /// Puts the oni on tile, not chasing, with the given speed.
+        /// Puts the new oni on tile with the given speed.
         /// </summary>
         public void Appear(Tile tile, float stepSpeed)
         {
-            transform.position = tile.transform.position;
-            currentTile = tile;
-            targetTile = null;
-            currentRoom = tile.GetComponentInParent<Room>().roomType;
+            StandOn(tile);
             speed = stepSpeed;
-            followTiles.Clear();
-            bChase = false;
-            bFindout = false;
             CheckPlayerRoom();
         }
 
         /// <summary>
-        /// A chasing oni keeps following the player into other rooms; an oni that is not chasing
-        /// starts when the player is in its room.
+        /// An oni that is not chasing starts when the player is in its room; called when it
+        /// appears and after every room change of the player.
         /// </summary>
         public void CheckPlayerRoom()
         {
-            isSameRoomWithPlayer = bChase || currentRoom == PlayerScript().CurrentRoom;
-
-            if (isSameRoomWithPlayer && !bChase)
+            if (!bChase && currentRoom == PlayerScript().CurrentRoom)
             {
                 bChase = true;
-                followTiles.Clear();
-                SoundManager.instance.PlayOniChasingBGM(audioSource, this);
+                SoundManager.instance.PlayOniChasingBGM(GetComponent<AudioSource>(), this);
             }
         }
 
@@ -146,11 +136,6 @@ namespace Yumenikki_AoOniMiniGame
         /// </summary>
         void AddFollowTile(Tile tile)
         {
-            if (tile == null)
-            {
-                return;
-            }
-
             int index = followTiles.IndexOf(tile);
 
             if (index >= 0)
@@ -186,9 +171,7 @@ namespace Yumenikki_AoOniMiniGame
                 // Through the door the player took.
                 if (currentTile.NextMapStartTile == next)
                 {
-                    transform.position = next.transform.position;
-                    currentTile = next;
-                    currentRoom = next.GetComponentInParent<Room>().roomType;
+                    StandOn(next);
                     continue;
                 }
 
@@ -211,7 +194,6 @@ namespace Yumenikki_AoOniMiniGame
         bool FindPath(Tile start, Tile goal, List<Tile> path)
         {
             List<Tile> open = new List<Tile>();
-            HashSet<Tile> seen = new HashSet<Tile>();
             HashSet<Tile> closed = new HashSet<Tile>();
 
             goal.g = 0;
@@ -219,7 +201,6 @@ namespace Yumenikki_AoOniMiniGame
             goal.f = goal.h;
             goal.nextTile = null;
             open.Add(goal);
-            seen.Add(goal);
 
             while (open.Count > 0)
             {
@@ -254,8 +235,9 @@ namespace Yumenikki_AoOniMiniGame
                     }
 
                     float g = tile.g + 1;
+                    bool inOpen = open.Contains(next);
 
-                    if (seen.Contains(next) && g >= next.g)
+                    if (inOpen && g >= next.g)
                     {
                         continue;
                     }
@@ -265,7 +247,7 @@ namespace Yumenikki_AoOniMiniGame
                     next.f = g + next.h;
                     next.nextTile = tile;
 
-                    if (seen.Add(next))
+                    if (!inOpen)
                     {
                         open.Add(next);
                     }
@@ -305,19 +287,19 @@ namespace Yumenikki_AoOniMiniGame
 
             MovementManager.instance.SetMovable(false);
             OniManager.instance.OniCanMove(false);
-            StopWalking();
+            anim.StopMoving();
             StartCoroutine(StageManager.instance.GameOver(hiding));
+        }
+
+        void StandOn(Tile tile)
+        {
+            transform.position = tile.transform.position;
+            currentTile = tile;
+            currentRoom = tile.GetComponentInParent<Room>().roomType;
         }
 
         void Walk(eMoveDir dir)
         {
-            walking = true;
-
-            if (anim == null)
-            {
-                return;
-            }
-
             switch (dir)
             {
                 case eMoveDir.UP:
@@ -333,16 +315,6 @@ namespace Yumenikki_AoOniMiniGame
                     anim.MoveRight();
                     break;
             }
-        }
-
-        void StopWalking()
-        {
-            if (walking && anim != null)
-            {
-                anim.StopMoving();
-            }
-
-            walking = false;
         }
     }
 }

@@ -27,15 +27,7 @@ namespace Yumenikki_AoOniMiniGame
 
         public List<GameObject> wholeOniList = new List<GameObject>();
 
-        private bool onisCanMove;
-
-        public bool CanMove
-        {
-            get
-            {
-                return onisCanMove;
-            }
-        }
+        public bool CanMove { get; private set; }
 
         void Awake()
         {
@@ -71,7 +63,7 @@ namespace Yumenikki_AoOniMiniGame
             {
                 yield return null;
 
-                if (onisCanMove)
+                if (CanMove)
                 {
                     waited += Time.deltaTime;
                 }
@@ -94,7 +86,7 @@ namespace Yumenikki_AoOniMiniGame
 
         public void OniCanMove(bool canMove)
         {
-            onisCanMove = canMove;
+            CanMove = canMove;
         }
 
         /// <summary>
@@ -134,13 +126,8 @@ namespace Yumenikki_AoOniMiniGame
                 return;
             }
 
-            OniAI ai = oni.GetComponent<OniAI>();
-
-            if (ai.bChase)
-            {
-                SoundManager.instance.RemoveOniChasing(ai);
-            }
-
+            // Only a chasing oni searches for the hidden player and disappears.
+            SoundManager.instance.RemoveOniChasing(oni.GetComponent<OniAI>());
             wholeOniList.Remove(oni);
             Destroy(oni);
             StartCoroutine(AppearLater());
