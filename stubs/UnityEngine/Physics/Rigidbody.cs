@@ -61,31 +61,17 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic)
-            {
-                return;
-            }
-            m_Sleeping = false;
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    m_PendingAcceleration += force / m;
-                    break;
-                case ForceMode.Acceleration:
-                    m_PendingAcceleration += force;
-                    break;
-                case ForceMode.Impulse:
-                    m_Velocity += force / m;
-                    break;
-                case ForceMode.VelocityChange:
-                    m_Velocity += force;
-                    break;
-            }
+            Apply(force, mode, ref m_PendingAcceleration, ref m_Velocity);
         }
 
         // The stand-in has no inertia tensor: torque is divided by the mass.
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            Apply(torque, mode, ref m_PendingAngularAcceleration, ref m_AngularVelocity);
+        }
+
+        // Force and Acceleration act over the next fixed step; Impulse and VelocityChange change the velocity now.
+        void Apply(Vector3 amount, ForceMode mode, ref Vector3 pending, ref Vector3 velocity)
         {
             if (isKinematic)
             {
@@ -96,16 +82,16 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force:
-                    m_PendingAngularAcceleration += torque / m;
+                    pending += amount / m;
                     break;
                 case ForceMode.Acceleration:
-                    m_PendingAngularAcceleration += torque;
+                    pending += amount;
                     break;
                 case ForceMode.Impulse:
-                    m_AngularVelocity += torque / m;
+                    velocity += amount / m;
                     break;
                 case ForceMode.VelocityChange:
-                    m_AngularVelocity += torque;
+                    velocity += amount;
                     break;
             }
         }
