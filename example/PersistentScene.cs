@@ -21,6 +21,7 @@ public static class PersistentScene
     public static GameManagerScript Launch()
     {
         EngineHost.RegisterScene(Name, () => Build());
+        EngineHost.RegisterScene("MainMenuBackGround", () => MainMenuBackGround());
         EngineHost.LoadFirstScene(Name);
         return GameManagerScript.Instant;
     }
@@ -171,6 +172,15 @@ public static class PersistentScene
         return panel.AddComponent<T>();
     }
 
+    /// <summary>What the menu's code looks up in MainMenuBackGround: the Player with its animated model, and the diary objects.</summary>
+    static void MainMenuBackGround()
+    {
+        GameObject player = Child(null, "Player");
+        player.AddComponent<Rigidbody>().isKinematic = true;
+        Child(player, "Model").AddComponent<Animator>().AddState("SitDiary");
+        Child(null, "DiaryObjects").AddComponent<Animator>();
+    }
+
     /// <summary>The scene's objects. Built while the engine loads PersistentScene.</summary>
     public static void Build()
     {
@@ -240,6 +250,12 @@ public static class PersistentScene
         circle.InGameDiaryMenuReference = diaryMenu;
         circle.RawImageRef = circle.gameObject.AddComponent<RawImage>();
         circle.AnimatorRef = circle.gameObject.AddComponent<Animator>();
+        // The mask's clips: the end of the shrink starts the circle's wait, the end of the way out closes the diary.
+        circle.AnimatorRef.AddState("CircleShrink", 2f);
+        circle.AnimatorRef.AddState("CircleExpand", 2f);
+        circle.AnimatorRef.AddTransition("CircleShrink", "CircleExpand", 0f, condition: "ExitDiary");
+        circle.AnimatorRef.AddEvent("CircleShrink", 1f, "StartCountingTime");
+        circle.AnimatorRef.AddEvent("CircleExpand", 1f, "FinishedOutAnimation");
         diaryMenu.CircleMask = circle;
         DiaryBackgroundBlurAnimation blur = Child(diaryPanel, "DiaryBackgroundBlur").AddComponent<DiaryBackgroundBlurAnimation>();
         blur.FadeAnimationDuration = 0.5f;
@@ -369,6 +385,14 @@ public static class PersistentScene
         GameObject uboaVignette = Child(canvas, "UboaVignette", false);
         uboaVignette.AddComponent<Animator>();
         gm.UboaVignette = uboaVignette.AddComponent<UboaVignetteController>();
+        // The pinch mask, shown by GameManagerScript.StartPinchCircleMask; each clip's end event finishes its way.
+        GameObject pinchMask = Child(canvas, "PinchCircleMask", false);
+        Animator pinchAnimator = pinchMask.AddComponent<Animator>();
+        pinchAnimator.AddState("PinchCircleMask", 2f);
+        pinchAnimator.AddState("PinchCircleMaskOut", 2f);
+        pinchAnimator.AddEvent("PinchCircleMask", 1f, "FinishPinchInAnimation");
+        pinchAnimator.AddEvent("PinchCircleMaskOut", 1f, "FinishPinchOutAnimation");
+        gm.PinchCircleMask = pinchMask.AddComponent<PinchCircleMaskTimer>();
 
         // The item selection panels (closed; their menus build their buttons when first opened).
         GameObject menuItem = MenuItemPrefab(canvas);

@@ -157,6 +157,22 @@ public class MenuTests : EngineTest
         GameManagerScript gm = Boot();
         InGameDiaryMenu diary = gm.InGameDiaryPanel.GetComponent<InGameDiaryMenu>();
 
+        gm.OpenUnlockablesDiary();
+        Assert.Equal(InGameDiaryMenu.DiaryType.ONLY_UNLOCKS, diary.ThisDiaryType);
+        Assert.True(diary.ShowCircleAnimations);
+        Assert.Null(diary.ObjectToReenableWhenClosing);
+        // The player sits down, the circle closes and its clip's end event leads to the pages.
+        Seconds(6f);
+        Assert.False(diary.UnlocksMenuObject.activeSelf);
+        Seconds(2f);
+        Assert.True(diary.UnlocksMenuObject.activeSelf);
+        Assert.True(InputManager.DeactiveInputs);
+        Press(gm.standaloneInputModule.cancelButton);
+        Seconds(11f);
+        Assert.False(gm.InGameDiaryPanel.activeSelf);
+        Assert.True(gm.MainMenuPannel.activeSelf);
+        Assert.False(InputManager.DeactiveInputs);
+
         gm.OpenNewGameDiary();
         Assert.True(gm.InGameDiaryPanel.activeSelf);
         Assert.Equal(InGameDiaryMenu.DiaryType.ONLY_NEW, diary.ThisDiaryType);
@@ -164,11 +180,6 @@ public class MenuTests : EngineTest
         gm.InGameDiaryPanel.SetActive(false);
         gm.OpenLoadGameDiary();
         Assert.Equal(InGameDiaryMenu.DiaryType.ONLY_LOAD, diary.ThisDiaryType);
-        gm.InGameDiaryPanel.SetActive(false);
-        gm.OpenUnlockablesDiary();
-        Assert.Equal(InGameDiaryMenu.DiaryType.ONLY_UNLOCKS, diary.ThisDiaryType);
-        Assert.True(diary.ShowCircleAnimations);
-        Assert.Null(diary.ObjectToReenableWhenClosing);
 
         gm.QuitApp();
         Assert.Equal(0, EngineHost.Run(10));

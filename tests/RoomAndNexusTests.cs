@@ -86,16 +86,6 @@ public class RoomAndNexusTests : EngineTest
         Assert.True(GameObject.Find("BedTrigger") != null);
     }
 
-    static PinchCircleMaskTimer PinchMask(GameManagerScript gm)
-    {
-        GameObject mask = PersistentScene.Child(GameObject.Find("Canvas"), "PinchCircleMask", false);
-        Animator maskAnim = mask.AddComponent<Animator>();
-        maskAnim.AddState("PinchCircleMask", 2f);
-        maskAnim.AddState("PinchCircleMaskOut", 2f);
-        gm.PinchCircleMask = mask.AddComponent<PinchCircleMaskTimer>();
-        return gm.PinchCircleMask;
-    }
-
     /// <summary>The Nexus: a ring with one door per level in doors, the first unlocked.</summary>
     static RondellHandler Nexus(Animator player, params string[] doors)
     {
@@ -167,7 +157,7 @@ public class RoomAndNexusTests : EngineTest
     {
         GameManagerScript gm = PersistentScene.Launch();
         Frames(10);
-        PinchCircleMaskTimer mask = PinchMask(gm);
+        PinchCircleMaskTimer mask = gm.PinchCircleMask;
         GameEvent woke = ScriptableObject.CreateInstance<GameEvent>();
         int wokeCount = 0;
         Animator player = null;
@@ -192,15 +182,17 @@ public class RoomAndNexusTests : EngineTest
         EngineHost.SetKey(KeyCode.Q, false);
         Frames(2);
         Assert.True(player.GetCurrentAnimatorStateInfo(0).IsName("HalfPinchBackwards"));
-        mask.FinishPinchOutAnimation();
         Seconds(1f);
+        Assert.False(mask.gameObject.activeSelf);
+        Assert.Equal(0, wokeCount);
+        Assert.Equal("Nexus", SceneManager.GetActiveScene().name);
 
         // Held to the end, the mask's clip event wakes the dreamer.
         EngineHost.SetKey(KeyCode.Q, true);
         Frames(2);
         Assert.True(mask.gameObject.activeSelf);
-        Seconds(1f);
-        mask.FinishPinchInAnimation();
+        Seconds(1.5f);
+        Assert.Equal(0, wokeCount);
         Seconds(1.5f);
         Assert.Equal(1, wokeCount);
         Assert.Equal(RoomAction.Sleep, StartHandler.GetLastAction());

@@ -96,6 +96,8 @@ namespace UnityEngine
             public int TagHash;
             public StateDef ExitTo;
             public float ExitDuration;
+            public string ExitCondition;
+            public readonly List<KeyValuePair<float, string>> Events = new List<KeyValuePair<float, string>>();
         }
 
         sealed class LayerState
@@ -202,12 +204,22 @@ namespace UnityEngine
         }
 
         // Declares an exit-time transition: once <from> has played through, the layer blends into <to> over duration
-        // seconds (IsInTransition, GetAnimatorTransitionInfo named "<from> -> <to>"), then <to> is current.
-        public void AddTransition(string from, string to, float duration, int layer = 0)
+        // seconds (IsInTransition, GetAnimatorTransitionInfo named "<from> -> <to>"), then <to> is current. With a
+        // condition, the transition starts as soon as that bool parameter is true instead.
+        public void AddTransition(string from, string to, float duration, int layer = 0, string condition = null)
         {
             StateDef s = ResolveState(from, ref layer);
             s.ExitTo = ResolveState(to, ref layer);
             s.ExitDuration = duration;
+            s.ExitCondition = condition;
+        }
+
+        // Declares an animation event of the state's clip: when the state's normalized time passes normalizedTime
+        // (each loop, for a looping state), functionName is called on the MonoBehaviours of this GameObject.
+        public void AddEvent(string stateName, float normalizedTime, string functionName)
+        {
+            int layer = -1;
+            ResolveState(stateName, ref layer).Events.Add(new KeyValuePair<float, string>(normalizedTime, functionName));
         }
 
         // Gives the Animator a StateMachineBehaviour the controller asset would hold. With a state name it only hears
@@ -634,18 +646,34 @@ namespace UnityEngine
 
         internal void EngineAdvance(float deltaTime)
         {
+            List<string> events = new List<string>();
             for (int layer = 0; layer < m_Layers.Count; layer++)
             {
                 LayerState ls = m_Layers[layer];
                 StateDef s = ls.Current;
                 float length = s != null ? s.Length : 1f;
                 float stateSpeed = s != null ? s.Speed : 1f;
+                float before = ls.NormalizedTime;
                 ls.NormalizedTime += deltaTime * speed * stateSpeed / length;
+                if (s != null)
+                {
+                    foreach (KeyValuePair<float, string> e in s.Events)
+                    {
+                        bool passed = s.Loop
+                            ? Mathf.Floor(ls.NormalizedTime - e.Key) > Mathf.Floor(before - e.Key)
+                            : before < e.Key && e.Key <= ls.NormalizedTime;
+                        if (passed)
+                        {
+                            events.Add(e.Value);
+                        }
+                    }
+                }
                 if (ls.Next != null && (ls.TransitionTime += deltaTime * speed) >= s.ExitDuration)
                 {
                     EnterState(layer, ls.Next, 0f);
                 }
-                else if (ls.Next == null && s != null && s.ExitTo != null && ls.NormalizedTime >= 1f)
+                else if (ls.Next == null && s != null && s.ExitTo != null
+                    && (s.ExitCondition != null ? GetBool(s.ExitCondition) : ls.NormalizedTime >= 1f))
                 {
                     ls.Next = s.ExitTo;
                     ls.TransitionTime = 0f;
@@ -654,6 +682,11 @@ namespace UnityEngine
             if (!isActiveAndEnabled)
             {
                 return;
+            }
+            // As the engine, the clip events are sent after the animator's update.
+            foreach (string function in events)
+            {
+                gameObject.SendMessage(function, null, SendMessageOptions.RequireReceiver);
             }
             for (int layer = 0; layer < m_Layers.Count; layer++)
             {
