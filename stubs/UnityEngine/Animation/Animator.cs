@@ -646,7 +646,7 @@ namespace UnityEngine
 
         internal void EngineAdvance(float deltaTime)
         {
-            List<string> events = new List<string>();
+            List<string> events = null;
             for (int layer = 0; layer < m_Layers.Count; layer++)
             {
                 LayerState ls = m_Layers[layer];
@@ -664,7 +664,7 @@ namespace UnityEngine
                             : before < e.Key && e.Key <= ls.NormalizedTime;
                         if (passed)
                         {
-                            events.Add(e.Value);
+                            (events ?? (events = new List<string>())).Add(e.Value);
                         }
                     }
                 }
@@ -684,9 +684,12 @@ namespace UnityEngine
                 return;
             }
             // As the engine, the clip events are sent after the animator's update.
-            foreach (string function in events)
+            if (events != null)
             {
-                gameObject.SendMessage(function, null, SendMessageOptions.RequireReceiver);
+                foreach (string function in events)
+                {
+                    gameObject.SendMessage(function, null, SendMessageOptions.RequireReceiver);
+                }
             }
             for (int layer = 0; layer < m_Layers.Count; layer++)
             {
