@@ -143,6 +143,7 @@ public class ActiveTrigger : MonoBehaviour
 
     public void DestroyClone() 
     {
+        ShowingBtm = false;
         if (clone != null)
         {
             Destroy(clone);
@@ -539,8 +540,8 @@ public class ActiveTrigger : MonoBehaviour
         }
         if (other.name == TriggerWithName)
         {
-            // The prompt is removed only when the leaving object is named "Player".
-            if (ShowingBtm && other.name == "Player")
+            // The prompt is removed when the leaving object matches TriggerWithName.
+            if (ShowingBtm)
             {
                 ShowingBtm = false;
                 Destroy(clone);
