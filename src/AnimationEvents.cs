@@ -247,9 +247,9 @@ public class AnimationEvents : MonoBehaviour
     {
         for (int i = 0; i < MyMaterialsToSwitch.Length; i++)
         {
-            // Any material other than slot 0 switches back to slot 0. Reading .material gives an
-            // instance, which may not equal the asset, so the first call can pick slot 0.
-            if (MyMaterialsToSwitch[i].RendererToApply.material == MyMaterialsToSwitch[i].MyMaterials[0])
+            // Any material other than slot 0 switches back to slot 0. The shared material is
+            // compared so the assigned asset is matched directly.
+            if (MyMaterialsToSwitch[i].RendererToApply.sharedMaterial == MyMaterialsToSwitch[i].MyMaterials[0])
             {
                 MyMaterialsToSwitch[i].RendererToApply.material = MyMaterialsToSwitch[i].MyMaterials[1];
             }
