@@ -66,7 +66,7 @@ public class ApplyRootMotionWhileEnabled : MonoBehaviour
         playerObj.transform.localPosition += diff;
         // Height is forced to BasePlayerY, so root motion only carries horizontal movement.
         playerObj.transform.localPosition = new Vector3(playerObj.transform.localPosition.x, BasePlayerY, playerObj.transform.localPosition.z);
-        playerObj.transform.localEulerAngles += playerAnimator.transform.localEulerAngles;
+        playerObj.transform.localEulerAngles += playerAnimator.transform.localEulerAngles - new Vector3(0, BaseAnimatorYRotation, 0);
 
         if (UseFinalRotation)
         {
