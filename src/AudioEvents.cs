@@ -139,7 +139,7 @@ public class AudioEvents : MonoBehaviour
             // clip.
             for (int i = 0; i <= Walk.Length; i++)
             {
-                if (m_LastWalkRandom != i)
+                if (m_LastWalkRandom != i || Walk.Length == 1)
                 {
                     m_RandomArray.Add(i);
                 }
@@ -171,7 +171,7 @@ public class AudioEvents : MonoBehaviour
             m_RandomArray.Clear();
             for (int i = 0; i <= Run.Length; i++)
             {
-                if (m_LastRunRandom != i)
+                if (m_LastRunRandom != i || Run.Length == 1)
                 {
                     m_RandomArray.Add(i);
                 }
