@@ -407,6 +407,7 @@ public class AudioManager : MonoBehaviour
         if (finalVolume == 0)
         {
             sound.source.Stop();
+            sound.source.volume = sound.volume;
         }
 
         sound.RunningCoroutine = null;
@@ -461,10 +462,10 @@ public class AudioManager : MonoBehaviour
         }
 
         bool m_Done = false;
-        // Here sec is the per-step volume change and also the wait between steps. With finalVolume
-        // 1 and time_From_To 4, that gives 0.25 per step every 0.25 s, about 1 s in total.
+        // One step of finalVolume / time_From_To is taken each second. With finalVolume 1 and
+        // time_From_To 4, that gives 0.25 per step every 1 s, about 4 s in total.
         float sec = finalVolume / time_From_To;
-        WaitForSeconds Wait = new WaitForSeconds(sec);
+        WaitForSeconds Wait = new WaitForSeconds(1f);
 
         while (!m_Done)
         {
