@@ -61,6 +61,7 @@ public class AudioTrigger : MonoBehaviour
             targetSource.priority = priority;
             targetSource.pitch = pitch;
             targetSource.outputAudioMixerGroup = mixerGroup;
+            StopAllCoroutines();
 
             // Volume is set after Play(), so a faded start begins playback and then drops to zero
             // in the same frame before anything is heard.
@@ -116,6 +117,7 @@ public class AudioTrigger : MonoBehaviour
     {
         if (targetSource != null)
         {
+            StopAllCoroutines();
             if (stopInstant == true)
             {
                 targetSource.Stop();
@@ -128,7 +130,7 @@ public class AudioTrigger : MonoBehaviour
     }
     /// <summary>
     /// The volume is left at or below zero after stopping, so the next Play() sets it again.
-    /// Calling Stop during a fade-in lets both loops fight over the volume.
+    /// Calling Stop during a fade-in ends the fade-in first.
     /// </summary>
     IEnumerator StopRoutine()
     {

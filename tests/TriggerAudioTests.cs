@@ -157,6 +157,23 @@ public class TriggerAudioTests : EngineTest
     }
 
     [Fact]
+    public void AudioTriggerSystemStoppedDuringItsFadeInFadesOutAndStops()
+    {
+        AudioTriggerSystem ats = new GameObject("Speaker").AddComponent<AudioTriggerSystem>();
+        ats.audioFile = AudioClip.Create("Hum", 44100 * 10, 1, 44100, false);
+        ats.loop = true;
+        ats.volume = 0.8f;
+
+        ats.Play();
+        Seconds(0.3f);
+        Assert.True(ats.IsPlaying);
+        ats.Stop();
+        Seconds(2f);
+        Assert.False(ats.IsPlaying);
+        Assert.True(ats.targetSource.volume <= 0f);
+    }
+
+    [Fact]
     public void AnimatorTriggerSystemPlaysItsEntriesThenFiresItsAfterAnimEvents()
     {
         Animator anim = new GameObject("Door").AddComponent<Animator>();
