@@ -157,9 +157,27 @@ public class AutoLedge : MonoBehaviour
     private float CalculateAviableSpace()
     {
         RaycastHit m_Hit;
-        var forward = StartPositionOffSetRelativeToThis + transform.position;
-        forward.y = (FinalPosOffSetRelativeToThis + transform.position).y;
-        var direction = (FinalPosOffSetRelativeToThis + transform.position) - forward;
+        var startOffset = StartPositionOffSetRelativeToThis;
+        var finalOffset = FinalPosOffSetRelativeToThis;
+        if (LeftAndRight == true)
+        {
+            if (LeftEnter == true)
+            {
+                startOffset.x = -startOffset.x;
+                finalOffset.x = -finalOffset.x;
+            }
+        }
+        else if (ForwardAndBack == true)
+        {
+            if (ForwardEnter == true)
+            {
+                startOffset.z = -startOffset.z;
+                finalOffset.z = -finalOffset.z;
+            }
+        }
+        var forward = startOffset + transform.position;
+        forward.y = (finalOffset + transform.position).y;
+        var direction = (finalOffset + transform.position) - forward;
         if (Physics.Raycast(forward, direction, out m_Hit, RayDistanceForSpeceCalucaltion, RayCastLayerMask.value) == true)
         {
             Debug.DrawLine(forward, m_Hit.point, Color.red, 0.5f);
