@@ -18,8 +18,6 @@ public class BackFace : MonoBehaviour
         if (s != null)
         {
             Mesh m = s.sharedMesh;
-            // Reversing the whole index list flips each triangle's winding order.
-            m.triangles = m.triangles.Reverse().ToArray();
 
             Vector3[] normals = m.normals;
             for (int i = 0; i < normals.Length; i++)
