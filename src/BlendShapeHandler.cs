@@ -131,6 +131,7 @@ public class BlendShapeHandler : MonoBehaviour
         }
         
         float lerpTimer = 0.0f;
+        bool returnLeg = false;
 
         // allow blending back and forth between values
         while (currentBlendValue != targetBlendValue ||
@@ -149,7 +150,7 @@ public class BlendShapeHandler : MonoBehaviour
                 case BlendDirection.ForthAndBack:
                     // Snaps to the target once within 0.05, so the exact comparison in the loop
                     // condition can end the loop.
-                    if (newBlendValue > targetBlendValue - 0.050)
+                    if (returnLeg ? newBlendValue < targetBlendValue + 0.050 : newBlendValue > targetBlendValue - 0.050)
                     {
                         newBlendValue = targetBlendValue;
                     }
@@ -157,7 +158,7 @@ public class BlendShapeHandler : MonoBehaviour
                 case BlendDirection.Backwards:
                 case BlendDirection.EndlessReversed:
                 case BlendDirection.BackAndForth:
-                    if (newBlendValue < targetBlendValue + 0.050)
+                    if (returnLeg ? newBlendValue > targetBlendValue - 0.050 : newBlendValue < targetBlendValue + 0.050)
                     {
                         newBlendValue = targetBlendValue;
                     }
@@ -182,6 +183,12 @@ public class BlendShapeHandler : MonoBehaviour
                     {
                         targetBlendValue = maxBlendValue;
                     }
+                }
+                else if (!returnLeg && (blendDirection == BlendDirection.ForthAndBack || blendDirection == BlendDirection.BackAndForth))
+                {
+                    lerpTimer = 0.0f;
+                    returnLeg = true;
+                    targetBlendValue = blendDirection == BlendDirection.ForthAndBack ? minBlendValue : maxBlendValue;
                 }
             }
 
