@@ -160,6 +160,11 @@ public class CameraBehaviour : MonoBehaviour
                 // While airborne the right-stick vertical offset is dropped so it can't shift the
                 // view mid-jump.
                 RightStickOffSet.y = 0.0f;
+                if (UpdateYOnlyOnPlayerGrounded)
+                {
+                    desiredPosition.y = transform.position.y;
+                    velocity.y = 0f;
+                }
                 position = Vector3.SmoothDamp(transform.position, desiredPosition + RightStickOffSet, ref velocity, smooth);
             }
             else
