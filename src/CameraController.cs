@@ -53,9 +53,8 @@ public class CameraController : MonoBehaviour
         }
         else if (Follow == _Follow.Rotation)
         {
-            // Rotate adds the target position as Euler degrees every frame, so the rotation keeps
-            // accumulating.
-            gameObject.transform.Rotate(Target.position);
+            // The camera copies the target's rotation every frame.
+            gameObject.transform.rotation = Target.rotation;
         }
         else
         {
