@@ -91,8 +91,11 @@ public class CameraFollow3D : CameraBehaviour {
 	/// </summary>
 	public void ApplySetup(Camera3dSetup setupInfo){
         // Stopping all coroutines also ends a running lever zoom or setup blend. In that case
-        // runningCutScene and normalMovement are not restored by this method.
+        // runningCutScene and normalMovement are restored here.
         StopAllCoroutines();
+        normalMovement = true;
+        runningCutScene = false;
+        lerpingTargets = false;
         RotationFrozen = false;
 
         currentCameraSetup = setupInfo;
@@ -139,6 +142,9 @@ public class CameraFollow3D : CameraBehaviour {
     public void ApplySetupNoLerp(Camera3dSetup setupInfo)
     {
         StopAllCoroutines();
+        normalMovement = true;
+        runningCutScene = false;
+        lerpingTargets = false;
         RotationFrozen = false;
 
         currentCameraSetup = setupInfo;
@@ -187,6 +193,9 @@ public class CameraFollow3D : CameraBehaviour {
 
     public void LerpToCameraSetup(Camera3dSetup setupInfo){
         StopAllCoroutines();
+        normalMovement = true;
+        runningCutScene = false;
+        lerpingTargets = false;
         RotationFrozen = false;
         StartCoroutine(LerpCameraSetup(setupInfo));
     }
@@ -237,6 +246,9 @@ public class CameraFollow3D : CameraBehaviour {
 
     public void LerpResetSetup(){
         StopAllCoroutines();
+        normalMovement = true;
+        runningCutScene = false;
+        lerpingTargets = false;
         RotationFrozen = false;
         StartCoroutine(LerpCameraSetup(originalSetup));
     }
@@ -601,8 +613,9 @@ public class CameraFollow3D : CameraBehaviour {
 
                 // Without soft follow the camera jumps straight to the offset position with no
                 // damping and no wall clamp.
-                transform.position = manipulatingPos;
+                targetCamPos.position = manipulatingPos;
                 targetCamPos.RotateAround(target.position, rotateAroundAxis, rotateAroundAngle);
+                transform.position = targetCamPos.position;
             }
                // CheckLimits runs every frame during normal movement, whether or not the rotation
                // is frozen.
