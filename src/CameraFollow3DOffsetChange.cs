@@ -72,6 +72,11 @@ public class CameraFollow3DOffsetChange : MonoBehaviour
 		// Stops all routines, zooming included, before restoring the offsets saved on entry.
 		StopAllCoroutines();
 
+		if (setManipulating)
+		{
+			targetCamera.manipulating = false;
+		}
+
 		targetCamera.UpdateOffset(originalOffset);
 		targetCamera.UpdateLookAtOffset(originalLookAtOffset);
 	}
