@@ -17,6 +17,8 @@ public class CameraShake : MonoBehaviour
     float shakePercentage;
     float startAmount;
     float startDuration;
+    float configuredAmount;
+    float configuredDuration;
     float timeToEvaluate;
     float timeToEvaluateOnWait;
     bool isRunning;
@@ -32,6 +34,21 @@ public class CameraShake : MonoBehaviour
     float m_Timer;
     float m_WaitTime;
     public float smoothAmount = 5f;
+
+    void Awake()
+    {
+        configuredAmount = shakeAmount;
+        configuredDuration = shakeDuration;
+    }
+
+    void OnDisable()
+    {
+        if (isRunning)
+        {
+            transform.localRotation = Quaternion.identity;
+            isRunning = false;
+        }
+    }
 
     void OnEnable()
     {
@@ -93,6 +110,8 @@ public class CameraShake : MonoBehaviour
 
     public void ShakeCamera()
     {
+        shakeAmount = configuredAmount;
+        shakeDuration = configuredDuration;
         startAmount = shakeAmount;
         startDuration = shakeDuration;
 
