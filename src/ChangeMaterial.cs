@@ -131,6 +131,7 @@ public class ChangeMaterial : MonoBehaviour
 	public void FadeBetweenColors ()
 	{
 		StopFadingBetweenColors();
+		StopAllCoroutines();
 		fadeColor = true;
 
 		StartCoroutine(FadeColorsRoutine());
