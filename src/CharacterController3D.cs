@@ -200,7 +200,7 @@ public class CharacterController3D : MonoBehaviour {
 
         if (!InputManager.DisableMovements)
         {
-            if (InputManager.PinchDown && !IsUsingAnyEffect())
+            if (InputManager.PinchDown && GameManagerScript.Instant != null && !IsUsingAnyEffect())
             {
                 if (MafurakoAnimator == null || !MafurakoController.MafuraIsOn)
                 {
@@ -224,8 +224,8 @@ public class CharacterController3D : MonoBehaviour {
         if (cutsceneRunning)
             return;
 
-        // Either animator being present is enough to continue, but the escalator and effect code
-        // below also dereferences the other one.
+        // Either animator being present is enough to continue, but the effect code below also
+        // dereferences the other one.
         if (this.anim || this.MafurakoAnimator)
         {
             //Allow running or not
@@ -250,8 +250,10 @@ public class CharacterController3D : MonoBehaviour {
                  InputManager.LeftX > 0)
                 )
                 {
-                    this.anim.SetFloat("Speed", 0);
-                    this.MafurakoAnimator.SetFloat("Speed", 0);
+                    if (this.anim != null)
+                        this.anim.SetFloat("Speed", 0);
+                    if (this.MafurakoAnimator != null)
+                        this.MafurakoAnimator.SetFloat("Speed", 0);
 
 
                     if (escalatorInfo.directionHorizontal == EscalatorHorizontalDirection.Right)
@@ -836,7 +838,7 @@ public class CharacterController3D : MonoBehaviour {
     public bool IsUsingAnyEffect(GameObject except = null)
     {
         // In this scene effects never count as active, so pinching is always allowed there.
-        if (GameManagerScript.Instant.CurrentSceneName == "Room Dream Version")
+        if (GameManagerScript.Instant != null && GameManagerScript.Instant.CurrentSceneName == "Room Dream Version")
             return false;
 
         // Each effect counts unless it matches the excluded object; either the normal or the

@@ -141,6 +141,29 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
+    public void PushingAgainstAnEscalatorLetsItCarryAPlayerWithOnlyItsOwnAnimator()
+    {
+        InventoryTests.InPlay();
+        List<string> exceptions = new List<string>();
+        Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+        Application.logMessageReceived += onLog;
+        BuildMallEscalator();
+        CharacterController3D player = CharacterController3D.Instance;
+        Frames(4);
+        Assert.NotNull(player.escalatorInfo);
+        Vector3 start = player.transform.position;
+
+        EngineHost.SetAxis("KeyboardHorizontal", -1f);
+        Seconds(0.5f);
+        EngineHost.SetAxis("KeyboardHorizontal", 0f);
+        Application.logMessageReceived -= onLog;
+        Assert.Empty(exceptions);
+        Assert.Equal(0f, player.anim.GetFloat("Speed"));
+        Assert.Equal(start.x + 1f, player.transform.position.x, 3);
+        Assert.Equal(start.y + 1f, player.transform.position.y, 3);
+    }
+
+    [Fact]
     public void TheBoxAndThePlayerWeighDownTheLeftLiftAndSolvingItIsSavedAsADocksEvent()
     {
         GameManagerScript gm = PersistentScene.Launch();
