@@ -35,9 +35,8 @@ public class ChaseWithNavMeshAction : AIAction
         Vector3 targetDir = m_TargetPosition - m_Controller.transform.position;
         float step = m_Controller.MyEnemyStats.RotationSpeed * Time.deltaTime;
         Vector3 newDir = Vector3.RotateTowards(m_Controller.transform.forward, targetDir, step, 0.0f);
-        // Overwrites the direction's y with the local position height, which tilts the facing when
-        // that height is not zero.
-        newDir.y = m_Controller.transform.localPosition.y;
+        // Zeroes the direction's y so the facing stays horizontal.
+        newDir.y = 0f;
 
         Debug.DrawRay(m_Controller.transform.position, newDir, Color.red);
 
