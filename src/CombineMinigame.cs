@@ -402,7 +402,7 @@ public class CombineMinigame : MonoBehaviour
                 {
                     // Negative angles are folded upward before averaging; with
                     // AllowAnyRotationAverage set the average is computed but not used.
-                    rotationAverage += (piece.GetRotation() < 0.0f) ? 360.0f - piece.GetRotation() : piece.GetRotation();
+                    rotationAverage += (piece.GetRotation() < 0.0f) ? 360.0f + piece.GetRotation() : piece.GetRotation();
                 }
             }
 
