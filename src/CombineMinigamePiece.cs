@@ -88,19 +88,12 @@ public class CombineMinigamePiece : MonoBehaviour, IPointerDownHandler, IPointer
             float xDistance = this.thisRectTransform.localPosition.x - piece.thisRectTransform.localPosition.x;
             float yDistance = this.thisRectTransform.localPosition.y - piece.thisRectTransform.localPosition.y;
 
-            // Angles under RotationToleranceRange / 2.5 (4 degrees at the default of 10) are
-            // stored unrotated. Angles just under 360 still take the rotated branch.
-            if (Mathf.Abs(GetRotation()) > (RotationToleranceRange / 2.5f))
-            {
-                float rotationInDegrees = GetRotation();
-                float rotatedXDistance = Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance - Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
-                float rotatedYDistance = Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance + Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
-                CurrentDistancesToObjects[i] = new Vector2(rotatedXDistance, rotatedYDistance);
-            }
-            else
-            {
-                CurrentDistancesToObjects[i] = new Vector2(xDistance, yDistance);
-            }
+            // Offsets are stored rotated the same way CheckDistances rotates them, whatever the
+            // angle.
+            float rotationInDegrees = GetRotation();
+            float rotatedXDistance = Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance - Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
+            float rotatedYDistance = Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance + Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
+            CurrentDistancesToObjects[i] = new Vector2(rotatedXDistance, rotatedYDistance);
         }
         return CurrentDistancesToObjects;
     }
