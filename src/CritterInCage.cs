@@ -71,6 +71,7 @@ public class CritterInCage : MonoBehaviour
 			yield return null;
 		}
 
+		MyRigidbody.velocity = Vector3.zero;
 		// Recorded so that enabling FixPosition later holds the critter where it stopped.
 		FinalPosition = transform.position;
 	}
