@@ -203,6 +203,10 @@ public class DiaryUnlockablesPageSet : MonoBehaviour
 
 				this.LeftConceptArtImage.gameObject.SetActive(false);
 				this.RightConceptArtImage.gameObject.SetActive(false);
+				foreach (RawImage r in this.ImageObjectPool)
+				{
+					r.gameObject.SetActive(false);
+				}
 				return;
 			}
 
