@@ -35,7 +35,8 @@ public class DisableInputsFromAnimatorRootMotionPlayerbehaviour : StateMachineBe
         // This assignment overrides the two writes above, so only the child's world position
         // counts.
         PlayerFather.transform.position = ChildAnimat.transform.position;                       
-        ChildAnimat.transform.localEulerAngles += ChildAnimat.transform.localEulerAngles;
+        PlayerFather.transform.rotation = ChildAnimat.transform.rotation;
+        ChildAnimat.transform.localRotation = Quaternion.identity;
 
         // Root motion is switched off before the child is zeroed so the animator does not move it
         // again.
