@@ -34,6 +34,7 @@ public class DoorAnimHandler : MonoBehaviour {
 
 	public void Interact()
 	{
+		DoorState stateBefore = currentState;
 		if (playInstant)
 			StartCoroutine(PlayAnim());
 
@@ -41,7 +42,7 @@ public class DoorAnimHandler : MonoBehaviour {
 		// closeParameter, Close sends openParameter.
 		if (setParameterState)
 		{
-			if (currentState == DoorState.Open)
+			if (stateBefore == DoorState.Open)
 			{
 				for (int i = 0; i < closeParameter.Count; i++)
 				{
@@ -67,7 +68,7 @@ public class DoorAnimHandler : MonoBehaviour {
 			}
 			else
 			{
-				if (currentState == DoorState.Close)
+				if (stateBefore == DoorState.Close)
 				{
 					for (int i = 0; i < openParameter.Count; i++)
 					{
@@ -95,7 +96,7 @@ public class DoorAnimHandler : MonoBehaviour {
 
 			// Invalid stays Invalid here; the clip path below instead treats any non-Open state as
 			// closed and moves to Open.
-			if (currentState != DoorState.Invalid)
+			if (!playInstant && currentState != DoorState.Invalid)
 				currentState = currentState == DoorState.Open ? DoorState.Close : DoorState.Open;
 		}
 	}
@@ -116,8 +117,8 @@ public class DoorAnimHandler : MonoBehaviour {
 
 			doorAnimator.Play(currentState == DoorState.Open ? closeClipName : openClipName);
 
-			// State flips only after the wait, so if the parameter path also ran in the same
-			// Interact it has already flipped the state, and this flips it again.
+			// State flips only after the wait; when the parameter path also runs in the same
+			// Interact it leaves the flip to this coroutine.
 			currentState = currentState == DoorState.Open ? DoorState.Close : DoorState.Open;
 		}
 		else
