@@ -53,9 +53,10 @@ public class EqTest : MonoBehaviour {
                 max = Mathf.Max(max, spectrum[j]);
             }
 
-            // Height is logarithmic in the peak; a silent slice gives a max of 0, and Log(0) is
-            // negative infinity.
-            BandwidthBlocks[i].position = new Vector3(BandwidthBlocks[i].position.x, EqStart.position.y + Mathf.Log(max) + SpectrumAmplifyLevel, BandwidthBlocks[i].position.z);
+            // Height is logarithmic in the peak; a silent slice gives a max of 0, whose log is
+            // negative infinity, so the block is left where it is.
+            if (max > 0)
+                BandwidthBlocks[i].position = new Vector3(BandwidthBlocks[i].position.x, EqStart.position.y + Mathf.Log(max) + SpectrumAmplifyLevel, BandwidthBlocks[i].position.z);
             Debug.DrawLine(new Vector3(i - 1, Mathf.Log(spectrum[i - 1]) + 10, 2), new Vector3(i, Mathf.Log(spectrum[i]) + 10, 2), Color.cyan);
         }
     }
