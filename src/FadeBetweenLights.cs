@@ -93,17 +93,20 @@ public class FadeBetweenLights : MonoBehaviour
     public void StartFadeToLight_A()
     {
         StopFadeBetween();
+        StopAllCoroutines();
         StartCoroutine(FadeLightsRoutine(StartLight.Light_A));
     }
 
     public void StartFadeToLight_B()
     {
         StopFadeBetween();
+        StopAllCoroutines();
         StartCoroutine(FadeLightsRoutine(StartLight.Light_B));
     }
 
     public void StartFadeBetween()
     {
+        StopAllCoroutines();
         fadeBetweenLights = true;
         StartCoroutine(FadeBetweenLightsRoutine());
     }
