@@ -90,14 +90,15 @@ public class FadeBetweenSounds : MonoBehaviour
     /// </summary>
     public void FadeMusic(float targetVolumeSoundLeft, float targetVolumeSoundRight)
     {
-        // Stops only the alternating loop; any fade already running keeps running and will write
-        // volumes alongside this one.
+        // Stops the alternating loop and any fade already running, so only this fade writes volumes.
         StopFadeBetween();
+        StopAllCoroutines();
         StartCoroutine(FadeSoundsRoutine(targetVolumeSoundLeft, targetVolumeSoundRight));
     }
 
     public void StartFadeBetween()
     {
+        StopAllCoroutines();
         fadeBetweenSounds = true;
         StartCoroutine(FadeBetweenSoundsRoutine());
     }
