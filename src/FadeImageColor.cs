@@ -92,12 +92,11 @@ public class FadeImageColor : MonoBehaviour
     IEnumerator FadeRoutine()
     {
         float fadingTimer = 0f;
-        // The loop runs while the timer is below 1/duration and the lerp factor is timer/duration.
-        // With duration 2 it stops after 0.5 s at a factor of 0.25. A duration of 0 is treated as
-        // 1.
+        // The loop runs until the timer reaches the duration and the lerp factor is timer/duration.
+        // A duration of 0 is treated as 1.
         float durationInv = 1f / (duration == 0f ? 1f : duration);
 
-        while (fadingTimer < durationInv)
+        while (fadingTimer * durationInv < 1f)
         {
             // Lerps from the colour written last frame, so the fade eases out rather than running
             // at a steady rate.
@@ -111,6 +110,7 @@ public class FadeImageColor : MonoBehaviour
             fadingTimer += Time.deltaTime;
             yield return null;
         }
+        targetImage.color = targetColor;
     }
 
     IEnumerator FadeInRoutine()
