@@ -139,6 +139,7 @@ namespace FadeLibrary
         private float currentFadeProgress;
         private bool fadeBetweenColors;
         private bool isFading;
+        private bool fadeLoopRunning;
 
 
 //      Unity Methods
@@ -150,6 +151,12 @@ namespace FadeLibrary
             originalSpriteColor = useSprite ? targetSprite.color : targetImage.color;
             // Built once, so changes to waitBetweenLoop after Awake have no effect on the pause.
             betweenFade = new WaitForSeconds(waitBetweenLoop);
+        }
+
+        private void OnDisable()
+        {
+            fadeLoopRunning = false;
+            isFading = false;
         }
 
         private void OnTriggerStay(Collider other)
@@ -202,9 +209,13 @@ namespace FadeLibrary
                 // the first fade goes toward startColor.
                 lastActiveColor = startColor == StartColor.OriginalColor ? StartColor.TargetColor : StartColor.OriginalColor;
             }
-            // Each call starts another loop, and StopFadeBetween only ends a loop after its
+            // Only one loop runs at a time, and StopFadeBetween only ends it after its
             // current fade and pause.
-            StartCoroutine(FadeBetweenColorsRoutine());
+            if (!fadeLoopRunning)
+            {
+                fadeLoopRunning = true;
+                StartCoroutine(FadeBetweenColorsRoutine());
+            }
         }
 
         public void StopFadeBetween()
@@ -219,6 +230,7 @@ namespace FadeLibrary
             Color startC = useSprite ? targetSprite.color : targetImage.color;
 
             float progress = 0f;
+            isFading = true;
             // Steps of smoothness seconds: a smoothness of 0.02 and a fadeDuration of 1 give 0.02
             // per step, about 50 steps. A fadeDuration of 0 makes the step infinite, so the loop
             // only runs once.
@@ -228,6 +240,7 @@ namespace FadeLibrary
             // short of 1.
             while (progress <= 1f)
             {
+                currentFadeProgress = progress;
                 Color fadingColor =  Color.Lerp(startC, targetC == StartColor.OriginalColor ? originalSpriteColor : targetColor, progress);
                 if (useSprite)
                 {
@@ -250,6 +263,8 @@ namespace FadeLibrary
                 targetImage.color = targetC == StartColor.OriginalColor ? originalSpriteColor : targetColor;
             }
 
+            currentFadeProgress = 1f;
+            isFading = false;
             lastActiveColor = targetC;
 
             // Each event list starts its own delay timer, so lists with different delays fire
@@ -280,6 +295,7 @@ namespace FadeLibrary
                 yield return StartCoroutine(FadeColorRoutine(lastActiveColor == StartColor.OriginalColor ? StartColor.TargetColor : StartColor.OriginalColor));
                 yield return betweenFade;
             }
+            fadeLoopRunning = false;
         }
 
         IEnumerator ExecuteEvents(UnityEngine.Events.UnityEvent events, float delay)
