@@ -137,13 +137,11 @@ public class FadeObjectInOut : MonoBehaviour
 
 	public void FadeIn()
     {
-        OnStartFade.Invoke();
         FadeIn(FadeTime);
     }
 
     public void FadeOut()
     {
-        OnStartFade.Invoke();
         FadeOut(FadeTime);
     }
 
