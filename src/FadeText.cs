@@ -28,27 +28,36 @@ public class FadeText : MonoBehaviour
 
 
     /// <summary>
-    /// Reveals one more letter every Delay seconds; each pass appends all revealed letters again,
-    /// as rich text with the alpha byte before ffffff.
+    /// Reveals one more letter every Delay seconds and redraws all revealed letters as rich text
+    /// with the alpha byte after ffffff, each letter's alpha rising one step per pass until the
+    /// last letter is opaque.
     /// </summary>
     IEnumerator TextInCR(string m_Text)
     {
-        // MaxPosition is the full text length; a text of 5 characters gives 5 passes, 0.5 seconds
-        // in all.
+        // MaxPosition is the full text length; a text of 5 characters is fully shown after 24
+        // passes, 2.4 seconds in all.
         MaxPosition = m_Text.Length;
         m_Letters = new Letters[MaxPosition];
+        MyText = GetComponent<Text>();
 
         int m_CurrentLetter = 0;
 
-        foreach (char m_Char in m_Text)
+        while (MaxPosition > 0 && m_Letters[MaxPosition - 1]?.Transparency != m_Transparency[m_Transparency.Length - 1])
         {
-            m_Letters[m_CurrentLetter].Letter = m_Char;
-            m_Letters[m_CurrentLetter].Transparency = m_Transparency[0];
-            m_CurrentLetter++;
+            if (m_CurrentLetter < MaxPosition)
+            {
+                m_Letters[m_CurrentLetter] = new Letters();
+                m_Letters[m_CurrentLetter].Letter = m_Text[m_CurrentLetter];
+                m_Letters[m_CurrentLetter].Transparency = m_Transparency[0];
+                m_CurrentLetter++;
+            }
 
+            MyText.text = "";
             for (int i = 0; i < m_CurrentLetter; i++)
             {
-                    MyText.text += "<color= #" + m_Letters[i].Transparency + "ffffff>" + m_Letters[i].Letter + "</color>";
+                    int step = System.Array.IndexOf(m_Transparency, m_Letters[i].Transparency);
+                    if (step < m_Transparency.Length - 1) m_Letters[i].Transparency = m_Transparency[step + 1];
+                    MyText.text += "<color= #ffffff" + m_Letters[i].Transparency + ">" + m_Letters[i].Letter + "</color>";
             }
 
             yield return new WaitForSeconds(Delay);
