@@ -171,6 +171,13 @@ public class FlickeringLight : MonoBehaviour
 
 			// Keep our same reference
 			m_Light.intensity = startVal;
+
+			// Restore the emission color captured in Start, once, as the material may be shared
+			if (UseMat && RunColor != startColor)
+			{
+				RunColor = startColor;
+				FadeMaterial.SetColor("_EmissionColor", startColor);
+			}
 			
 			// Keep our same refence for every depending light object
 			for (var i = 0; i < dependingLights.Count; i ++)
