@@ -170,16 +170,17 @@ public class FlickrObj : MonoBehaviour
     IEnumerator FlickrRoutine()
     {
         // Timer runs in curve time multiplied by curveTimeMultiplier and is divided back before
-        // Evaluate. It counts down from the end when reversed. The curve length here is its key
-        // count.
-        float flickrTimer = reversed ? flickrCurve.length * curveTimeMultiplier : 0f;
+        // Evaluate. It counts down from the end when reversed. The curve length here is the time
+        // of its last key.
+        float curveEnd = flickrCurve.length > 0 ? flickrCurve[flickrCurve.length - 1].time : 0f;
+        float flickrTimer = reversed ? curveEnd * curveTimeMultiplier : 0f;
 
         while(gatheringComponents)
         {
             yield return null;
         }
 
-        while (reversed ? flickrTimer > 0f : flickrTimer < flickrCurve.length * curveTimeMultiplier)
+        while (reversed ? flickrTimer > 0f : flickrTimer < curveEnd * curveTimeMultiplier)
         {
             // The same random offset adds to curveMultiplier for all three channels, so only
             // brightness changes. Alpha is always 1.

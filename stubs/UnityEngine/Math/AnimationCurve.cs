@@ -32,6 +32,8 @@ namespace UnityEngine
 
         public int length { get { return m_Keys.Count; } }
 
+        public Keyframe this[int index] { get { return m_Keys[index]; } }
+
         private void SortKeys()
         {
             // Stable sort by time.
