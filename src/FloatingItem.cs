@@ -45,15 +45,15 @@ public class FloatingItem : MonoBehaviour
         }
 
 
-        // An upward force is applied on every physics step, using FloatingForce at or below MinY
-        // and a fixed 20 above it.
+        // A vertical force is applied on every physics step: FloatingForce upward at or below MinY
+        // and a fixed 20 downward above it.
         if (transform.position.y <= MinY)
         {
             m_Rigidbody.AddForce(Vector3.up * FloatingForce);
         }
         else
         {
-            m_Rigidbody.AddForce(Vector3.up * 20f);
+            m_Rigidbody.AddForce(Vector3.down * 20f);
         }
     }
 
