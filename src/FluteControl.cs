@@ -69,12 +69,12 @@ public class FluteControl : MonoBehaviour
             return;
         }
 
-        // Forced deactivation drops the animation but leaves InputManager.DisableMovements
-        // untouched.
+        // Forced deactivation drops the animation and clears InputManager.DisableMovements.
         if (InputManager.DeactivateEffects)
         {
             if (fluteAnim)
             {
+                InputManager.DisableMovements = false;
                 Debug.Log("Deactivate flute");
                 fluteAnim = false;
                 anim.SetBool("Flute", false);

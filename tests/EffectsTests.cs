@@ -48,6 +48,26 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
+    public void FluteStoppedByDeactivatedEffectsLetsThePlayerMoveAgain()
+    {
+        PlayerBehaviour player = Grounded("Flute");
+        player.gameObject.AddComponent<FluteControl>();
+        Frames(1);
+        EngineHost.SetButton("KeyboardR", true);
+        Frames(2);
+        Assert.True(InputManager.DisableMovements);
+
+        InputManager.DeactivateEffects = true;
+        Frames(1);
+        Assert.False(player.Anim.GetBool("Flute"));
+        EngineHost.SetButton("KeyboardR", false);
+        Frames(1);
+        InputManager.DeactivateEffects = false;
+        Frames(2);
+        Assert.False(InputManager.DisableMovements);
+    }
+
+    [Fact]
     public void EffectsNotObtainedOrDeactivatedDoNothing()
     {
         PlayerBehaviour player = Grounded("Lantern");
