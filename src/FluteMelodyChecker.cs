@@ -130,7 +130,7 @@ public class FluteMelodyChecker : MonoBehaviour
 	{
         // An already unlocked event fires OnEventAlreadyUnlocked and, by default, removes only
         // this component.
-        if (GameManagerScript.Instant.HasUnlockedEvent<System.Enum>(MyUnlockable.GetEvent()))
+        if (MyUnlockable != null && GameManagerScript.Instant.HasUnlockedEvent<System.Enum>(MyUnlockable.GetEvent()))
         {
             OnEventAlreadyUnlocked.Invoke();
             if (DestroyOnAlreadyUnlocked)
