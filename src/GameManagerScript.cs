@@ -504,7 +504,7 @@ public class GameManagerScript : MonoBehaviour
 
     public void LoadDataAndSet()
     {
-        // If no ResolutionManager exists, the else branch still calls it.
+        // If no ResolutionManager exists, neither branch calls it.
         if (ObscuredPrefs.HasKey("ResolutionIndex") && ResolutionManager.Instance != null)
         {
             try
@@ -518,7 +518,7 @@ public class GameManagerScript : MonoBehaviour
 				ObscuredPrefs.DeleteKey("ResolutionIndex");
             }
         }
-        else
+        else if (ResolutionManager.Instance != null)
         {
             ResolutionManager.Instance.SetOptimizedResolution();
         }
@@ -1212,12 +1212,12 @@ public class GameManagerScript : MonoBehaviour
     }
 
 	/// <summary>
-	/// Callers pass a slot number from 1 to TotalSaveSlots. Zero means no slot, and no save is
-	/// written.
+	/// Callers pass a slot number from 1 to TotalSaveSlots. Zero keeps the current slot, and no
+	/// save is written if none is set.
 	/// </summary>
 	public void StartNewGame(int saveSlot = 0)
     {
-        if (CurrentSaveSlot == 0)
+        if (saveSlot == 0)
         {
             Debug.LogError("Current Save Slot is not set!");
         }
