@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "PluggableAI/Decisions/Hit")]
@@ -6,7 +7,7 @@ public class HitDecision : Decision
     public string HitableName = "Player";
     public string HitableTag = "Player";
 
-    private bool m_Hitted;
+    private readonly HashSet<StateController> m_HittedControllers = new HashSet<StateController>();
 
     public override bool Decide(StateController m_Controller)
     {
@@ -19,12 +20,11 @@ public class HitDecision : Decision
         m_Controller.OnCollisionEn -= ControllerOnCollisionEnter;
         m_Controller.OnCollisionEn += ControllerOnCollisionEnter;
 
-        if (m_Hitted)
+        if (m_HittedControllers.Remove(m_Controller))
         {
-            // After a hit the handler is unhooked, and the flag is cleared so each hit counts
-            // once.
+            // After a hit the handler is unhooked, and this controller's entry is cleared so each
+            // hit counts once.
             m_Controller.OnCollisionEn -= ControllerOnCollisionEnter;
-            m_Hitted = false;
             return true;
 
         }
@@ -38,7 +38,7 @@ public class HitDecision : Decision
         // A match on either the name or the tag counts.
         if(collision.gameObject.name==HitableName || collision.gameObject.tag==HitableTag)
         {
-            m_Hitted = true;
+            m_HittedControllers.Add(stateController);
 
         }
     }
