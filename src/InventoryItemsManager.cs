@@ -578,10 +578,10 @@ public class InventoryItemsManager : MonoBehaviour
 
     private void UpdateScrollbarPosition(GameObject Selected)
     {
-        // Scrolling only happens with more than 7 owned entries. Value 1 is the top of the list.
+        // Scrolling only happens with more than 7 rows. Value 1 is the top of the list.
         // Stacked copies are taken out of the divisor so that it counts rows. For example, 10 rows
         // with the selection at row 3 gives 1 − 3/9 ≈ 0.667.
-        if (Collectibles.ObtainedItemList.Count > 7)
+        if ((Collectibles.ObtainedItemList.Count - extraItems) > 7)
             CollectiblesScrollbar.GetComponent<Scrollbar>().value = 1f - ((float)GetEnabledSiblingIndex(Selected) / (float)(Collectibles.ObtainedItemList.Count - extraItems - 1));
 
         ResetScrollbarSize();
