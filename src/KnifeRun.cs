@@ -26,6 +26,7 @@ public class KnifeRun : StateMachineBehaviour
 			m_Movement3D = true;
 			m_InitialInputs = new Vector2 (InputManager.LeftX, InputManager.LeftY);
 		} else {
+			m_Movement3D = false;
 			m_Direction = animator.transform.eulerAngles.y <= 180f ? 1f : -1f;			
 		}
 
