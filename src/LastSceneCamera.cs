@@ -81,22 +81,22 @@ public class LastSceneCamera : MonoBehaviour
                         case Direction.Up:
                             // Rotate treats the vector as Euler angles in local space;
                             // RotationSpeed is degrees per second.
-                            Cameras[i].Camera.transform.Rotate(Cameras[i].Camera.transform.up * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(Vector3.up * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                         case Direction.Left:
-                            Cameras[i].Camera.transform.Rotate(-Cameras[i].Camera.transform.right * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(-Vector3.right * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                         case Direction.Right:
-                            Cameras[i].Camera.transform.Rotate(Cameras[i].Camera.transform.right * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(Vector3.right * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                         case Direction.Down:
-                            Cameras[i].Camera.transform.Rotate(-Cameras[i].Camera.transform.up * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(-Vector3.up * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                         case Direction.Front:
-                            Cameras[i].Camera.transform.Rotate(Cameras[i].Camera.transform.forward * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(Vector3.forward * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                         case Direction.Back:
-                            Cameras[i].Camera.transform.Rotate(-Cameras[i].Camera.transform.forward * Cameras[i].RotationSpeed * Time.deltaTime);
+                            Cameras[i].Camera.transform.Rotate(-Vector3.forward * Cameras[i].RotationSpeed * Time.deltaTime);
                             break;
                     }
                 }
