@@ -30,13 +30,25 @@ public class LegoCamera : MonoBehaviour
 
         // The assets keep state between uses, so they are cleared before they are bound to this
         // camera.
-        MovementLogic.Clear();
-        RotationLogic.Clear();
+        if (MovementLogic != null)
+        {
+            MovementLogic.Clear();
+        }
+        if (RotationLogic != null)
+        {
+            RotationLogic.Clear();
+        }
 
         // The previous logic is the same asset here, so unbinding it and binding it again leaves
         // it attached.
-        ChangeMoveLogic(MovementLogic);
-        ChangeRotationLogic(RotationLogic);
+        if (MovementLogic != null)
+        {
+            ChangeMoveLogic(MovementLogic);
+        }
+        if (RotationLogic != null)
+        {
+            ChangeRotationLogic(RotationLogic);
+        }
     }
 
     void LateUpdate()
