@@ -74,9 +74,9 @@ public class LegoCameraRotation : ScriptableObject
                 Vector3 currentDirection = new Vector3(LockX ? CameraTransform.transform.position.x : Target.position.x + LookOffset.x,
                                                         LockY ? CameraTransform.transform.position.y : Target.position.y + LookOffset.y,
                                                        LockZ ? CameraTransform.transform.position.z : Target.position.z + LookOffset.z);
-                Vector3 targetDirectionWithOffset = Target.position + LookOffset;
+                Vector3 targetDirectionWithOffset = currentDirection;
                 Vector3 _dir = targetDirectionWithOffset - CameraTransform.transform.position;
-                // currentDirection is computed but unused. The blend factor is 1.5 × deltaTime per
+                // currentDirection honours the axis locks. The blend factor is 1.5 × deltaTime per
                 // frame, so at 60 fps about 2.5% of the remaining turn is applied.
                 CameraTransform.transform.rotation = Quaternion.Slerp(CameraTransform.transform.rotation, Quaternion.LookRotation(_dir), 0.5f * (Time.deltaTime * 3f));
             }
