@@ -333,11 +333,12 @@ public class LevelAudioManager : MonoBehaviour
             }
             yield return null;
         }
-        // Only a fade to silence stops the source; a partial fade leaves it playing at the lower
-        // level.
+        // Only a fade to silence stops the source and puts its set volume back for the next play;
+        // a partial fade leaves it playing at the lower level.
         if (finalVolume == 0)
         {
             sound.source.Stop();
+            sound.source.volume = sound.volume;
         }
         sound.RunningCoroutine = null;
     }
@@ -375,10 +376,10 @@ public class LevelAudioManager : MonoBehaviour
         AudioSource m_from = Array.Find(MySounds, sound => sound.name == from).source;
         AudioSource m_to = Array.Find(MySounds, sound => sound.name == to).source;
         bool m_Done = false;
-        // The step size is also the wait in seconds. Example: finalVolume 1 and time_From_To 10
-        // give steps of 0.1 every 0.1 s.
+        // One step of finalVolume / time_From_To is taken each second. Example: finalVolume 1 and
+        // time_From_To 10 give steps of 0.1 every 1 s.
         float sec = finalVolume / time_From_To;
-        WaitForSeconds Wait = new WaitForSeconds(sec);
+        WaitForSeconds Wait = new WaitForSeconds(1f);
         while (!m_Done)
         {
             m_from.volume -= sec;
