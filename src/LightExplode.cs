@@ -68,6 +68,7 @@ public class LightExplode : MonoBehaviour
     public void StopExploding()
     {
         StopAllCoroutines();
+        exploding = false;
     }
 
     /// <summary>

@@ -139,6 +139,33 @@ public class SetPieceTests : EngineTest
     }
 
     [Fact]
+    public void TheBossLightsTurnedOnDuringTheirExplosionCutItShortAndComeBackOn()
+    {
+        BossLight lights = new GameObject("BossLights").AddComponent<BossLight>();
+        lights.Speed = 2f;
+        lights.LightsPointlights.Add(ExplodingLight("PointLight"));
+        lights.EmissionLights.Add(ExplodingLight("EmissionLight"));
+        foreach (Light light in new[] { lights.LightsPointlights[0], lights.EmissionLights[0] })
+            light.GetComponent<LightExplode>().IntensityCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(5f, 1f));
+        MeshRenderer lamp = new GameObject("Lamp").AddComponent<MeshRenderer>();
+        lamp.material = new Material(Shader.Find("Standard"));
+        lamp.material.SetColor("_EmissionColor", Color.white);
+        lights.EmissionRenderer.Add(lamp);
+        lights.lightOnSound = EnemyAndNpcTests.Sound<AudioTriggerSystem>("LightOn");
+        Frames(2);
+
+        lights.ExplodeAll();
+        Frames(2);
+        Assert.True(lights.LightsPointlights[0].GetComponent<LightExplode>().Exploding);
+        lights.TurnOnLights();
+        Seconds(6);
+        Assert.False(lights.LightsPointlights[0].GetComponent<LightExplode>().Exploding);
+        Assert.False(lights.EmissionLights[0].GetComponent<LightExplode>().Exploding);
+        Assert.InRange(lights.LightsPointlights[0].intensity, 1.4f, 1.5f);
+        Assert.InRange(lights.EmissionLights[0].intensity, 1.9f, 1.99f);
+    }
+
+    [Fact]
     public void TheBalloonLiftsThePlayerFliesLandsAndFliesAwayEmptyReadyForAnotherRide()
     {
         PlayerBehaviour player = Player(new Vector3(0f, 1f, 0f));
