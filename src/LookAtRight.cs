@@ -19,9 +19,9 @@ public class LookAtRight : MonoBehaviour
         {
             ToRotate = PlayerBehaviour.PlayerBehaviourInstance.Anim.transform;
         }
-        // Float comparison can miss exactly 90, but RotateTowards stops at the target so the loop
+        // Compares rotations by angle since the Euler y can read back slightly off 90; RotateTowards stops at the target so the loop
         // still ends. Example: at speed 1 and 60 fps each step is about 11.7°.
-        while (ToRotate.eulerAngles.y != 90f)
+        while (Quaternion.Angle(ToRotate.rotation, Quaternion.Euler(0, 90f, 0)) > 0f)
         {
             ToRotate.rotation = Quaternion.RotateTowards(ToRotate.rotation, Quaternion.Euler(0, 90f, 0), 700f * RotationSpeed * Time.deltaTime);
             yield return null;
