@@ -152,6 +152,7 @@ public class MafurakoManager : MonoBehaviour
         FinalGateCamera.enabled = true;
         InputManager.DeactiveInputs = true;
 
+        int foundIndex = _CurrentMafurakoIndex;
         StartCoroutine(ShowNextMafurakoAfterSeconds(2));
         // Waiting to the end of the frame lets the brain start blending to the gate camera before
         // IsBlending is checked.
@@ -171,9 +172,8 @@ public class MafurakoManager : MonoBehaviour
         block.ShowBlock();
         yield return ShowBlockTime;
 
-        // Relies on the index having advanced during the first wait, which holds only if the blend
-        // plus first half wait exceeds two seconds.
-        if (!FoundAllMafurakos())
+        // Uses the index taken at the start, so the result does not depend on when the index advances.
+        if (foundIndex + 1 < MafurakoInstances.Count)
         {
             FinalGateCamera.enabled = false;
             yield return new WaitForEndOfFrame();
