@@ -189,18 +189,19 @@ public class MallDoor : MonoBehaviour
 
     System.Collections.IEnumerator PortObjectRoutine()
     {
+        GameObject portObj = enteredObj;
         yield return new WaitForSeconds(1f);
 
         // The spawn offset of the destination door is used, not this door's, and y is added to the
         // current height.
-        enteredObj.transform.position = new Vector3(connectedDoor.transform.position.x + connectedDoor.spawnOffset.x, enteredObj.transform.position.y + connectedDoor.spawnOffset.y,
+        portObj.transform.position = new Vector3(connectedDoor.transform.position.x + connectedDoor.spawnOffset.x, portObj.transform.position.y + connectedDoor.spawnOffset.y,
                connectedDoor.transform.position.z + connectedDoor.spawnOffset.z);
 
-        Debug.Log("Ported object to position: " + enteredObj.transform.position);
+        Debug.Log("Ported object to position: " + portObj.transform.position);
 
         if (connectedDoor.applyRotation)
         {
-            enteredObj.transform.localEulerAngles = connectedDoor.rotation;
+            portObj.transform.localEulerAngles = connectedDoor.rotation;
         }
         // Clearing here lets Update close the door on the next frame.
         enteredObj = null;
