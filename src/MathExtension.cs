@@ -174,9 +174,9 @@ public static class MathExtension
     /// </summary>
     public static float PercentageOfWay(float start, float end, float value)
     {
-        float baseValue = start + value;
+        float baseValue = value - start;
 
         // For example, start 0, end 200, value 50 gives 25.
-        return (baseValue * 100) / end;
+        return (baseValue * 100) / (end - start);
     }
 }

@@ -175,7 +175,7 @@ namespace FadeLibrary
                 // 10, an object at x 9 gives objectPos 1.
                 float objectPos = other.transform.position.x - triggerMinX;
 
-                float positionInPercent = MathExtension.PercentageOfWay(triggerMinX, triggerLength, objectPos);
+                float positionInPercent = MathExtension.PercentageOfWay(0, triggerLength, objectPos);
                 // The result is treated as a percentage, so it is scaled to 0–1 before lerping.
                 Color fadedSpriteColor = Color.Lerp(originalSpriteColor, targetColor, positionInPercent * 0.01f);
                 if (useSprite)
