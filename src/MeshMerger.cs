@@ -104,6 +104,11 @@ public class MeshMerger : MonoBehaviour
 		mesh.triangles = triangles;
 		mesh.bindposes = bindPoses;
 		//this will allow the mesh to be animated
+		MeshRenderer _ownRender = GetComponent<MeshRenderer>();
+		if (_ownRender)
+		{
+			DestroyImmediate(_ownRender);
+		}
 		SkinnedMeshRenderer _customRender = gameObject.AddComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
 		_customRender.sharedMesh = mesh;
 		_customRender.bones = bones;

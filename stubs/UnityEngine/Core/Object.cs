@@ -151,6 +151,11 @@ namespace UnityEngine
             EngineHost.ScheduleDestroy(obj, t);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            EngineHost.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             if (!IsAlive(target))
