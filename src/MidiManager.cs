@@ -120,6 +120,11 @@ public class MidiManager : MonoBehaviour
         MidiMaster.knobDelegate += MidiCCDelegate;
     }
 
+    void OnDestroy()
+    {
+        MidiMaster.knobDelegate -= MidiCCDelegate;
+    }
+
     // Update is called once per frame
     void Update()
     {
