@@ -69,7 +69,7 @@ public class Monoko_Escape : MonoBehaviour
 			return;
 
 		// Only counts as seen inside the central 80% of the viewport, from 0.1 to 0.9.
-		if (ViewPosition.x < 0.1f || ViewPosition.y < 0.1f || ViewPosition.x > 0.9f || ViewPosition.y > 0.9f)
+		if (ViewPosition.z <= 0f || ViewPosition.x < 0.1f || ViewPosition.y < 0.1f || ViewPosition.x > 0.9f || ViewPosition.y > 0.9f)
 			return;
 
 		if (!Run)
