@@ -181,9 +181,9 @@ public class MoveObjects : MonoBehaviour
             while (Vector3.Distance(transform.position, m_RelativeFinalPosition) > 1.0f)
             {
                 // Step per frame is speed * 50 * deltaTime; at speed 1 and 60 fps that is about
-                // 0.83 units, under the 1-unit stop radius. At speeds with a step above 2 units
-                // the object can overshoot and never get within range.
-                transform.position += (m_RelativeFinalPosition - m_RelativeStartPosition).normalized * Time.deltaTime * speed * 50f;
+                // 0.83 units, under the 1-unit stop radius. The step is capped at the remaining
+                // distance so the object does not pass the target.
+                transform.position += Vector3.ClampMagnitude((m_RelativeFinalPosition - m_RelativeStartPosition).normalized * Time.deltaTime * speed * 50f, Vector3.Distance(transform.position, m_RelativeFinalPosition));
                 yield return null;
             }
         }
@@ -194,7 +194,7 @@ public class MoveObjects : MonoBehaviour
                 // Direction comes from from-to-to, not from the current position, so if from
                 // equals to the direction is zero and the loop never ends unless the object
                 // already starts within 1 unit.
-                transform.position += (to - from).normalized * Time.deltaTime * speed * 50f;
+                transform.position += Vector3.ClampMagnitude((to - from).normalized * Time.deltaTime * speed * 50f, Vector3.Distance(transform.position, to));
                 yield return null;
             }
         }

@@ -353,4 +353,20 @@ public class CharacterAndMotionTests : EngineTest
         Assert.Equal(y, balloon.transform.localScale.y);
         Assert.InRange(y, 5f, 5.3f);
     }
+
+    [Fact]
+    public void AFastMoveStopsAtItsEndPointAndRaisesItsEndEventOnce()
+    {
+        MoveObjects platform = new GameObject("Platform").AddComponent<MoveObjects>();
+        platform.Begin = Vector3.zero;
+        platform.End = new Vector3(3.75f, 0f, 0f);
+        int ended = 0;
+        platform.EndMovingEvent.AddListener(() => ended++);
+        Frames(1);
+
+        platform.SimpleMove(3f);
+        Seconds(1f);
+        Assert.Equal(1, ended);
+        Assert.Equal(platform.End, platform.transform.position);
+    }
 }
