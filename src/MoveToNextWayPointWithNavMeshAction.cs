@@ -23,8 +23,8 @@ public class MoveToNextWayPointWithNavMeshAction : AIAction
             Vector3 targetDir = nextWpPosition - m_Controller.transform.position;
             float step = m_Controller.MyEnemyStats.RotationSpeed * Time.deltaTime;
             Vector3 newDir = Vector3.RotateTowards(m_Controller.transform.forward, targetDir, step, 0.0f);
-            // Same height substitution as the look actions, so the turn stays roughly level.
-            newDir.y = m_Controller.transform.localPosition.y;
+            // Vertical component dropped, so the turn stays level.
+            newDir.y = 0f;
             Debug.DrawRay(m_Controller.transform.position, newDir, Color.red);
             m_Controller.transform.rotation = Quaternion.LookRotation(newDir);
 
