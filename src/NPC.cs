@@ -553,11 +553,11 @@ public class NPC : MonoBehaviour
 		}
 
         //Check if trigger entered mid rotation
-        if (!PlayerIsForward())
+        if (!EnteredTriggerMidRotation && !PlayerIsForward())
         {
             // If the player is still not in front once no rotation is playing, the NPC rotates
-            // again.
-            if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.RotateState"))//NPC IS NOT ROTATING
+            // once more.
+            if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.RotateState") && !anim.IsInTransition(0))//NPC IS NOT ROTATING
             {
                 Debug.Log("Entered trigger mid rotation");
                 anim.SetTrigger("Rotate");
@@ -577,6 +577,7 @@ public class NPC : MonoBehaviour
 			} else {
 				CurrentState = SavedState;
 			}
+            rotated = false;
             m_PreviouslyRotating = false;
 		}
 	}
@@ -682,6 +683,9 @@ public class NPC : MonoBehaviour
                 WantItemIcon.SetActive(false);
             }
             previousWantItemShown = false;
+
+            InputManager.ResetInputs();
+            InputManager.DeactiveInputs = false;
 
             ShowInterctBtm();
 

@@ -185,6 +185,7 @@ public class ChaserAndEffectTests : EngineTest
         Item coin = InventoryTests.NewItem(gm.CollectiblesObtained, "Coin", Item.ItemCategory.Collectibles);
         Item gift = InventoryTests.NewItem(gm.CollectiblesObtained, "Gift", Item.ItemCategory.Collectibles);
         gm.AddCollectible("Coin");
+        Item secret = InventoryTests.NewItem(gm.CollectiblesObtained, "Secret", Item.ItemCategory.Collectibles);
 
         GameObject npcObj = new GameObject("NPC");
         npcObj.AddComponent<SphereCollider>().radius = 2f;
@@ -198,6 +199,9 @@ public class ChaserAndEffectTests : EngineTest
         npc.RequiredItem = coin;
         npc.ItemToGive = gift;
         npc.PlayerItems = gm.CollectiblesObtained;
+        npc.HasActionAfterItemGiven = true;
+        npc.SecretItemToGive = secret;
+        npc.interactionsNeededAfterItemGiven = 2;
         npc.Destinations = new[] { PersistentScene.Child(null, "Dest").transform };
         npc.Destinations[0].position = new Vector3(-30f, 0f, 0f);
         npc.SpownPositions = new[] { npc.Destinations[0] };
@@ -237,6 +241,18 @@ public class ChaserAndEffectTests : EngineTest
         EngineHost.SetKey(KeyCode.Space, false);
         Seconds(1.5f);
         Assert.Equal(1f, Time.timeScale);
+
+        // Asked again for its special item too soon, it says no, then hands the inputs back.
+        EngineHost.SetButton("KeyboardE", true);
+        EngineHost.Step(0.02f);
+        EngineHost.SetButton("KeyboardE", false);
+        Frames(6);
+        Assert.Equal(NPC.States.Refusing, npc.CurrentState);
+        Assert.True(InputManager.DeactiveInputs);
+        Seconds(5.2f);
+        Assert.Equal(NPC.States.Stopping, npc.CurrentState);
+        Assert.False(InputManager.DeactiveInputs);
+        Assert.False(gm.HasObtainedCollectible("Secret"));
 
         // A knife hit while it stands takes 10 health; the mask kills it, and two seconds later
         // its colliders go off and the kill achievement reaches SteamManager, whose licence check quits.
