@@ -21,6 +21,7 @@ public class ObjectManager : MonoBehaviour
     private GameObject m_Player;
 
     Transform CloasestPoint;
+    Coroutine m_SpawnRoutine;
      
     /// <summary>
     /// Awake replaces the instance, so with several managers in a scene the last one wins.
@@ -29,6 +30,19 @@ public class ObjectManager : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+    }
+
+    private void OnEnable()
+    {
+        if (CloasestPoint != null)
+            m_SpawnRoutine = StartCoroutine(spawn());
+    }
+
+    private void OnDisable()
+    {
+        if (m_SpawnRoutine != null)
+            StopCoroutine(m_SpawnRoutine);
+        m_SpawnRoutine = null;
     }
 
     public void EnableFlyingObjects()
@@ -186,14 +200,13 @@ public class ObjectManager : MonoBehaviour
         if (CloasestPoint == null)
         {
             CloasestPoint = p;
-            // A new spawn loop starts each time the nearest area changes, and earlier loops are
-            // not stopped, so spawn rates add up.
-            StartCoroutine(spawn());
+            // A single spawn loop runs at a time; it reads the nearest area on every wave.
+            if (m_SpawnRoutine == null)
+                m_SpawnRoutine = StartCoroutine(spawn());
         }
         else if (p != CloasestPoint)
         {
             CloasestPoint = p;
-            StartCoroutine(spawn());
         }
     }
 
