@@ -51,6 +51,7 @@ public class ObjectSpawned : MonoBehaviour
                 if (instanceHandler != null)
                 {
                     instanceHandler.ReturnInstance(this);
+                    return;
                 }
             }
         }
@@ -58,17 +59,16 @@ public class ObjectSpawned : MonoBehaviour
         // The curve end also returns the instance; with no handler this line throws.
         if (useAnimCurves)
         {
-            // length is the curve's key count, so a three-key curve runs for three seconds
-            // regardless of the key times.
-            if (animTimer < animCurve.length)
+            // The fade runs until the time of the curve's last key.
+            if (animCurve.length > 0 && animTimer < animCurve[animCurve.length - 1].time)
             {
                 animTimer += Time.deltaTime;
                 ghostRenderer.material.color = new Color(startColor.r, startColor.g, startColor.b, alphaCurve.Evaluate(animTimer));
             }
             else
             {
-                // Both checks can return the same instance in one frame when lifetime and curve
-                // end together.
+                // When lifetime and curve end together, the lifetime check has already returned
+                // the instance and left Update.
                 instanceHandler.ReturnInstance(this);
             }
         }
