@@ -40,8 +40,13 @@ public class ObstacleSpawner : MonoBehaviour
             return;
         }
         // Stopping earlier coroutines first keeps repeat calls from running two spawn loops; this
-        // also ends any running slowdown.
+        // also ends any running slowdown, so the player's speed is restored here.
         StopAllCoroutines();
+        if (slowingDown)
+        {
+            PlayerBehaviour.PlayerBehaviourInstance.moveSpeed = originalMoveSpeed;
+            slowingDown = false;
+        }
         spawn = true;
         StartCoroutine(Spawn());
         OffTrigger.enabled = true;
@@ -50,6 +55,11 @@ public class ObstacleSpawner : MonoBehaviour
     public void StopSpawning()
     {
         StopAllCoroutines();
+        if (slowingDown)
+        {
+            PlayerBehaviour.PlayerBehaviourInstance.moveSpeed = originalMoveSpeed;
+            slowingDown = false;
+        }
         spawn = false;
         OffTrigger.enabled = false;
     }
