@@ -57,7 +57,7 @@ public class OnsenSan : MonoBehaviour
 			return;
 
 		// Hits closer together than DeleayBetwenHits are ignored.
-		if (Time.time - m_Timer > DeleayBetwenHits)
+		if (m_HitTime < 2 && Time.time - m_Timer > DeleayBetwenHits)
 		{
 			m_HitTime++;
 
@@ -82,12 +82,11 @@ public class OnsenSan : MonoBehaviour
 			BloodParticle.SetActive(false);
 			BloodParticle.SetActive(true);
 
-			// Removing the component on the third hit, index 2, stops any further hits from
-			// counting.
+			// After the third hit, index 2, no further hits count, and the component is removed
+			// once the hit effect has ended.
 			if (m_HitTime >= 2)
 			{
 				Cutscene.enabled = true;
-				Destroy(this);
 			}
 		}
 	}
@@ -136,6 +135,9 @@ public class OnsenSan : MonoBehaviour
 		m_Noise.m_FrequencyGain = 0;
 
 		MyVHSPostEffect.enabled = false;
+
+		if (m_HitTime >= 2)
+			Destroy(this);
 	}
 
 	#endregion

@@ -170,7 +170,11 @@ public class ChaserAndEffectTests : EngineTest
         Stab(0.1f);
         Assert.Equal("Hit3", source.clip.name);
         Assert.True(boss.Cutscene.enabled);
+        // The component goes once the third hit's effect has ended, so the effect is undone.
+        Seconds(1.1f);
         Assert.True(onsen.GetComponent<OnsenSan>() == null);
+        Assert.False(boss.MyVHSPostEffect.enabled);
+        Assert.Equal(0f, noise.m_AmplitudeGain);
     }
 
     [Fact]
