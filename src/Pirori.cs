@@ -79,9 +79,9 @@ public class Pirori : MonoBehaviour
     {
         if (TurnLeft)
         {
-            // Exact float comparison; this relies on RotateTowards landing exactly on the target
-            // angle once the remaining step is smaller than 700 degrees per second.
-            if (transform.eulerAngles.y != 270)
+            // Quaternion comparison with Unity's tolerance; RotateTowards lands on the target
+            // rotation once the remaining step is smaller than 700 degrees per second.
+            if (transform.rotation != Quaternion.Euler(0, 270, 0))
             {
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(0, 270, 0), 700 * Time.deltaTime);
             }
@@ -93,7 +93,7 @@ public class Pirori : MonoBehaviour
 
         if (TurnRight)
         {
-            if (transform.eulerAngles.y != 90)
+            if (transform.rotation != Quaternion.Euler(0, 90, 0))
             {
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(0, 90, 0), 700 * Time.deltaTime);
             }
