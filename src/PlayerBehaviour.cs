@@ -469,7 +469,7 @@ public class PlayerBehaviour : MonoBehaviour
 	{
 		if(useRelativeCameraControl){
 			if(UpdateRelativeCameraWhenStop){
-				if(InputManager.LeftX == 0 && InputManager.LeftY == 0){
+				if((InputManager.LeftX == 0 && InputManager.LeftY == 0) || lastRelativeCamera == null){
 					lastRelativeCamera = Camera.main.gameObject;
 				}
 			}	
