@@ -138,7 +138,7 @@ public class PushableObject : RaycastController
                             m_PusherAnim.SetFloat( "isPushing", Mathf.Abs( InputManager.LeftX ) );
                             // Reparenting happens once per push; later frames only update the
                             // animation speed.
-                            if ( transform.parent != m_Pusher )
+                            if ( transform.parent.parent != m_Pusher )
                             {
                                 // Layers 18 and 9 mark the pushed and resting states and must
                                 // match the layer setup in the project.
@@ -160,7 +160,7 @@ public class PushableObject : RaycastController
                         {
 
                             m_PusherAnim.SetFloat( "isPushing", Mathf.Abs( InputManager.LeftX ) );
-                            if ( transform.parent != m_Pusher )
+                            if ( transform.parent.parent != m_Pusher )
                             {
                                 transform.parent.gameObject.layer = 18;
                                 m_PusherBehaviour.ChangeSpeed( PushSpeed );
