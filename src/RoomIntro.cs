@@ -61,7 +61,8 @@ public class RoomIntro : MonoBehaviour
 		if (this.allowFadeOut && InputManager.Any) 
 		{
 			this.allowFadeOut = false;
-			pressButtonMessage.SetActive (false);
+			if (pressButtonMessage != null)
+				pressButtonMessage.SetActive (false);
 			TitleFader.FadeDuration = 0.75f;
 			ev.ExecuteOnCall();
 			startHandler.EndLooping ();
