@@ -321,9 +321,9 @@ public class RotateObject : MonoBehaviour
 
             for (int i = 0; i < middleEventAtY.Count; i++)
             {
-                // This feeds the X flag and the X speed into the Y list, so Y events follow X
+                // This feeds the Y flag and the Y speed into the Y list, so Y events follow Y
                 // settings.
-                middleEventAtY[i].Update(rotateX ? rotateSpeedX * Time.deltaTime : 0);
+                middleEventAtY[i].Update(rotateY ? rotateSpeedY * Time.deltaTime : 0);
             }
             yield return null;
         }
@@ -354,8 +354,8 @@ public class RotateObject : MonoBehaviour
             }
             for (int i = 0; i < middleEventAtZ.Count; i++)
             {
-                // Z events are likewise driven by the X flag and the X speed.
-                middleEventAtZ[i].Update(rotateX ? rotateSpeedX * Time.deltaTime : 0);
+                // Z events are likewise driven by the Z flag and the Z speed.
+                middleEventAtZ[i].Update(rotateZ ? rotateSpeedZ * Time.deltaTime : 0);
             }
 
             yield return null;
