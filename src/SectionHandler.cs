@@ -15,6 +15,7 @@ public class SectionHandler : MonoBehaviour
         // If the current section becomes bigger than our length, debug log and return
         if(CurrentSection >= MySections.Length)
         {
+            CurrentSection--;
             Debug.Log("Last section reached!");
             return;
         }
@@ -31,6 +32,7 @@ public class SectionHandler : MonoBehaviour
         // If the current section becomes smaller than zero, debug log and return
         if(CurrentSection < 0)
         {
+            CurrentSection++;
             Debug.Log("First section reached!");
             return;
         }
@@ -49,8 +51,8 @@ public class SectionHandler : MonoBehaviour
         }
 
         // Turn on the next object an turn off the old one
-        MySections[section].SetActive(true);
         MySections[CurrentSection].SetActive(false);
+        MySections[section].SetActive(true);
         // Updated last because the line above still needs the old index.
         CurrentSection = section;  
     }

@@ -166,6 +166,28 @@ public class SetPieceTests : EngineTest
     }
 
     [Fact]
+    public void TheSectionsStepForwardAndBackWithinTheirEndsAndMovingToTheCurrentOneKeepsItOn()
+    {
+        SectionHandler handler = new GameObject("Sections").AddComponent<SectionHandler>();
+        handler.MySections = new[] { new GameObject("Section0"), new GameObject("Section1"), new GameObject("Section2") };
+        handler.MySections[1].SetActive(false);
+        handler.MySections[2].SetActive(false);
+        Frames(1);
+
+        handler.MoveToNextSection();
+        handler.MoveToNextSection();
+        handler.MoveToNextSection();
+        handler.MoveToPreviousSection();
+        Assert.False(handler.MySections[0].activeSelf);
+        Assert.True(handler.MySections[1].activeSelf);
+        Assert.False(handler.MySections[2].activeSelf);
+
+        handler.MoveToASection(1);
+        Assert.True(handler.MySections[1].activeSelf);
+        Assert.Equal(1, handler.CurrentSection);
+    }
+
+    [Fact]
     public void TheBalloonLiftsThePlayerFliesLandsAndFliesAwayEmptyReadyForAnotherRide()
     {
         PlayerBehaviour player = Player(new Vector3(0f, 1f, 0f));
