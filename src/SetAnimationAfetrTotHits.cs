@@ -64,6 +64,7 @@ public class SetAnimationAfetrTotHits : MonoBehaviour
     public void OnEnable()
     {
         HitCount = 0;
+        wait = false;
     }
 
     bool wait;
