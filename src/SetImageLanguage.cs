@@ -44,6 +44,11 @@ public class SetImageLanguage : MonoBehaviour {
 		targetImage.color = SelectedColor;
 	}
 	public void Deselected () {
-		targetSpriteRenderer.color = DeselectedColor;
+		if (targetImage != null) {
+			targetImage.color = DeselectedColor;
+		}
+		if (targetSpriteRenderer != null) {
+			targetSpriteRenderer.color = DeselectedColor;
+		}
 	}
 }
