@@ -80,7 +80,7 @@ public class SetTextTranslationsFromTextAsset : MonoBehaviour {
 	void Update()
 	{
 		// Polls every frame because nothing notifies this component of a language change.
-		if(gameSet.CurrentLanguage != LastLanguage)
+		if(gameSet != null && gameSet.CurrentLanguage != LastLanguage)
 		{
 			Debug.Log("Language has been switched, object " + this.name + "updating to " + gameSet.CurrentLanguage);
 			SwitchLanguageText();
