@@ -124,6 +124,7 @@ public class ShadowBehaviour : MonoBehaviour
                 {
                     anim.SetBool("Take", true);
                     attacking = true;
+                    escape = false;
                     MissTimer = Time.time;
                 }
                 else
@@ -231,8 +232,8 @@ public class ShadowBehaviour : MonoBehaviour
             transform.position += transform.forward * (Speed) * Time.deltaTime;
         }
 
-        // A grab that has not killed within 0.9 s is treated as a miss. escape then stays true,
-        // and nothing shown clears it, which blocks any later distance kill.
+        // A grab that has not killed within 0.9 s is treated as a miss. escape then stays true
+        // until the next grab starts.
         if (!kill && attacking && Time.time - MissTimer > 0.9f) // finita animazione
         {
             anim.SetBool("Take", false);
@@ -248,7 +249,7 @@ public class ShadowBehaviour : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "Player")
+        if (other.tag == "Player" && !kill)
         {
             anim.SetBool("Take", true);
             kill = true;
