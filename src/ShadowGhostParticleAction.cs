@@ -51,9 +51,9 @@ public class ShadowGhostParticleAction : AIAction
             m_GameObject.transform.rotation = Quaternion.LookRotation(newDir);
 
 
-            // The move step reads RoationSpeed, not MovementSpeed, and is multiplied by 10. For
+            // The move step reads MovementSpeed and is multiplied by 10. For
             // example, 2 times 0.016 times 10 gives about 0.32 units per frame.
-            float movementSpeed = RoationSpeed * Time.deltaTime;
+            float movementSpeed = MovementSpeed * Time.deltaTime;
             m_GameObject.transform.position = Vector3.MoveTowards(m_GameObject.transform.position, m_Controller.transform.position + EndPosition, movementSpeed * 10);
         }
         else
