@@ -23,7 +23,7 @@ public class ShadowGhostSpawnAction : AIAction
 
         // Only uses a per-spawn-point height when the optional objects cover every spawn point and
         // there is at least one spawn point.
-        if (m_Controller.OptionalGameObjects.Length != 0 && m_Controller.OptionalGameObjects.Length >= m_Controller.SpawnPoints.Count&& m_Controller.SpawnPoints.Count !=0)
+        if (m_Controller.OptionalGameObjects.Length != 0 && m_Controller.OptionalGameObjects.Length > m_Controller.SpawnPoints.Count&& m_Controller.SpawnPoints.Count !=0)
         {
             // The optional object at NextSpawnPoint plus 1 gives the height, so slot 0 is skipped.
             m_Target.y = m_Controller.OptionalGameObjects[m_Controller.NextSpawnPoint+1].transform.position.y;
