@@ -42,6 +42,7 @@ public class ShadowProjector : MonoBehaviour {
         Ray.direction = RaycastDirection;
     
         RaycastHit[] hits = Physics.RaycastAll(RaycastOrigin.position, RaycastDirection, MaxRayLength, ObstacleLayer);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
         if (hits.Length > 0)
         {
             GroundDistance = hits[0].distance;
