@@ -35,9 +35,14 @@ public class ShadowProjectorDistance : MonoBehaviour
         RaycastHit[] hits = Physics.RaycastAll(RaycastOrigin.position, RaycastDirection, MaxRayLength, ObstacleLayer);
         if (hits.Length > 0)
         {
+            float nearest = hits[0].distance;
+            for (int i = 1; i < hits.Length; i++)
+            {
+                nearest = Mathf.Min(nearest, hits[i].distance);
+            }
             // The far plane reaches 1.75 past the hit so the projection lands on the ground.
             // Without a hit, the previous planes are kept.
-            Projector.farClipPlane = hits[0].distance+1.75f;
+            Projector.farClipPlane = nearest+1.75f;
             Projector.nearClipPlane = .2f;
         }
 
