@@ -59,5 +59,6 @@ public class SoundManipulator : MonoBehaviour {
     {
         // Disabling stops the fade and leaves the volume where it was.
         StopAllCoroutines();
+        fading = false;
     }
 }
