@@ -25,7 +25,8 @@ public class SpaceShipMusicHandler : MonoBehaviour {
 
     public void StopBackgroundMusic()
     {
-        IntroMusic.Stop();
+        if (IntroMusic != null)
+            IntroMusic.Stop();
         LoopMusic.Stop();
     }
 
@@ -69,9 +70,9 @@ public class SpaceShipMusicHandler : MonoBehaviour {
 
     IEnumerator FadeIn()
     {
-        Debug.Log("(FadeIn-Routine) Start Intro on: " + IntroMusic.IsPlaying + " Loop on: " + LoopMusic.IsPlaying);
+        Debug.Log("(FadeIn-Routine) Start Intro on: " + (IntroMusic != null && IntroMusic.IsPlaying) + " Loop on: " + LoopMusic.IsPlaying);
 
-        if (IntroMusic.IsPlaying)
+        if (IntroMusic != null && IntroMusic.IsPlaying)
         {
             // Raises the volume linearly, reaching the trigger's target volume after about
             // FadeInDuration seconds when starting from zero.
@@ -109,9 +110,9 @@ public class SpaceShipMusicHandler : MonoBehaviour {
         Debug.Log("(FadeOut-Routine) Start");
 
         // Only the source that is playing fades; the idle one is silenced at once.
-        AudioSource currentActiveSource = IntroMusic.targetSource.isPlaying ? IntroMusic.targetSource : LoopMusic.targetSource;
+        AudioSource currentActiveSource = IntroMusic != null && IntroMusic.targetSource.isPlaying ? IntroMusic.targetSource : LoopMusic.targetSource;
 
-        if(!IntroMusic.targetSource.isPlaying)
+        if(IntroMusic != null && !IntroMusic.targetSource.isPlaying)
         {
             IntroMusic.targetSource.volume = 0;
         }
@@ -129,7 +130,8 @@ public class SpaceShipMusicHandler : MonoBehaviour {
             yield return null;
         }
 
-        IntroMusic.targetSource.volume = 0;
+        if (IntroMusic != null)
+            IntroMusic.targetSource.volume = 0;
         LoopMusic.targetSource.volume = 0;
 
         Debug.Log("(FadeOut-Routine) Finish");
