@@ -922,6 +922,9 @@ public class StartHandler : MonoBehaviour
         playerObj.transform.localPosition += rotatedTranslation;
         playerObj.transform.localPosition = new Vector3(playerObj.transform.localPosition.x, -0.9996f, playerObj.transform.localPosition.z);
         playerObj.transform.localEulerAngles += playerAnimator.transform.localEulerAngles;
+        playerAnimator.applyRootMotion = false;
+        playerAnimator.transform.localPosition = new Vector3(0, 0, 0);
+        playerAnimator.transform.localEulerAngles = new Vector3(0, 0, 0);
         // Physics is turned back on only after the last root-motion bake, so the body does not
         // fall while it is being repositioned.
         playerObj.GetComponent<Rigidbody>().isKinematic = false;
