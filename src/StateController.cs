@@ -286,6 +286,8 @@ public class StateController : AIBase
 
     private void FixedUpdate()
     {
+        if (!m_AiActive) return;
+
         if (MoveType == Movement.WithPhysics)
         {
             CurrentState.UpdateState(this);
@@ -508,9 +510,9 @@ public class StateController : AIBase
                 transform.position += direction * (MyEnemyStats.MovementSpeed - otionalSpeedDeceleration) * Time.deltaTime;
                 break;
             case Movement.Translation:
-                // Ignores the direction argument and moves along the current facing; Translate
-                // works in local space by default.
-                transform.Translate(Forward * (MyEnemyStats.MovementSpeed - otionalSpeedDeceleration) * Time.deltaTime);
+                // Ignores the direction argument and moves along the current facing; Forward is
+                // already a world vector, so it is applied in world space.
+                transform.Translate(Forward * (MyEnemyStats.MovementSpeed - otionalSpeedDeceleration) * Time.deltaTime, Space.World);
                 break;
             // WithNavMesh does nothing here; navmesh movers have to use MoveToDestination.
             default:
@@ -606,7 +608,7 @@ public class StateController : AIBase
         }
         else
         {
-            m_CurrentDestination = m_CurrentPath.corners[1];
+            m_CurrentDestination = m_CurrentPath.corners.Length > 1 ? m_CurrentPath.corners[1] : destination;
         }
 
         if (justForCalculations)
