@@ -50,6 +50,7 @@ public class SteamController
 
     public bool reseted;
     public static bool ResetAllAchievements;
+    private bool pendingReset;
 
 
     protected Callback<GameOverlayActivated_t> gameOverlayActivated;
@@ -102,11 +103,10 @@ public class SteamController
 
         if (CanUseSteam())
         {
-            // The reset runs before steamController is assigned and before achievements are
-            // filled, so it touches only the empty starting map.
+            // The reset is deferred until the current stats have been received from Steam.
             if (ResetAllAchievements)
             {
-                ResetAchievementStats(true);
+                pendingReset = true;
             }
 
             // Must be assigned before the achievements are built, since each Achievement
@@ -454,6 +454,12 @@ public class SteamController
                         debugMsg += "Achievement: " + ach.Value.achievementName + " achieved: " + ach.Value.achieved + "\n";
                     }
                     SteamDebug(debugMsg);
+
+                    if (pendingReset)
+                    {
+                        pendingReset = false;
+                        ResetAchievementStats(true);
+                    }
 
                 }
                 else
