@@ -43,7 +43,7 @@ public class StickObjects : MonoBehaviour
 		// Shrinks the bounds by SkinWidth on each side, so the ray starts just inside the
 		// collider.
 		bound.Expand(SkinWidth * -2);
-		m_RayStart = new Vector3(bound.min.x, bound.min.y, transform.localPosition.z);
+		m_RayStart = new Vector3(bound.min.x, bound.min.y, transform.position.z);
 		if (Physics.Raycast(m_RayStart, Vector3.down, out m_Hit, Mathf.Infinity, CollisionMask))
 		{
 			m_HittedGameObject = m_Hit.collider.gameObject;
@@ -58,9 +58,9 @@ public class StickObjects : MonoBehaviour
 	{
 		if (m_HittedGameObject != null)
 		{
-			// Moves the object down by the measured gap, which puts its bounds' lower corner onto
-			// the hit surface.
-			transform.position -= m_LayerDistance;
+			// Moves the object down by the measured gap less the skin offset, which puts its bounds'
+			// lower corner onto the hit surface.
+			transform.position -= m_LayerDistance - Vector3.up * SkinWidth;
 		}
 	}
 }
