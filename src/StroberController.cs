@@ -16,6 +16,7 @@ public class StroberController : MonoBehaviour {
     public Transform splashPosition;
     public bool debug;
     public GameObject CollectibleToEnable;
+    private bool splashDone;
 
     public AudioTriggerSystem idleSound;
     public AudioTriggerSystem receiveSound;
@@ -109,6 +110,7 @@ public class StroberController : MonoBehaviour {
         instantiateObj.InstantiateObj();
         stroberSplashSound.Play();
         PlayerBehaviour.PlayerBehaviourInstance.UmbrellaJumpOn = true;
+        splashDone = true;
     }
 
     IEnumerator ResetState()
@@ -136,8 +138,8 @@ public class StroberController : MonoBehaviour {
         playerController.enabled = true;
 
         yield return new WaitForSeconds(1.5f);
-        // The object is destroyed 2.5 seconds or more after inputs return, which is before
-        // ShowSplash at 8.65 seconds finishes; its final steps then never run.
+        // The object is destroyed only once ShowSplash has finished, so its final steps always run.
+        yield return new WaitUntil(() => splashDone);
         Destroy(transform.gameObject);
     }
 

@@ -191,6 +191,11 @@ public class EnemyAndNpcTests : EngineTest
         Assert.True(strober.animator.GetBool("Receive"));
         Seconds(6);
         Assert.False(InputManager.DeactiveInputs);
+        // The strober stays until its splash has spawned the reward, 10.65 s after the hand-over.
+        Assert.False(strober == null);
+        Seconds(3);
+        Assert.NotNull(GameObject.Find("Reward(Clone)"));
+        Assert.True(PlayerBehaviour.PlayerBehaviourInstance.UmbrellaJumpOn);
         Assert.True(strober == null);
 
         // A later load of the docks finds the strober fed and hides it.
