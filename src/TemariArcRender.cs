@@ -198,16 +198,16 @@ public class TemariArcRender : MonoBehaviour
 
     private void RenderArc()
     {
-        // A straight-up throw has cos = 0, which would divide by zero below, so it gets a fixed
-        // three-point line instead.
-        if (ThrowAngle == 90)
+        // A straight-up or straight-down throw has cos = 0, which would divide by zero below, so it
+        // gets a fixed three-point line instead.
+        if (ThrowAngle == 90 || ThrowAngle == -90)
         {
             TemariLine.positionCount = 3;
 
             Vector3[] Arr = new Vector3[3];
 
             Arr[0] = transform.position;
-            Arr[1] = transform.position + Vector3.up * 4;
+            Arr[1] = transform.position + Vector3.up * 4 * Mathf.Sign(ThrowAngle);
             Arr[2] = transform.position;
             TemariLine.SetPositions(Arr);
         }
