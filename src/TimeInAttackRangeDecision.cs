@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "PluggableAI/Decisions/TimeInAttackRange")]
@@ -7,10 +8,17 @@ public class TimeInAttackRangeDecision : Decision
     public float AttackRangeOffSet;
     private float m_Timer;
     private bool InRange;
+    private readonly Dictionary<StateController, float> m_Timers = new Dictionary<StateController, float>();
+    private readonly Dictionary<StateController, bool> m_InRange = new Dictionary<StateController, bool>();
 
     public override bool Decide(StateController m_Controller)
     {
-        return TimeInAttackRange(m_Controller);
+        m_Timers.TryGetValue(m_Controller, out m_Timer);
+        m_InRange.TryGetValue(m_Controller, out InRange);
+        bool decided = TimeInAttackRange(m_Controller);
+        m_Timers[m_Controller] = m_Timer;
+        m_InRange[m_Controller] = InRange;
+        return decided;
     }
 
     private bool TimeInAttackRange(StateController m_Controller)
