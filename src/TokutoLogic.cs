@@ -205,6 +205,8 @@ public class TokutoLogic : MonoBehaviour
 		} else if (availableDoor != null) {
 			emission.enabled = true;
 			StartCoroutine (UseDoor ());
+		} else {
+			StartCoroutine (WaitForPlayerToLeave ());
 		}
 
     }
@@ -293,6 +295,10 @@ public class TokutoLogic : MonoBehaviour
 
             StartCoroutine(FinishWaypoint());
         }
+        else
+        {
+            StartCoroutine(WaitForPlayerToLeave());
+        }
     }
 
     private IEnumerator FinishWaypoint()
@@ -335,6 +341,26 @@ public class TokutoLogic : MonoBehaviour
 
         ParticleSystem.EmissionModule bloodModule = bloodPs.emission;
         bloodModule.enabled = false;
+    }
+
+    /// <summary>
+    /// With no door or waypoint left to take, the creature stops where it is and may flee again
+    /// only once the player has left the detection radius, so RunAway does not rerun every frame.
+    /// </summary>
+    private IEnumerator WaitForPlayerToLeave()
+    {
+        tokutoAnimator.SetInteger("Tokuto_Anim_State", (int)EnemyAnimation.Idle);
+        playStepSound = false;
+
+        ParticleSystem.EmissionModule bloodModule = bloodPs.emission;
+        bloodModule.enabled = false;
+
+        while (Vector3.Distance(player.transform.position, this.transform.position) <= detectionRadius)
+        {
+            yield return null;
+        }
+
+        flees = false;
     }
 
     private IEnumerator RunIntoPlayer()
