@@ -536,7 +536,7 @@ public class Tokuto_WaypointManager : MonoBehaviour
                     // same escalator rule used in the main pass.
                     if (closestDistance > distance)
                     {
-                        if ((closestWaypoint.escalatorLeft == null && closestWaypoint.escalatorRight == null) || ((closestWaypoint.escalatorLeft != null && (waypoints[j].escalatorLeft != null || waypoints[j].escalatorRight != null)) || (closestWaypoint.escalatorRight != null && (waypoints[j].escalatorRight != null || waypoints[j].escalatorLeft != null))))
+                        if (((closestWaypoint.escalatorLeft == null && closestWaypoint.escalatorRight == null) || ((closestWaypoint.escalatorLeft != null && (waypoints[i].escalatorLeft != null || waypoints[i].escalatorRight != null)) || (closestWaypoint.escalatorRight != null && (waypoints[i].escalatorRight != null || waypoints[i].escalatorLeft != null)))) && HasNodeValidEscapeEscalator(waypoints[i].GetMostDistantNode(origin)))
                         {
                             if (debug)
                             {
