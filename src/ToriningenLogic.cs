@@ -168,6 +168,7 @@ public class ToriningenLogic : MonoBehaviour
         running = false;
         canSeePlayer = false;
         startChasingDelayedRunning = false;
+        stopping = false;
 
         if (ragdoll != null)
             Destroy(ragdoll);
