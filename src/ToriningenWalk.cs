@@ -147,9 +147,9 @@ public class ToriningenWalk : MonoBehaviour
                 if (logic.debugMe)
                     Debug.Log("Player on same level: " + logic.ObjectOnSameLevel(other.transform) + " Player already dead? " 
                         + logic.levelManager.PlayerDead + " Tori jumping? " + logic.jumping);
-                // && binds tighter than ||, so while jumping this kills even if the player is
-                // already dead or on another level.
-                if (logic.ObjectOnSameLevel(other.transform) && logic.levelManager.PlayerDead == false || logic.jumping == true)
+                // Kills only a living player on the same level, whether or not the monster is
+                // jumping.
+                if (logic.ObjectOnSameLevel(other.transform) && logic.levelManager.PlayerDead == false)
                 {
                     if (logic.debugMe)
                         Debug.Log("(ToriningenWalk) WaitForRotForKilling");
