@@ -54,9 +54,8 @@ public class TranslationsSettings : ScriptableObject {
         string debugStatus = string.Empty;
         try
         {
-            // Rows are separated only by "\r\n". A file using bare "\n" endings reads as a single
-            // line.
-            string[] lines = this.CSVFile.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+            // Rows are separated by "\r\n" or by bare "\n".
+            string[] lines = this.CSVFile.text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
 
             // The header row replaces any language names set in the inspector.
             this.languageNames.Clear();
@@ -83,10 +82,12 @@ public class TranslationsSettings : ScriptableObject {
             //Starts at 1 to skip the category names.
             for (int i = 1; i < lines.Length; i++)
             {
+                if (lines[i].Length == 0)
+                    continue;
                 wordsLine = lines[i].Split(new char[] { FieldSplitChar });
                 debugStatus = "Current line has " + wordsLine.Length + " elements.";
-                // Every row needs at least as many fields as the header. A shorter row, such as a
-                // trailing empty line, throws and marks the dictionary broken.
+                // Every row needs at least as many fields as the header. A shorter non-empty row
+                // throws and marks the dictionary broken.
                 for (int j = 0; j < this.languageNames.Count; j++)
                 {
                     debugStatus = "Element " + j + ": " + wordsLine[j];
