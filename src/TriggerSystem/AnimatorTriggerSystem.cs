@@ -208,10 +208,10 @@ namespace TriggerSystem
             }
 
             yield return new WaitForEndOfFrame();
-            while (animBundle.animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+            while (animBundle.animator.GetCurrentAnimatorStateInfo(animBundle.layer).normalizedTime < 1f)
             {
                 if(debug)
-                    Debug.Log(animBundle.animatorStateName + " is waiting... AnimTime: " + animBundle.animator.GetCurrentAnimatorStateInfo(0).normalizedTime);
+                    Debug.Log(animBundle.animatorStateName + " is waiting... AnimTime: " + animBundle.animator.GetCurrentAnimatorStateInfo(animBundle.layer).normalizedTime);
                 yield return null;
             }
 
