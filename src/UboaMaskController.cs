@@ -564,12 +564,12 @@ public class UboaMaskController : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs a parent transform; only NPCs under PiroriSmall or WalkingEye react.
+    /// Only NPCs under PiroriSmall or WalkingEye react.
     /// </summary>
     public void KillPiroriAndWalkingEye(Collider obj)
     {
         NPC npc = obj.GetComponent<NPC>();
-        string parentName = obj.transform.parent.name;
+        string parentName = obj.transform.parent != null ? obj.transform.parent.name : null;
 
         if (npc != null && (parentName == "PiroriSmall" || parentName == "WalkingEye"))
         {
@@ -581,7 +581,7 @@ public class UboaMaskController : MonoBehaviour
     public void HideGhost(Collider obj)
     {
         NPC npc = obj.GetComponent<NPC>();
-        if (npc != null && obj.transform.parent.name == "Ghost")
+        if (npc != null && obj.transform.parent != null && obj.transform.parent.name == "Ghost")
         {
             Debug.Log("<color=blue>Mask collided with object " + obj.transform.parent.name + "</color>");
             npc.GetComponentInChildren<FadeObjectInOut>().FadeInOut();
