@@ -155,7 +155,9 @@ public class VendingMachine : MonoBehaviour {
 			// Shows ¥0 at first; UpdateAfterCoins fills in the real amount and slot states after 2
 			// seconds.
 			coinsAmount.text = "¥" + 0;
-			CanvasManager.Instance.OtherPopupOpen = true;
+			if (CanvasManager.Instance != null) {
+				CanvasManager.Instance.OtherPopupOpen = true;
+			}
 
 			levelCamera.tag = "Untagged";
 			InputManager.DisableMovements = true;
