@@ -371,6 +371,7 @@ public class Waypoint : MonoBehaviour
 				// from 2.5 to 3.5.
 				if (ends[j].transform.position.y <= (tokutoPosition.y + 0.5f) && ends[j].transform.position.y >= (tokutoPosition.y - 0.5f))
 				{
+					closest = ends[j];
 					bool validation = true;
 					do
 					{
@@ -459,6 +460,11 @@ public class Waypoint : MonoBehaviour
 						return false;
 					}
 				}
+				else if (j == ends.Count - 1)
+				{
+					pointsLeft.Clear();
+					return false;
+				}
 			}
 		}
 
@@ -524,12 +530,12 @@ public class Waypoint : MonoBehaviour
 	public PathNode GetMostDistantNode(Vector3 tokutoPos)
 	{
 		PathNode endNode = null;
-		// Starts at 1e9 even though this searches for the largest distance, so every comparison
-		// against it below needs a real distance over 1e9.
-		float longestDistance = 1000000000;
+		// Starts below any real distance, so a missing start or end never wins and any real
+		// distance beats it.
+		float longestDistance = -1f;
 
-		float startDistance = 10000000;
-		float endDistance = 10000000;
+		float startDistance = -1f;
+		float endDistance = -1f;
 
 		List<float> reversedDistances = new List<float>();
 
