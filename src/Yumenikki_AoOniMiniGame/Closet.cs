@@ -64,7 +64,7 @@ namespace Yumenikki_AoOniMiniGame
 				}
 			}
 
-			if (!oniScript.currentRoom.Equals(gameObject.GetComponentInParent<Room>().roomType) && !playerScript.State.Equals(eState.HIDING))
+			if (oniScript.currentRoom.Equals(gameObject.GetComponentInParent<Room>().roomType) && !playerScript.State.Equals(eState.HIDING))
 			{
 				yield return StartCoroutine(OniCanFindPlayer());
 			}
