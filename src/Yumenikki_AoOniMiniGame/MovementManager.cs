@@ -34,6 +34,7 @@ namespace Yumenikki_AoOniMiniGame
         public float speed;
 
         bool gamePaused;
+        Coroutine specialRoutine;
 
         string MenuXAxis = "MainMenuXAxis";
         string MenuYAxis = "MainMenuYAxis";
@@ -51,9 +52,15 @@ namespace Yumenikki_AoOniMiniGame
             {
                 // Destroy is deferred, so instance is still set to this duplicate just below.
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;
+        }
+
+        void OnDestroy()
+        {
+            StageManager.ReadyToPlay -= ReadyToPlay;
         }
 
         // Use this for initialization
@@ -209,6 +216,10 @@ namespace Yumenikki_AoOniMiniGame
             //중복 방지
             PlayerAnimation();
             isMoving = true;
+            if (specialRoutine != null)
+            {
+                StopCoroutine(specialRoutine);
+            }
             // currentTile points to the target at once, so checks made during the walk see the
             // target tile.
             currentTile = currentTile.tiles[(int)moveDir];
@@ -229,8 +240,11 @@ namespace Yumenikki_AoOniMiniGame
             isAllowedToMove = false;
             isMoving = false;
             onSpecialTile = false;
-            // A new enumerator is passed, so no running WaitForSpecial is stopped by this line.
-            StopCoroutine(WaitForSpecial());
+            // Stops the last WaitForSpecial started by ChangeDirOnly.
+            if (specialRoutine != null)
+            {
+                StopCoroutine(specialRoutine);
+            }
         }
 
         //inputdir 위인 경우
@@ -318,7 +332,10 @@ namespace Yumenikki_AoOniMiniGame
                 // changes.
                 if(!currentTile.type.Equals(eTileType.NONE) || !currentTile.subType.Equals(eTileType.NONE))
                 {
-                    StartCoroutine(WaitForSpecial());
+                    if (!onSpecialTile)
+                    {
+                        specialRoutine = StartCoroutine(WaitForSpecial());
+                    }
                 }                
             }
         }
