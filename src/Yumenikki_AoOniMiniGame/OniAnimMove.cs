@@ -119,8 +119,9 @@ namespace Yumenikki_AoOniMiniGame {
         {
             animator.SetBool("Moving", true);
             animator.SetInteger("Up", -1);
-            // Unlike the other moves, "Right" is left as it was, so a horizontal value set earlier
+            // Like the other moves, "Right" is cleared, so no horizontal value set earlier
             // stays on the Animator.
+            animator.SetInteger("Right", 0);
             oniSpritesIndex = 0;
             SetSprites(true);
         }
