@@ -19,7 +19,6 @@ namespace Yumenikki_AoOniMiniGame
             SoundManager.instance.PlayFriendSE();
             FriendManager.instance.Disappear(this.gameObject);
             NumberManager.instance.FriendSaved(who);
-            ChangeAroundTiles(eTileType.NONE);
             currentTile.type = eTileType.NONE;
             SetOnSpecialTile();
         }
@@ -33,7 +32,6 @@ namespace Yumenikki_AoOniMiniGame
             FriendManager.instance.Disappear(this.gameObject);
             NumberManager.instance.FriendEaten(who);
             currentTile.type = eTileType.NONE;
-            ChangeAroundTiles(eTileType.NONE);
         }
     }
 }

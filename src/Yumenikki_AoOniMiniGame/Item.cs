@@ -90,7 +90,6 @@ namespace Yumenikki_AoOniMiniGame
 
             StageManager.instance.AddScore(score, false);
             SoundManager.instance.PlayerPickupSE();
-            ChangeAroundTiles(eTileType.NONE);
             SetOnSpecialTile();
         }
     }

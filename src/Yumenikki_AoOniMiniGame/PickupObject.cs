@@ -9,6 +9,8 @@ namespace Yumenikki_AoOniMiniGame
 		public int score;
 
 		eTileType currentTileLastType;
+		eTileType[] aroundLastTypes;
+		eTileType[] aroundLastInitialTypes;
 
 		/// <summary>
 		/// Remembers the tile's type so OnDisable can restore it, then blocks the tile and marks
@@ -19,13 +21,50 @@ namespace Yumenikki_AoOniMiniGame
 			currentTile = transform.GetComponentInParent<Tile>();
 			currentTileLastType = currentTile.type;
 			currentTile.type = eTileType.OBSTACLE;
+			aroundLastTypes = new eTileType[currentTile.tiles.Length];
+			aroundLastInitialTypes = new eTileType[currentTile.tiles.Length];
+			for (int i = 0; i < currentTile.tiles.Length; i++)
+			{
+				if (currentTile.tiles[i] != null)
+				{
+					aroundLastTypes[i] = currentTile.tiles[i].type;
+					aroundLastInitialTypes[i] = currentTile.tiles[i].initialType;
+				}
+			}
 			ChangeAroundTiles(eTileType.INTERACTION);
 		}
 
 		public void OnDisable()
 		{
 			currentTile.type = currentTileLastType;
-			ChangeAroundTiles(eTileType.NONE);
+			RestoreAroundTiles();
+		}
+
+		private void RestoreAroundTiles()
+		{
+			for (int i = 0; i < currentTile.tiles.Length; i++)
+			{
+				Tile tile = currentTile.tiles[i];
+				if (tile == null || tile.type == eTileType.OBSTACLE || aroundLastTypes[i] == eTileType.OBSTACLE || BordersOtherPickup(tile))
+					continue;
+				tile.type = aroundLastTypes[i] == eTileType.INTERACTION ? eTileType.NONE : aroundLastTypes[i];
+				tile.initialType = aroundLastInitialTypes[i] == eTileType.INTERACTION ? eTileType.NONE : aroundLastInitialTypes[i];
+			}
+		}
+
+		private bool BordersOtherPickup(Tile tile)
+		{
+			for (int j = 0; j < tile.tiles.Length; j++)
+			{
+				if (tile.tiles[j] == null)
+					continue;
+				foreach (PickupObject pickup in tile.tiles[j].GetComponentsInChildren<PickupObject>())
+				{
+					if (pickup != this && pickup.isActiveAndEnabled)
+						return true;
+				}
+			}
+			return false;
 		}
 
 		public void ChangeAroundTiles(eTileType type)
