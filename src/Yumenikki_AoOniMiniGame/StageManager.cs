@@ -98,11 +98,12 @@ namespace Yumenikki_AoOniMiniGame
         #region Start-Awake
         void Awake()
 		{
-			// Keeps a single instance; the duplicate is destroyed, yet instance is still
-			// reassigned to it on the next line.
+			// Keeps a single instance; the duplicate is destroyed and returns at once, so
+			// instance stays on the first copy.
 			if (instance != null && instance != this)
 			{
 				Destroy (gameObject);
+				return;
 			}
 			instance = this;
             // Clears every subscriber left on the static event, so listeners must subscribe after
@@ -616,6 +617,7 @@ namespace Yumenikki_AoOniMiniGame
                     SetGameMode(eGameMode.PAUSESCREEN);                    
                     SetPauseMenuActive(true);
                     SetQuitMenuActive(false);
+                    quitMenuIndex = 1;
                     break;
             }
         }
