@@ -109,6 +109,11 @@ namespace Yumenikki_AoOniMiniGame
             ChangeFloorTileColor();
         }
 
+        void OnDestroy()
+        {
+            StageManager.ReadyToPlay -= ReadyToPlay;
+        }
+
         /// <summary>
         /// Tile colour picks index 0..3 of the floor sprite arrays, so each array needs 4 entries.
         /// A kitchen floor that is also bFloor ends up with the normal floor sprite, because it is
