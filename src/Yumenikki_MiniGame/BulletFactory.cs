@@ -96,7 +96,6 @@ namespace Yumenikki_MiniGame
         /// </summary>
         public void ReturnBullet(minigame_Bullet bullet)
         {
-            UnityEngine.Debug.DebugBreak();
             activeBullets.Remove(bullet);
             inactiveBullets.Add(bullet);
             bullet.Renderer.gameObject.SetActive(false);
@@ -110,7 +109,6 @@ namespace Yumenikki_MiniGame
             // loop.
             for (int i = activeBullets.Count - 1; i > -1; i--)
             {
-                UnityEngine.Debug.DebugBreak();
                 ReturnBullet(activeBullets[i]);
             }
         }
