@@ -184,8 +184,8 @@ namespace Yumenikki_MiniGame
 
         /// <summary>
         /// Takes an enemy from its pool, or creates one when the pool is empty, and places it at
-        /// the given position and direction. Enemies created here are never added to
-        /// objectInstances, so Pause and Resume skip them.
+        /// the given position and direction. Enemies created here are added to objectInstances,
+        /// so Pause and Resume reach them.
         /// </summary>
         public minigame_Enemy SpawnEnemy(EnemyType type, float speed, Vector3 position, MoveDirection direction)
         {
@@ -267,6 +267,7 @@ namespace Yumenikki_MiniGame
                     break;
             }
 
+            if (!objectInstances.Contains(enemy.GetComponent<minigame_ObjectBase>())) objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
             enemy.transform.SetParent(activeObjects);
             enemy.currentSpeed = speed;
             // spawned makes the first UpdateMe call Jump even when the body is already moving.
@@ -363,6 +364,7 @@ namespace Yumenikki_MiniGame
             enemy.currentSpeed = speed;
             enemy.spawned = true;
             activeEnemies.Add(enemy);
+            if (!objectInstances.Contains(enemy.GetComponent<minigame_ObjectBase>())) objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
             // Random.Range with int bounds excludes the upper bound, so spawn is only ever 1 or 2
             // and the top branch never runs.
             int spawn = Random.Range(1, 3);
