@@ -284,6 +284,10 @@ namespace Yumenikki_MiniGame
             {
                 if (enemyBonusInTime == true)
                 {
+                    if (runEnemyBonusTimer == false)
+                    {
+                        enemyBonusTimer = enemyBonusTime;
+                    }
                     runEnemyBonusTimer = true;
 
                     if (enemyBonusTimer > 0)
