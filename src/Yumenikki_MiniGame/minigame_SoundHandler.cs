@@ -90,6 +90,7 @@ namespace Yumenikki_MiniGame
                 // Game over stops every coroutine here, including running SFX watchers and the
                 // walk loop. Their sources are then never returned to the pool.
                 StopAllCoroutines();
+                isPlayingWalkSound = false;
             }
             StartCoroutine(FadeOutMusic(music, fade, loop));
         }
