@@ -306,4 +306,24 @@ public class NasuTests : EngineTest
         Assert.True(EngineHost.QuitRequested);              // NASU_HISCORE reached SteamManager, whose licence check quits
         Assert.True(logic.Score > 5000);
     }
+
+    [Fact]
+    public void AGoldenNasuLosesItsTrailWhenCaughtAndTheSamePooledNasuTakesANewOne()
+    {
+        minigame_GameLogic logic = StartGame(LaunchIntoNasu());
+        minigame_UiManager ui = logic.uiManager;
+        Vector3 at = Object.FindObjectOfType<minigame_Player>().transform.position;
+        GameObject first = null;
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject nasu = ui.nasuFactory.DropNasu(at, true);
+            if (first == null) first = nasu;
+            Assert.Same(first, nasu);                           // the pool hands the same fruit back
+            GameObject trail = ui.AttachNasuTrail(nasu.transform);
+            Frames(4);                                          // caught by the player
+            Assert.False(nasu.activeSelf);
+            Assert.True(trail == null);                         // its trail went with it
+        }
+        Assert.Equal(200, logic.Score);
+    }
 }

@@ -141,6 +141,7 @@ namespace Yumenikki_MiniGame
 
         public void ReturnNasu(SpriteRenderer nasu, bool cought = false)
         {
+            this.uiManager.RemoveNasuTrail(nasu);
             if (cought)
             {
                 GameObject newGotNasuText = null;

@@ -254,18 +254,25 @@ namespace Yumenikki_MiniGame
                 this.coughtNasuTimer.Add(coughtNasuAnim.GetInstanceID(), this.coughtNasuAnim.length * 0.5f);
             }
 
-            // Trails are keyed by the instance ID of the object passed to AttachNasuTrail. This
-            // lookup uses nasuDestroyPoint's ID, so it only finds a trail attached to that object.
-            if(this.goldenNasuTrails.ContainsKey(this.nasuDestroyPoint.gameObject.GetInstanceID()))
-            {
-                GameObject nasuTrailToDestroy = this.goldenNasuTrails[this.nasuDestroyPoint.gameObject.GetInstanceID()];
-                this.goldenNasuTrails.Remove(this.nasuDestroyPoint.gameObject.GetInstanceID());
-                Destroy(nasuTrailToDestroy);
-            }
             this.nasuFactory.ReturnNasu(nasuRenderer, cought);
             // After factory ReturnNasu has already added the renderer to the inactive list, this
             // adds it a second time.
             this.nasuFactory.DeactivateNasu(nasuRenderer);
+        }
+
+        /// <summary>
+        /// Called by the factory for every fruit it takes back, caught, fallen or cleared.
+        /// </summary>
+        public void RemoveNasuTrail(SpriteRenderer nasuRenderer)
+        {
+            // Trails are keyed by the instance ID of the object passed to AttachNasuTrail. This
+            // lookup uses the returned fruit's ID, so it finds the trail attached to that fruit.
+            if(this.goldenNasuTrails.ContainsKey(nasuRenderer.gameObject.GetInstanceID()))
+            {
+                GameObject nasuTrailToDestroy = this.goldenNasuTrails[nasuRenderer.gameObject.GetInstanceID()];
+                this.goldenNasuTrails.Remove(nasuRenderer.gameObject.GetInstanceID());
+                Destroy(nasuTrailToDestroy);
+            }
         }
 
         public GameObject AttachNasu(Transform target, bool goldenNasu)
