@@ -28,7 +28,7 @@ namespace Yumenikki_WitchMiniGame
             transform.position += targetPos * bulletElements.speed * Time.deltaTime;
         }
 
-        private void OnTriggerEnter(Collider other)
+        private void OnTriggerEnter2D(Collider2D other)
         {
            
             if (other.CompareTag("Player"))
