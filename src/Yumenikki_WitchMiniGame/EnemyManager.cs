@@ -41,6 +41,7 @@ namespace Yumenikki_WitchMiniGame
             if (instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
             instance = this;
         }
@@ -58,6 +59,7 @@ namespace Yumenikki_WitchMiniGame
         private void ReadyToPlay()
         {
             bossSpawnTime = GameManager.instance.bossSpawnTime;
+            spawnTime = GameManager.instance.spawnTime;
 
             // Builds maxEnemyCount lanes at x = 10, spaced 0.8 apart from y = -4, so 8 lanes run
             // from -4.0 to 1.6.
