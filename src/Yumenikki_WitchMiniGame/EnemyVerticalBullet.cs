@@ -21,7 +21,7 @@ namespace Yumenikki_WitchMiniGame
             transform.position += Vector3.left * bulletElements.speed * Time.deltaTime;
         }
 
-        private void OnTriggerEnter(Collider other)
+        private void OnTriggerEnter2D(Collider2D other)
         {
             
             if (other.CompareTag("Player"))
