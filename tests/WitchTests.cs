@@ -291,4 +291,29 @@ public class WitchTests : EngineTest
         Assert.Equal(spawnTime - 0.05f, EnemyManager.instance.GetSpawnTime(), 4);
         Assert.True(System.Array.Exists(Object.FindObjectsOfType<HeartItem>(), h => h.gameObject.activeInHierarchy));
     }
+
+    [Fact]
+    public void TwoBulletsHittingTheLastLifeTogetherStillEndTheGameAndReloadIt()
+    {
+        GameManagerScript gm = LaunchIntoWitch();
+        Press(b => EngineHost.SetButton(gm.standaloneInputModule.submitButton, b));
+        Seconds(1.2f);
+        Press(b => EngineHost.SetKey(KeyCode.Escape, b));   // the pause menu freezes the stage's spawning and motion
+        PlayerShip player = Object.FindObjectOfType<PlayerShip>();
+        Set(player, "shipElements", Ship("Player", 1, 7, 0));
+        StageManager old = StageManager.instance;
+
+        foreach (GameObject bullet in new[] { PoolManager.instance.PopFromPool("EnemyBullet_Vertical"), PoolManager.instance.PopFromPool("EnemyBullet_Vertical") })
+        {
+            bullet.transform.position = player.transform.position;
+            bullet.SetActive(true);
+        }
+        Frames(2);
+        Assert.True(StageManager.instance.IsGameOver());
+
+        for (int i = 0; i < 600 && (StageManager.instance == old || SceneManager.GetActiveScene().name != Scene); i++)
+            Frames(1);
+        Assert.NotSame(old, StageManager.instance);                 // game over reloads WitchGame
+        Assert.Equal(Scene, SceneManager.GetActiveScene().name);
+    }
 }

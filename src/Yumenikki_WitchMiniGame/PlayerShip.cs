@@ -27,6 +27,7 @@ namespace Yumenikki_WitchMiniGame
         private WaitForEndOfFrame WaitItemEffectTime = new WaitForEndOfFrame();
         private bool canMove = true;
         private bool canShoot = true;
+        private Coroutine blinkRoutine;
         private string MenuXAxis = "MainMenuXAxis";
         private string MenuYAxis = "MainMenuYAxis";
 
@@ -282,8 +283,11 @@ namespace Yumenikki_WitchMiniGame
         {
             // Stops any running blink so a new hit restarts the sequence instead of overlapping
             // it.
-            StopAllCoroutines();
-            StartCoroutine(FlashSprite());
+            if (blinkRoutine != null)
+            {
+                StopCoroutine(blinkRoutine);
+            }
+            blinkRoutine = StartCoroutine(FlashSprite());
         }
 
         private IEnumerator FlashSprite()
