@@ -60,14 +60,15 @@ namespace Yumenikki_WitchMiniGame
 
         #region MonoBehaviour Methods
         /// <summary>
-        /// The later copy is destroyed, but instance is still set to it for this frame, because
-        /// Destroy only takes effect at the end of the frame.
+        /// The later copy is destroyed and returns at once, so instance stays on the first copy,
+        /// even though Destroy only takes effect at the end of the frame.
         /// </summary>
         private void Awake()
         {
             if (instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;
