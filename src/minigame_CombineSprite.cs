@@ -10,34 +10,34 @@ public class minigame_CombineSprite : MonoBehaviour
 
     /// <summary>
     /// Joins the two sprites' whole backing textures end to end in one pixel array. The new
-    /// texture's size comes from the sprite rects.
+    /// texture is as wide as the wider texture and as tall as both textures together.
     /// </summary>
     public static Texture2D CombineSpritesAsTexture(Sprite a, Sprite b)
     {
-        // Width and height are each the sum of the two rects. Example: two 16x16 sprites give a
-        // 32x32 texture of 1024 pixels, while their textures give 512 pixels.
-        Texture2D combinedSpritesTexture = new Texture2D((int)a.rect.width + (int)b.rect.width, (int)a.rect.height + (int)b.rect.height);
+        // Width is the wider of the two textures and height is the sum of both. Example: two
+        // 16x16 textures give a 16x32 texture of 512 pixels.
+        Texture2D combinedSpritesTexture = new Texture2D(Mathf.Max(a.texture.width, b.texture.width), a.texture.height + b.texture.height);
         Debug.Log("Create texture of size " + combinedSpritesTexture.width + " x " + combinedSpritesTexture.height);
 
         Color[] cSpriteAPixels = a.texture.GetPixels();
         Debug.Log("Sprite a size/pixels: " + a.texture.width + " x " + a.texture.height + " / " + a.texture.GetPixels().Length);
         Color[] cSpriteBPixels = b.texture.GetPixels();
         Debug.Log("Sprite b size/pixels: " + b.texture.width + " x " + b.texture.height + " / " + b.texture.GetPixels().Length);
-        // The array length must match the texture's width times height, or SetPixels fails. That
-        // only holds when the sizes happen to match up.
-        Color[] finalPixels = new Color[cSpriteAPixels.Length + cSpriteBPixels.Length];
+        // The array length must match the texture's width times height, or SetPixels fails. Rows
+        // of the narrower texture are padded with clear pixels.
+        Color[] finalPixels = new Color[combinedSpritesTexture.width * combinedSpritesTexture.height];
         Debug.Log("Pixels: " + finalPixels.Length);
 
         int pos = 0;
         for (int i = 0; i < cSpriteAPixels.Length; i++)
         {
+            pos = (i / a.texture.width) * combinedSpritesTexture.width + i % a.texture.width;
             finalPixels[pos] = cSpriteAPixels[i];
-            pos++;
         }
         for (int i = 0; i < cSpriteBPixels.Length; i++)
         {
+            pos = (a.texture.height + i / b.texture.width) * combinedSpritesTexture.width + i % b.texture.width;
             finalPixels[pos] = cSpriteBPixels[i];
-            pos++;
         }
 
         // GetPixels and SetPixels need textures readable from the CPU, and Apply uploads the
