@@ -34,9 +34,8 @@ namespace Yumenikki_AoOniMiniGame
             // Only one instance allowed
             if (instance != null && instance != this)
             {
-                // Destroy is deferred, so the assignment below still runs and instance ends up
-                // pointing at this duplicate.
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;

@@ -45,8 +45,8 @@ namespace Yumenikki_AoOniMiniGame
             // Only one instance allowed
             if (instance != null && instance != this)
             {
-                // Destroy is deferred, so instance is still set to this duplicate just below.
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;

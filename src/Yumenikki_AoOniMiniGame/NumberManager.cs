@@ -118,14 +118,14 @@ namespace Yumenikki_AoOniMiniGame
 		}
 
 		/// <summary>
-		/// Keeps a single instance, but the duplicate still overwrites instance with itself because
-		/// there is no return after Destroy.
+		/// Keeps a single instance; a duplicate destroys itself and leaves instance as it is.
 		/// </summary>
 		void Awake()
 		{
 			if (instance != null && instance != this)
 			{
 				Destroy(this.gameObject);
+				return;
 			}
 			instance = this;
 		}

@@ -35,6 +35,7 @@ namespace Yumenikki_AoOniMiniGame
             if (instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;

@@ -108,11 +108,12 @@ namespace Yumenikki_TheRoom
 
 		private void Awake()
 		{
-			// Keeps a single live instance. The newest manager still overwrites the static field
-			// even after its own object is queued for destruction, so the last one awakened wins.
+			// Keeps a single live instance; a duplicate destroys itself and leaves the static field
+			// as it is.
 			if (instance != null && instance != this)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
+				return;
 			}
 			instance = this;
 		}

@@ -69,6 +69,7 @@ namespace Yumenikki_WitchMiniGame
             if (instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
             instance = this;
         }

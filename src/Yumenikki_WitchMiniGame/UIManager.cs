@@ -116,6 +116,7 @@ namespace Yumenikki_WitchMiniGame
             if (instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
 
             instance = this;
