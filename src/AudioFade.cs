@@ -24,11 +24,13 @@ public class AudioFade : MonoBehaviour {
 
     public void AudioFadeIn(float speed = 1.0f)
     {
+        StopAllCoroutines();
         StartCoroutine(AudioFadeInCR(speed));
     }
 
     public void AudioFadeOut(float speed = 1.0f)
     {
+        StopAllCoroutines();
         StartCoroutine(AudioFadeOutCR(speed));
     }
 
