@@ -123,9 +123,24 @@ public class LedgeZoneImproved : MonoBehaviour
 
     float CalculateAviableSpace()
     {
-        Vector3 newRayStartPosition = StartPositionOffSetRelativeToThis + transform.position;
-        newRayStartPosition.y = ( FinalPosOffSetRelativeToThis + transform.position ).y;
-        Vector3 newDir = ( FinalPosOffSetRelativeToThis + transform.position ) - newRayStartPosition;
+        Vector3 startOffset = StartPositionOffSetRelativeToThis;
+        Vector3 finalOffset = FinalPosOffSetRelativeToThis;
+        if ( LeftAndRight )
+        {
+            if ( LeftEnter )
+            {
+                startOffset.x = -startOffset.x;
+                finalOffset.x = -finalOffset.x;
+            }
+        }
+        else if ( ForwardAndBack && ForwardEnter )
+        {
+            startOffset.z = -startOffset.z;
+            finalOffset.z = -finalOffset.z;
+        }
+        Vector3 newRayStartPosition = startOffset + transform.position;
+        newRayStartPosition.y = ( finalOffset + transform.position ).y;
+        Vector3 newDir = ( finalOffset + transform.position ) - newRayStartPosition;
         RaycastHit hit;
         Physics.Raycast( newRayStartPosition, newDir, out hit, RayDistanceForSpeceCalucaltion, RayCastLayerMask.value );
         if ( hit.collider != null )
