@@ -22,9 +22,8 @@ public class LookAtPlayerAction : AIAction
 
         Debug.DrawRay(m_Controller.transform.position, newDir, Color.yellow, 0.5f);
 
-        // The y of the enemy's local position is written into a direction vector, which tilts the
-        // look direction by that height.
-        newDir.y = m_Controller.transform.localPosition.y;
+        // Zeroes the direction's y so the facing stays horizontal.
+        newDir.y = 0f;
 
         Debug.DrawRay(m_Controller.transform.position, newDir, Color.red);
 
