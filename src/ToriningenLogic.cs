@@ -1013,9 +1013,10 @@ public class ToriningenLogic : MonoBehaviour
 
         float distance = distanceView;
 
-        // RaycastAll does not return hits in distance order; the first tagged hit found in the
-        // array is used. With no tagged hit the full distanceView applies.
+        // RaycastAll does not return hits in distance order, so they are sorted and the nearest
+        // tagged hit is used. With no tagged hit the full distanceView applies.
         RaycastHit[] rays = Physics.RaycastAll(rayCastOrig.position, rayCastOrig.forward, distanceView);
+        System.Array.Sort(rays, (a, b) => a.distance.CompareTo(b.distance));
 
         for (int i = 0; i < rays.Length; i++)
         {
