@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "PluggableAI/Decisions/AttackMissTimer")]
@@ -7,11 +8,21 @@ public class AttackMissTimerDecision : Decision
     private float m_Timer;
     private bool InRange;
     private bool Attacking;
+    private readonly Dictionary<StateController, float> m_Timers = new Dictionary<StateController, float>();
+    private readonly Dictionary<StateController, bool> m_InRange = new Dictionary<StateController, bool>();
+    private readonly Dictionary<StateController, bool> m_Attacking = new Dictionary<StateController, bool>();
 
 
     public override bool Decide(StateController m_Controller)
     {
-        return  AttackMiss(m_Controller);
+        m_Timers.TryGetValue(m_Controller, out m_Timer);
+        m_InRange.TryGetValue(m_Controller, out InRange);
+        m_Attacking.TryGetValue(m_Controller, out Attacking);
+        bool decided = AttackMiss(m_Controller);
+        m_Timers[m_Controller] = m_Timer;
+        m_InRange[m_Controller] = InRange;
+        m_Attacking[m_Controller] = Attacking;
+        return decided;
     }
 
     /// <summary>
