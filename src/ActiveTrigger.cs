@@ -168,9 +168,9 @@ public class ActiveTrigger : MonoBehaviour
 
                     // Matches on the full type name from GetType().ToString(), so ScriptName must
                     // include any namespace. Every component with that name is toggled.
-                    MonoBehaviour[] CompoNentsArray = obj_type.Selected.GetComponents<MonoBehaviour>();
+                    MonoBehaviour[] componentsArray = obj_type.Selected.GetComponents<MonoBehaviour>();
 
-                    foreach (MonoBehaviour behaviour in CompoNentsArray)
+                    foreach (MonoBehaviour behaviour in componentsArray)
                     {
                         if (behaviour.GetType().ToString() == obj_type.ScriptName)
                         {

@@ -544,36 +544,36 @@ public class CombineMinigame : MonoBehaviour
         if (piecesEnabled == 0)
             return;
 
-        LinkedListNode<CombineMinigamePiece> two = null;
+        LinkedListNode<CombineMinigamePiece> node = null;
 
         if (currentlySelected == null)
         {
-            two = Pieces.First;
+            node = Pieces.First;
         }
         else {
-            two = Pieces.Find(currentlySelected);
+            node = Pieces.Find(currentlySelected);
 
-            if (two == Pieces.Last)
+            if (node == Pieces.Last)
             {
-                two = Pieces.First;
+                node = Pieces.First;
             }
             else {
-                two = two.Next;
+                node = node.Next;
             }
         }
 
-        while (two.Value == null || (two.Value != null && !two.Value.gameObject.activeSelf))
+        while (node.Value == null || (node.Value != null && !node.Value.gameObject.activeSelf))
         {
-            if (two == Pieces.Last)
+            if (node == Pieces.Last)
             {
-                two = Pieces.First;
+                node = Pieces.First;
             }
             else {
-                two = two.Next;
+                node = node.Next;
             }
         }
 
-        SelectPiece(two.Value);
+        SelectPiece(node.Value);
     }
 
     /// <summary>
@@ -584,37 +584,37 @@ public class CombineMinigame : MonoBehaviour
         if (piecesEnabled == 0)
             return;
 
-        LinkedListNode<CombineMinigamePiece> two = null;
+        LinkedListNode<CombineMinigamePiece> node = null;
 
         if (currentlySelected == null)
         {
-            two = Pieces.Last;
+            node = Pieces.Last;
         }
         else {
-            two = Pieces.Find(currentlySelected);
+            node = Pieces.Find(currentlySelected);
 
-            if (two == Pieces.First)
+            if (node == Pieces.First)
             {
-                two = Pieces.Last;
+                node = Pieces.Last;
             }
             else {
-                two = two.Previous;
+                node = node.Previous;
             }
         }
 
-        while (two.Value == null || (two.Value != null && !two.Value.gameObject.activeSelf))
+        while (node.Value == null || (node.Value != null && !node.Value.gameObject.activeSelf))
         {
-            if (two == Pieces.First)
+            if (node == Pieces.First)
             {
 
-                two = Pieces.Last;
+                node = Pieces.Last;
             }
             else {
-                two = two.Previous;
+                node = node.Previous;
             }
         }
 
-        SelectPiece(two.Value);
+        SelectPiece(node.Value);
     }
 
     public void StartCompletedPiecesMovement()
@@ -741,18 +741,18 @@ public class CombineMinigame : MonoBehaviour
 
             // Same nearest-wrap choice as the combined image, then shifted by 360 if it would turn
             // more than 180 degrees, so each piece rotates at most half a turn.
-            float per = Mathf.Abs(rotateDelta1) < Mathf.Abs(rotateDelta2) ? referencePiece.GetRotation() : 360.0f + referencePiece.GetRotation();
+            float refTargetRotation = Mathf.Abs(rotateDelta1) < Mathf.Abs(rotateDelta2) ? referencePiece.GetRotation() : 360.0f + referencePiece.GetRotation();
 
-            if(per - piece.GetRotation() > 180){
-               per -= 360;
+            if(refTargetRotation - piece.GetRotation() > 180){
+               refTargetRotation -= 360;
             }
 
-            Debug.Log("Ref rot: " + referencePiece.GetRotation() + " refTargetRot: " + per + " piecerot: " + piece.GetRotation());
+            Debug.Log("Ref rot: " + referencePiece.GetRotation() + " refTargetRot: " + refTargetRotation + " piecerot: " + piece.GetRotation());
 
             // Overwritten again by StartCompletedPiecesMovement before it is read.
-            completedPiecesTargetEulerAngles    = new Vector3(0.0f, 0.0f, per);
+            completedPiecesTargetEulerAngles    = new Vector3(0.0f, 0.0f, refTargetRotation);
 
-            targetAutoRotations.Add(new Vector3(0.0f, 0.0f, per));
+            targetAutoRotations.Add(new Vector3(0.0f, 0.0f, refTargetRotation));
         }
 
         // With justCalculate the targets are filled but no animation starts and the game is not
@@ -837,36 +837,36 @@ public class CombineMinigame : MonoBehaviour
         }
 
         // Pieces are assigned in list order; a preset with more entries than pieces would run
-        // nodgam past the end.
-        LinkedListNode<CombineMinigamePiece> nodgam = Pieces.First;
+        // pieceNode past the end.
+        LinkedListNode<CombineMinigamePiece> pieceNode = Pieces.First;
         foreach (var set in settingsToLoad.Pieces)
         {
             // All IDs are set before any piece loads its settings, since a piece's settings may
             // refer to the others by ID.
-            nodgam.Value.PieceID = set.pieceID;
-            nodgam = nodgam.Next;
+            pieceNode.Value.PieceID = set.pieceID;
+            pieceNode = pieceNode.Next;
         }
 
         int availableCount = 0;
-        nodgam = Pieces.First;
+        pieceNode = Pieces.First;
         foreach (var set in settingsToLoad.Pieces)
         {
             Debug.Log("Setting up piece " + set.pieceID);
-            nodgam.Value.SetCurrentSettings(set);
-            nodgam.Value.AvailableInCurrentGame = true;
+            pieceNode.Value.SetCurrentSettings(set);
+            pieceNode.Value.AvailableInCurrentGame = true;
             ++availableCount;
 
-            nodgam = nodgam.Next;
+            pieceNode = pieceNode.Next;
         }
 
         TotalAvailable = availableCount;
 
         // Leftover pieces past the preset's count are marked unavailable so they are hidden and
         // skipped by every check.
-        while (nodgam != null)
+        while (pieceNode != null)
         {
-            nodgam.Value.AvailableInCurrentGame = false;
-            nodgam = nodgam.Next;
+            pieceNode.Value.AvailableInCurrentGame = false;
+            pieceNode = pieceNode.Next;
         }
     }
 

@@ -144,8 +144,8 @@ public class DocksLightHouseManager : LevelManager
 				PlayerSpawnHandler.SpawnInfo spawnInfo = (PlayerSpawnHandler.SpawnInfo)GameManagerScript.Instant.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_LIGHTHOUSE);
 
 				//Transforms
-				PlayerBehaviour.PlayerBehaviourInstance.transform.position = spawnInfo.ClayerPos;
-				PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = spawnInfo.ClayerRot;
+				PlayerBehaviour.PlayerBehaviourInstance.transform.position = spawnInfo.PlayerPos;
+				PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = spawnInfo.PlayerRot;
 
 				cameraBehviour.transform.position = spawnInfo.CameraPos;
 				cameraBehviour.transform.rotation = spawnInfo.CameraRot;

@@ -340,8 +340,8 @@ public class DocksManager : LevelManager
                 Debug.Log("Has spawn info");
                 PlayerSpawnHandler.SpawnInfo temp = (PlayerSpawnHandler.SpawnInfo)GameManagerScript.Instant.GetSavedPlayerSpawnInfo(DreamSubLevel.DOCKS_MAIN);
 
-                PlayerBehaviour.PlayerBehaviourInstance.transform.position = temp.ClayerPos;
-                PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = temp.ClayerRot;
+                PlayerBehaviour.PlayerBehaviourInstance.transform.position = temp.PlayerPos;
+                PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = temp.PlayerRot;
 
 
                 // Delayed by 0.1 seconds and called by name through Invoke, so renaming

@@ -339,28 +339,28 @@ public class GameManagerScript : MonoBehaviour
 
         // Each slot is found by path, for example Diary/Slot3/Text, so renaming these objects
         // breaks the lookup.
-        Text thisTxt = MainMenuPannel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Text").GetComponent<Text>();
-        thisTxt.text = page + " " + slot + "\n" + effects + "\t" + collectibles + "\t" + dreams;
-        thisTxt.font = TranslationsSettingsAsset.fonts[langIndex];
-        thisTxt.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
+        Text mainMenuSlotText = MainMenuPannel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Text").GetComponent<Text>();
+        mainMenuSlotText.text = page + " " + slot + "\n" + effects + "\t" + collectibles + "\t" + dreams;
+        mainMenuSlotText.font = TranslationsSettingsAsset.fonts[langIndex];
+        mainMenuSlotText.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
 
-        Text thisTxt2 = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Title").GetComponent<Text>();
-        thisTxt2.text = page + " " + slot;
-        thisTxt2.font = TranslationsSettingsAsset.fonts[langIndex];
-        thisTxt2.GetComponent<Text>().fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
+        Text slotTitleText = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Title").GetComponent<Text>();
+        slotTitleText.text = page + " " + slot;
+        slotTitleText.font = TranslationsSettingsAsset.fonts[langIndex];
+        slotTitleText.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
 
-        Text thisTxt3 = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Effects").GetComponent<Text>();
-        thisTxt3.text = effects;
-        thisTxt3.font = TranslationsSettingsAsset.fonts[langIndex];
-        thisTxt3.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
-        Text thisTxt4 = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Collectibles").GetComponent<Text>();
-        thisTxt4.text = collectibles;
-        thisTxt4.font = TranslationsSettingsAsset.fonts[langIndex];
-        thisTxt4.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
-        Text thisTxt5 = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Dreams").GetComponent<Text>();
-        thisTxt5.text = dreams;
-        thisTxt5.font = TranslationsSettingsAsset.fonts[langIndex];
-        thisTxt5.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
+        Text slotEffectsText = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Effects").GetComponent<Text>();
+        slotEffectsText.text = effects;
+        slotEffectsText.font = TranslationsSettingsAsset.fonts[langIndex];
+        slotEffectsText.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
+        Text slotCollectiblesText = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Collectibles").GetComponent<Text>();
+        slotCollectiblesText.text = collectibles;
+        slotCollectiblesText.font = TranslationsSettingsAsset.fonts[langIndex];
+        slotCollectiblesText.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
+        Text slotDreamsText = InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Dreams").GetComponent<Text>();
+        slotDreamsText.text = dreams;
+        slotDreamsText.font = TranslationsSettingsAsset.fonts[langIndex];
+        slotDreamsText.fontSize = InGameDiaryPanel.GetComponent<InGameDiaryMenu>().fontSizes[langIndex];
 
         // Clearing the Empty label hides the placeholder dashes on a populated slot.
         InGameDiaryPanel.transform.Find("Diary").Find("Slot" + slot.ToString()).Find("Empty").GetComponent<Text>().text = string.Empty;
@@ -2475,7 +2475,7 @@ public class GameManagerScript : MonoBehaviour
     {
         // The fade image keeps its current alpha, so a running fade is not interrupted. The
         // loading image takes the inverse colour, so a black fade shows a white loading image.
-        FadeImage.GetComponent<Image>().color = new Color(newFadeColor.r, newFadeColor.g, newFadeColor.b, FadeImage.GetComponent<Image>().color.a);
+        FadeImage.color = new Color(newFadeColor.r, newFadeColor.g, newFadeColor.b, FadeImage.color.a);
         LoadingImage.GetComponent<Image>().color = new Color(1f - newFadeColor.r, 1f - newFadeColor.g, 1f - newFadeColor.b, 1);
     }
 
@@ -2917,12 +2917,12 @@ public class GameManagerScript : MonoBehaviour
         PlayerSpawnHandler.SpawnInfo? pos = GetSavedPlayerSpawnInfo(level);
         if (pos.HasValue)
         {
-            Transform myClayer = GameObject.Find("Player").transform;
-            myClayer.position = pos.Value.ClayerPos;
-            myClayer.rotation = pos.Value.ClayerRot;
+            Transform myPlayer = GameObject.Find("Player").transform;
+            myPlayer.position = pos.Value.PlayerPos;
+            myPlayer.rotation = pos.Value.PlayerRot;
 
             Transform myCamera = Camera.main.transform;
-            myCamera.position = pos.Value.ClayerPos;
+            myCamera.position = pos.Value.PlayerPos;
             myCamera.rotation = pos.Value.CameraRot;
         }
     }

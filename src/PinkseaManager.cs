@@ -29,8 +29,8 @@ public class PinkseaManager : LevelManager {
 			if(GameManagerScript.Instant.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_PINKSEA).HasValue) {
 				PlayerSpawnHandler.SpawnInfo spawnInfo = GameManagerScript.Instant.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.DOCKS_PINKSEA).Value;
 
-				PlayerBehaviour.PlayerBehaviourInstance.transform.position = spawnInfo.ClayerPos;
-				PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = spawnInfo.ClayerRot;
+				PlayerBehaviour.PlayerBehaviourInstance.transform.position = spawnInfo.PlayerPos;
+				PlayerBehaviour.PlayerBehaviourInstance.transform.rotation = spawnInfo.PlayerRot;
 				Camera.main.transform.position = spawnInfo.CameraPos;
 				Camera.main.transform.rotation = spawnInfo.CameraRot;
 				

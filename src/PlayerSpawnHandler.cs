@@ -12,8 +12,8 @@ public class PlayerSpawnHandler
 
     public struct SpawnInfo
     {
-        public Vector3 ClayerPos;
-        public Quaternion ClayerRot;
+        public Vector3 PlayerPos;
+        public Quaternion PlayerRot;
         public Vector3 CameraPos;
         public Quaternion CameraRot;
         /// <summary>
@@ -25,8 +25,8 @@ public class PlayerSpawnHandler
 
         public SpawnInfo(Vector3 playerPosition, Quaternion playerRotation, Vector3 cameraPosition, Quaternion cameraRotation, List<string> gameObjectsToActivate, List<string> gameObjectsToDeactivate)
         {
-            ClayerPos = playerPosition;
-            ClayerRot = playerRotation;
+            PlayerPos = playerPosition;
+            PlayerRot = playerRotation;
             CameraPos = cameraPosition;
             CameraRot = cameraRotation;
             GameObjectsToActivate = gameObjectsToActivate;

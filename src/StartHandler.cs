@@ -300,13 +300,13 @@ public class StartHandler : MonoBehaviour
 
     private void GiveNasuCollectible()
     {
-        string recentRetime = "Nasu Cartridge";
-        Item nasuCartridge = GameManagerScript.Instant.GetItemFromName(recentRetime);
+        string nasuCartridgeName = "Nasu Cartridge";
+        Item nasuCartridge = GameManagerScript.Instant.GetItemFromName(nasuCartridgeName);
 
         // The cartridge is added and shown only the first time. Repeat visits only log a message.
-        if (!GameManagerScript.Instant.HasObtainedCollectible(recentRetime))
+        if (!GameManagerScript.Instant.HasObtainedCollectible(nasuCartridgeName))
         {
-            GameManagerScript.Instant.AddCollectible(recentRetime);
+            GameManagerScript.Instant.AddCollectible(nasuCartridgeName);
             CanvasShow.SetAndShow(nasuCartridge, CameraLookingAtFamicom.GetComponent<CameraBehaviour>(), GameManagerScript.Instant.CollectiblesObtained);
         }
         else
@@ -591,7 +591,6 @@ public class StartHandler : MonoBehaviour
         }
 
         float time = 0;
-        time = 0;
         if (soundToPlay != null)
         {
             AudioSourceToPlayClips.clip = soundToPlay;

@@ -60,8 +60,8 @@ public class WareHouseEntrance : MonoBehaviour
 				PlayerSpawnHandler.SpawnInfo info = GameManagerScript.Instant.GetSavedPlayerSpawnInfo(DreamUnlockables.DreamSubLevel.MALL_MAIN).Value;
 
 				//Player position
-				player.transform.position = info.ClayerPos;
-				player.transform.rotation = info.ClayerRot;
+				player.transform.position = info.PlayerPos;
+				player.transform.rotation = info.PlayerRot;
 
 				//Camera position
 				Camera.main.transform.position = info.CameraPos;
