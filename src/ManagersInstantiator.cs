@@ -37,7 +37,7 @@ public class ManagersInstantiator : MonoBehaviour
         else
         {
             Debug.LogWarning("Instantiating managers from prefab. Make sure this is not the persistent scene.");
-            GameObject managers = Instantiate(ManagersObjectPrefab) as GameObject;
+            Instantiate(ManagersObjectPrefab);
             m_Instance = this;
         }
     }

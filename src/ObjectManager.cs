@@ -166,7 +166,7 @@ public class ObjectManager : MonoBehaviour
                     go11.GetComponent<FlyingObject>().Init();
                 }
 
-                GameObject go12 = FloatingPool.Pick("StreetLight_Rooftop", gameObject.gameObject, new Vector3(100, 100, 100));
+                GameObject go12 = FloatingPool.Pick("StreetLight_Rooftop", gameObject, new Vector3(100, 100, 100));
 
                 if (go12 != null)
                 {

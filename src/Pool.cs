@@ -38,7 +38,7 @@ public class Pool : MonoBehaviour
 
             var go = Instantiate(obj) as GameObject;
             // Removing the "(Clone)" suffix lets Pick find copies by their prefab name.
-            go.gameObject.name = go.gameObject.name.Replace("(Clone)", string.Empty);
+            go.name = go.name.Replace("(Clone)", string.Empty);
             go.transform.localScale = new Vector3(20, 20, 20);
             go.transform.parent = pool.transform;
             go.SetActive(false);
