@@ -275,8 +275,9 @@ public class InventoryCollectablesMenu : MonoBehaviour
                 if (playerAnim != null)
                 {
                     originalUpdateMode = playerAnim.updateMode;
-                    // With timeScale at 0, an animator in Normal mode would freeze; the previous
-                    // mode is stored in a static field and restored in OnExitDisableInputs.
+                    // With timeScale at 0, physics steps stop, so the animator freezes with the
+                    // game; the previous mode is stored in a static field and restored in
+                    // OnExitDisableInputs.
                     playerAnim.updateMode = AnimatorUpdateMode.AnimatePhysics;
                 }
             }
