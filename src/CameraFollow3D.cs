@@ -84,19 +84,27 @@ public class CameraFollow3D : CameraBehaviour {
 		set{ smoothness = value;}
 	}
 
+    /// <summary>
+    /// Every setup change stops all coroutines, which also ends a running lever zoom, setup blend
+    /// or target blend, so the flags those restore on finishing are restored here, and the
+    /// rotation is unfrozen.
+    /// </summary>
+    void StopSetupRoutines()
+    {
+        StopAllCoroutines();
+        normalMovement = true;
+        runningCutScene = false;
+        lerpingTargets = false;
+        RotationFrozen = false;
+    }
+
 	/// <summary>
 	/// This replaces every parameter at once. Only the target position may blend, and only when
 	/// both the old and new targets exist and differ. A null target falls back to the object tagged
 	/// Player, which must exist or this throws.
 	/// </summary>
 	public void ApplySetup(Camera3dSetup setupInfo){
-        // Stopping all coroutines also ends a running lever zoom or setup blend. In that case
-        // runningCutScene and normalMovement are restored here.
-        StopAllCoroutines();
-        normalMovement = true;
-        runningCutScene = false;
-        lerpingTargets = false;
-        RotationFrozen = false;
+        StopSetupRoutines();
 
         currentCameraSetup = setupInfo;
 
@@ -141,11 +149,7 @@ public class CameraFollow3D : CameraBehaviour {
     /// </summary>
     public void ApplySetupNoLerp(Camera3dSetup setupInfo)
     {
-        StopAllCoroutines();
-        normalMovement = true;
-        runningCutScene = false;
-        lerpingTargets = false;
-        RotationFrozen = false;
+        StopSetupRoutines();
 
         currentCameraSetup = setupInfo;
 
@@ -192,11 +196,7 @@ public class CameraFollow3D : CameraBehaviour {
     }
 
     public void LerpToCameraSetup(Camera3dSetup setupInfo){
-        StopAllCoroutines();
-        normalMovement = true;
-        runningCutScene = false;
-        lerpingTargets = false;
-        RotationFrozen = false;
+        StopSetupRoutines();
         StartCoroutine(LerpCameraSetup(setupInfo));
     }
 
@@ -245,11 +245,7 @@ public class CameraFollow3D : CameraBehaviour {
     }
 
     public void LerpResetSetup(){
-        StopAllCoroutines();
-        normalMovement = true;
-        runningCutScene = false;
-        lerpingTargets = false;
-        RotationFrozen = false;
+        StopSetupRoutines();
         StartCoroutine(LerpCameraSetup(originalSetup));
     }
 
