@@ -41,12 +41,7 @@ public class ObstacleSpawner : MonoBehaviour
         }
         // Stopping earlier coroutines first keeps repeat calls from running two spawn loops; this
         // also ends any running slowdown, so the player's speed is restored here.
-        StopAllCoroutines();
-        if (slowingDown)
-        {
-            PlayerBehaviour.PlayerBehaviourInstance.moveSpeed = originalMoveSpeed;
-            slowingDown = false;
-        }
+        StopSpawning();
         spawn = true;
         StartCoroutine(Spawn());
         OffTrigger.enabled = true;
