@@ -154,27 +154,34 @@ public class AutoLedge : MonoBehaviour
     /// Casts from the start offset raised to the target height toward the target; the distance to
     /// the first hit is the free space. It returns 9 on no hit, which always passes the 1.15 check.
     /// </summary>
-    private float CalculateAviableSpace()
+    /// <summary>
+    /// Entering from the left mirrors an offset's x, and entering from the front its z, so one
+    /// setup serves both sides; an offset x of 1 becomes a target 1 unit left of this object.
+    /// </summary>
+    private Vector3 EnteredSideOffset(Vector3 offset)
     {
-        RaycastHit m_Hit;
-        var startOffset = StartPositionOffSetRelativeToThis;
-        var finalOffset = FinalPosOffSetRelativeToThis;
         if (LeftAndRight == true)
         {
             if (LeftEnter == true)
             {
-                startOffset.x = -startOffset.x;
-                finalOffset.x = -finalOffset.x;
+                offset.x = -offset.x;
             }
         }
         else if (ForwardAndBack == true)
         {
             if (ForwardEnter == true)
             {
-                startOffset.z = -startOffset.z;
-                finalOffset.z = -finalOffset.z;
+                offset.z = -offset.z;
             }
         }
+        return offset;
+    }
+
+    private float CalculateAviableSpace()
+    {
+        RaycastHit m_Hit;
+        var startOffset = EnteredSideOffset(StartPositionOffSetRelativeToThis);
+        var finalOffset = EnteredSideOffset(FinalPosOffSetRelativeToThis);
         var forward = startOffset + transform.position;
         forward.y = (finalOffset + transform.position).y;
         var direction = (finalOffset + transform.position) - forward;
@@ -226,41 +233,8 @@ public class AutoLedge : MonoBehaviour
             {
                 if (InputManager.LedgeUp)
                 {
-                    if (LeftAndRight == true)
-                    {
-                        if (LeftEnter == true)
-                        {
-                            // Entering from the left mirrors the x offsets, so one setup serves
-                            // both sides; an offset x of 1 becomes a target 1 unit left of this
-                            // object.
-                            m_FinalPosition = transform.position + new Vector3(-FinalPosOffSetRelativeToThis.x, FinalPosOffSetRelativeToThis.y, FinalPosOffSetRelativeToThis.z);
-                            m_StartPosition = transform.position + new Vector3(-StartPositionOffSetRelativeToThis.x, StartPositionOffSetRelativeToThis.y, StartPositionOffSetRelativeToThis.z);
-                        }
-                        else
-                        {
-                            m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                            m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                        }
-                    }
-                    else if (ForwardAndBack == true)
-                    {
-                        if (ForwardEnter == true)
-                        {
-                            // Entering from the front mirrors z the same way.
-                            m_FinalPosition = transform.position + new Vector3(FinalPosOffSetRelativeToThis.x, FinalPosOffSetRelativeToThis.y, -FinalPosOffSetRelativeToThis.z);
-                            m_StartPosition = transform.position + new Vector3(StartPositionOffSetRelativeToThis.x, StartPositionOffSetRelativeToThis.y, -StartPositionOffSetRelativeToThis.z);
-                        }
-                        else
-                        {
-                            m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                            m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                        }
-                    }
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                    }
+                    m_FinalPosition = transform.position + EnteredSideOffset(FinalPosOffSetRelativeToThis);
+                    m_StartPosition = transform.position + EnteredSideOffset(StartPositionOffSetRelativeToThis);
                     // ClimbBox stays true for 4 seconds; the CR guard keeps overlapping calls from
                     // starting a second timer.
                     ClimbBox = true;
@@ -289,37 +263,8 @@ public class AutoLedge : MonoBehaviour
 
                 // Airborne grab: the same setup as the grounded case, but without waiting for
                 // input.
-                if (LeftAndRight == true)
-                {
-                    if (LeftEnter == true)
-                    {
-                        m_FinalPosition = transform.position + new Vector3(-FinalPosOffSetRelativeToThis.x, FinalPosOffSetRelativeToThis.y, FinalPosOffSetRelativeToThis.z);
-                        m_StartPosition = transform.position + new Vector3(-StartPositionOffSetRelativeToThis.x, StartPositionOffSetRelativeToThis.y, StartPositionOffSetRelativeToThis.z);
-                    }
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                    }
-                }
-                else if (ForwardAndBack == true)
-                {
-                    if (ForwardEnter == true)
-                    {
-                        m_FinalPosition = transform.position + new Vector3(FinalPosOffSetRelativeToThis.x, FinalPosOffSetRelativeToThis.y, -FinalPosOffSetRelativeToThis.z);
-                        m_StartPosition = transform.position + new Vector3(StartPositionOffSetRelativeToThis.x, StartPositionOffSetRelativeToThis.y, -StartPositionOffSetRelativeToThis.z);
-                    }
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                    }
-                }
-                else
-                {
-                    m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                    m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-                }
+                m_FinalPosition = transform.position + EnteredSideOffset(FinalPosOffSetRelativeToThis);
+                m_StartPosition = transform.position + EnteredSideOffset(StartPositionOffSetRelativeToThis);
                 ClimbBox = true;
                 StartCoroutine(LedgeUpEnd());
                 anim.SetBool("isJumping", false);

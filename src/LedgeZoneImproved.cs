@@ -121,23 +121,28 @@ public class LedgeZoneImproved : MonoBehaviour
         }
     }
 
-    float CalculateAviableSpace()
+    /// <summary>
+    /// Entering from the left mirrors an offset's x, and entering from the front its z, so one
+    /// setup serves both sides.
+    /// </summary>
+    Vector3 EnteredSideOffset( Vector3 offset )
     {
-        Vector3 startOffset = StartPositionOffSetRelativeToThis;
-        Vector3 finalOffset = FinalPosOffSetRelativeToThis;
         if ( LeftAndRight )
         {
             if ( LeftEnter )
-            {
-                startOffset.x = -startOffset.x;
-                finalOffset.x = -finalOffset.x;
-            }
+                offset.x = -offset.x;
         }
         else if ( ForwardAndBack && ForwardEnter )
         {
-            startOffset.z = -startOffset.z;
-            finalOffset.z = -finalOffset.z;
+            offset.z = -offset.z;
         }
+        return offset;
+    }
+
+    float CalculateAviableSpace()
+    {
+        Vector3 startOffset = EnteredSideOffset( StartPositionOffSetRelativeToThis );
+        Vector3 finalOffset = EnteredSideOffset( FinalPosOffSetRelativeToThis );
         Vector3 newRayStartPosition = startOffset + transform.position;
         newRayStartPosition.y = ( finalOffset + transform.position ).y;
         Vector3 newDir = ( finalOffset + transform.position ) - newRayStartPosition;
@@ -199,50 +204,8 @@ public class LedgeZoneImproved : MonoBehaviour
 
 
 
-                    if ( LeftAndRight )
-                    {
-
-                        if ( LeftEnter )
-                        {
-                            m_FinalPosition = transform.position + new Vector3( -FinalPosOffSetRelativeToThis.x,
-                            FinalPosOffSetRelativeToThis.y, FinalPosOffSetRelativeToThis.z );
-                            m_StartPosition = transform.position + new Vector3( -StartPositionOffSetRelativeToThis.x,
-                            StartPositionOffSetRelativeToThis.y, StartPositionOffSetRelativeToThis.z );
-
-                        }
-                        else
-                        {
-                            m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                            m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                        }
-
-                    }
-
-                    else if ( ForwardAndBack )
-                    {
-                        if ( ForwardEnter )
-                        {
-                            m_FinalPosition = transform.position + new Vector3( FinalPosOffSetRelativeToThis.x,
-                            FinalPosOffSetRelativeToThis.y, -FinalPosOffSetRelativeToThis.z );
-                            m_StartPosition = transform.position + new Vector3( StartPositionOffSetRelativeToThis.x,
-                            StartPositionOffSetRelativeToThis.y, -StartPositionOffSetRelativeToThis.z );
-
-                        }
-                        else
-                        {
-                            m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                            m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                        }
-                    }
-
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                    }
+                    m_FinalPosition = transform.position + EnteredSideOffset( FinalPosOffSetRelativeToThis );
+                    m_StartPosition = transform.position + EnteredSideOffset( StartPositionOffSetRelativeToThis );
 
                     ClimbBox = true;
                     StartCoroutine( LedgeUpEnd() );
@@ -263,50 +226,8 @@ public class LedgeZoneImproved : MonoBehaviour
             }
             else
             {
-                if ( LeftAndRight )
-                {
-
-                    if ( LeftEnter )
-                    {
-                        m_FinalPosition = transform.position + new Vector3( -FinalPosOffSetRelativeToThis.x,
-                        FinalPosOffSetRelativeToThis.y, FinalPosOffSetRelativeToThis.z );
-                        m_StartPosition = transform.position + new Vector3( -StartPositionOffSetRelativeToThis.x,
-                        StartPositionOffSetRelativeToThis.y, StartPositionOffSetRelativeToThis.z );
-
-                    }
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                    }
-
-                }
-
-                else if ( ForwardAndBack )
-                {
-                    if ( ForwardEnter )
-                    {
-                        m_FinalPosition = transform.position + new Vector3( FinalPosOffSetRelativeToThis.x,
-                        FinalPosOffSetRelativeToThis.y, -FinalPosOffSetRelativeToThis.z );
-                        m_StartPosition = transform.position + new Vector3( StartPositionOffSetRelativeToThis.x,
-                        StartPositionOffSetRelativeToThis.y, -StartPositionOffSetRelativeToThis.z );
-
-                    }
-                    else
-                    {
-                        m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                        m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                    }
-                }
-
-                else
-                {
-                    m_FinalPosition = FinalPosOffSetRelativeToThis + transform.position;
-                    m_StartPosition = StartPositionOffSetRelativeToThis + transform.position;
-
-                }
+                m_FinalPosition = transform.position + EnteredSideOffset( FinalPosOffSetRelativeToThis );
+                m_StartPosition = transform.position + EnteredSideOffset( StartPositionOffSetRelativeToThis );
 
                 ClimbBox = true;
                 StartCoroutine( LedgeUpEnd() );
