@@ -50,19 +50,12 @@ public class CombineMinigamePiece : MonoBehaviour, IPointerDownHandler, IPointer
             CombineMinigamePiece piece = AssociatedObjects[i];
             float currentDistance = Vector3.Distance(this.thisRectTransform.localPosition, piece.thisRectTransform.localPosition);
 
-            float xDistance = this.thisRectTransform.localPosition.x - piece.thisRectTransform.localPosition.x;
-            float yDistance = this.thisRectTransform.localPosition.y - piece.thisRectTransform.localPosition.y;
-            float rotationInDegrees = GetRotation();
-            // Rotates the offset by (rotation + rotationOffset) * rotationMultiplier degrees, so a
-            // pair moved and turned together still matches. For example, at 90 degrees with
-            // multiplier 1, an offset of (10, 0) becomes (0, 10).
-            float rotatedXDistance = Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance - Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
-            float rotatedYDistance = Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance + Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
+            Vector2 rotatedDistance = RotatedOffsetTo(piece);
 
             // Each axis is tested on its own, so the allowed area is a square of side 2 *
             // ToleranceRange rather than a circle. AssociatedDistancesToObjects must have at least
             // as many entries as AssociatedObjects.
-            if (Mathf.Abs(rotatedXDistance - AssociatedDistancesToObjects[i].x) > this.ToleranceRange || Mathf.Abs(rotatedYDistance - AssociatedDistancesToObjects[i].y) > ToleranceRange)
+            if (Mathf.Abs(rotatedDistance.x - AssociatedDistancesToObjects[i].x) > this.ToleranceRange || Mathf.Abs(rotatedDistance.y - AssociatedDistancesToObjects[i].y) > ToleranceRange)
             {
                 returnValue = false;
             }
@@ -84,18 +77,26 @@ public class CombineMinigamePiece : MonoBehaviour, IPointerDownHandler, IPointer
         }
         for (int i = 0; i < this.AssociatedObjects.Count; i++)
         {
-            CombineMinigamePiece piece = AssociatedObjects[i];
-            float xDistance = this.thisRectTransform.localPosition.x - piece.thisRectTransform.localPosition.x;
-            float yDistance = this.thisRectTransform.localPosition.y - piece.thisRectTransform.localPosition.y;
-
             // Offsets are stored rotated the same way CheckDistances rotates them, whatever the
             // angle.
-            float rotationInDegrees = GetRotation();
-            float rotatedXDistance = Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance - Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
-            float rotatedYDistance = Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance + Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
-            CurrentDistancesToObjects[i] = new Vector2(rotatedXDistance, rotatedYDistance);
+            CurrentDistancesToObjects[i] = RotatedOffsetTo(AssociatedObjects[i]);
         }
         return CurrentDistancesToObjects;
+    }
+
+    /// <summary>
+    /// Rotates the offset to piece by (rotation + rotationOffset) * rotationMultiplier degrees, so
+    /// a pair moved and turned together still matches. For example, at 90 degrees with multiplier
+    /// 1, an offset of (10, 0) becomes (0, 10).
+    /// </summary>
+    Vector2 RotatedOffsetTo(CombineMinigamePiece piece)
+    {
+        float xDistance = this.thisRectTransform.localPosition.x - piece.thisRectTransform.localPosition.x;
+        float yDistance = this.thisRectTransform.localPosition.y - piece.thisRectTransform.localPosition.y;
+        float rotationInDegrees = GetRotation();
+        float rotatedXDistance = Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance - Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
+        float rotatedYDistance = Mathf.Sin(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * xDistance + Mathf.Cos(Mathf.Deg2Rad * (rotationInDegrees + rotationOffset) * rotationMultiplier) * yDistance;
+        return new Vector2(rotatedXDistance, rotatedYDistance);
     }
 
     /// <summary>
