@@ -68,9 +68,6 @@ namespace Yumenikki_MiniGame
                     inactiveMochi_Big.Add(enemy);
                     enemy.gameObject.transform.SetParent(inactiveObjects);
                     enemy.gameObject.SetActive(false);
-                    // Each pooled enemy is also tracked here so Pause and Resume reach it whether
-                    // it is active or waiting in the pool.
-                    objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
                 }
 
                 if (enemyPrefab_Mochi_Middle != null)
@@ -79,7 +76,6 @@ namespace Yumenikki_MiniGame
                     inactiveMochi_Middle.Add(enemy);
                     enemy.gameObject.transform.SetParent(inactiveObjects);
                     enemy.gameObject.SetActive(false);
-                    objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
                 }
 
                 if (enemyPrefab_Mochi_Small != null)
@@ -88,7 +84,6 @@ namespace Yumenikki_MiniGame
                     inactiveMochi_Small.Add(enemy);
                     enemy.gameObject.transform.SetParent(inactiveObjects);
                     enemy.gameObject.SetActive(false);
-                    objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
                 }
 
                 if (mandarineEnemyPrefab != null)
@@ -97,7 +92,6 @@ namespace Yumenikki_MiniGame
                     inactiveMandarine.Add(enemy);
                     enemy.gameObject.transform.SetParent(inactiveObjects);
                     enemy.gameObject.SetActive(false);
-                    objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
                 }
 
                 if (smallMandarineEnemyPrefab != null)
@@ -106,7 +100,6 @@ namespace Yumenikki_MiniGame
                     inactiveSmallMandarine.Add(enemy);
                     enemy.gameObject.transform.SetParent(inactiveObjects);
                     enemy.gameObject.SetActive(false);
-                    objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
                 }
             }
         }
@@ -178,6 +171,9 @@ namespace Yumenikki_MiniGame
             enemy.soundHandler = this.soundHandler;
             enemy.gameLogic = this.gameLogic;
             enemy.factory = this;
+            // Every enemy is tracked here when it is made, so Pause and Resume reach it whether
+            // it is active or waiting in the pool.
+            objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
 
             return enemy;
         }
@@ -267,7 +263,6 @@ namespace Yumenikki_MiniGame
                     break;
             }
 
-            if (!objectInstances.Contains(enemy.GetComponent<minigame_ObjectBase>())) objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
             enemy.transform.SetParent(activeObjects);
             enemy.currentSpeed = speed;
             // spawned makes the first UpdateMe call Jump even when the body is already moving.
@@ -364,7 +359,6 @@ namespace Yumenikki_MiniGame
             enemy.currentSpeed = speed;
             enemy.spawned = true;
             activeEnemies.Add(enemy);
-            if (!objectInstances.Contains(enemy.GetComponent<minigame_ObjectBase>())) objectInstances.Add(enemy.GetComponent<minigame_ObjectBase>());
             // Random.Range with int bounds excludes the upper bound, so spawn is only ever 1 or 2
             // and the top branch never runs.
             int spawn = Random.Range(1, 3);
