@@ -332,11 +332,19 @@ public class TokutoLogic : MonoBehaviour
             yield return null;
         }
 
-        tokutoAnimator.SetInteger("Tokuto_Anim_State", (int)EnemyAnimation.Idle);
+        StopRunning();
         // Faces a yaw of 180 once settled.
         this.transform.localEulerAngles = new Vector3(0, 180f, 0);
 
         flees = false;
+    }
+
+    /// <summary>
+    /// Idles, and stops the steps and the blood trail.
+    /// </summary>
+    private void StopRunning()
+    {
+        tokutoAnimator.SetInteger("Tokuto_Anim_State", (int)EnemyAnimation.Idle);
         playStepSound = false;
 
         ParticleSystem.EmissionModule bloodModule = bloodPs.emission;
@@ -349,11 +357,7 @@ public class TokutoLogic : MonoBehaviour
     /// </summary>
     private IEnumerator WaitForPlayerToLeave()
     {
-        tokutoAnimator.SetInteger("Tokuto_Anim_State", (int)EnemyAnimation.Idle);
-        playStepSound = false;
-
-        ParticleSystem.EmissionModule bloodModule = bloodPs.emission;
-        bloodModule.enabled = false;
+        StopRunning();
 
         while (Vector3.Distance(player.transform.position, this.transform.position) <= detectionRadius)
         {
