@@ -26,9 +26,7 @@ public class ActivateEffect : StateMachineBehaviour
                     Effect = !CharacterController3D.Instance.MafurakoController.MafuraIsOn ? CharacterController3D.Instance.FluteObject : CharacterController3D.Instance.MafurakoFluteObject;
                     break;
                 case "Kokeshi":
-                    // In this branch "Kokeshi" gives the flute objects, unlike the PlayerBehaviour
-                    // branch.
-                    Effect = !CharacterController3D.Instance.MafurakoController.MafuraIsOn ? CharacterController3D.Instance.FluteObject : CharacterController3D.Instance.MafurakoFluteObject;
+                    Effect = !CharacterController3D.Instance.MafurakoController.MafuraIsOn ? CharacterController3D.Instance.KobitoObject : CharacterController3D.Instance.MafurakoKobitoObject;
                     break;
                 case "Temari":
                     Effect = !CharacterController3D.Instance.MafurakoController.MafuraIsOn ? CharacterController3D.Instance.TemariObject : CharacterController3D.Instance.MafurakoTemariObject;

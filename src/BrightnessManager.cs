@@ -81,7 +81,7 @@ public class BrightnessManager : MonoBehaviour
 			postProcessingsForBrightnessModification.defaultGamma = postProcessingsForBrightnessModification.postProcessingProfile.colorGrading.settings.colorWheels.linear.gamma;
 			// A zero gamma wheel is replaced with DefaultGamma so later additions start from a
 			// usable base.
-			if (postProcessingsForBrightnessModification.defaultGamma.Equals(Vector3.zero))
+			if (postProcessingsForBrightnessModification.defaultGamma.Equals(Color.clear))
 			{
 				postProcessingsForBrightnessModification.defaultGamma = DefaultGamma;
 			}

@@ -72,7 +72,7 @@ public class CanvasManager : MonoBehaviour
         
         
         if (!InventoryObj.activeSelf && !InGameMenuObj.activeSelf && !MainMenuObj.activeSelf && !CurrentCollectiblesInventoryObj.activeSelf
-            && !InGameDiaryObj.activeSelf && !CombineMinigameObj.activeSelf && !OtherPopupOpen)
+            && !InGameDiaryObj.activeSelf && !CombineMinigameObj.activeSelf && !SettingsObj.activeSelf && !OtherPopupOpen)
         {
             if ((InputManager.CurrentControllerType != InputManager.ControllerTypes.PS4 && Input.GetButtonDown("MenuOptions")) || (InputManager.CurrentControllerType == InputManager.ControllerTypes.PS4 && Input.GetButtonDown("MenuOptionsPS4")))
             {
@@ -84,11 +84,9 @@ public class CanvasManager : MonoBehaviour
 
                     if(finalAudiosPaused == null)
                     {
-                        // Sized from this canvas's child count rather than the audio sources, so a
-                        // final scene with more sources than canvas children overflows the index
-                        // below.
-                        finalAudiosPaused = new bool[this.transform.childCount];
-                        for (int i = 0; i < this.transform.childCount; i++)
+                        // One flag for each audio source under "Audios".
+                        finalAudiosPaused = new bool[FinalSceneAudios.GetComponentsInChildren<AudioSource>().Length];
+                        for (int i = 0; i < finalAudiosPaused.Length; i++)
                         {
                             // Explicit clear; a new bool array already holds false.
                             finalAudiosPaused[i] = false;

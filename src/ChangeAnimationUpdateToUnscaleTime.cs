@@ -8,8 +8,7 @@ public class ChangeAnimationUpdateToUnscaleTime : StateMachineBehaviour {
     // OnStateEnter is called when a transition starts and the state machine starts to evaluate this state
     private AnimatorUpdateMode m_UpdateMode;
     /// <summary>
-    /// m_UpdateMode is stored only outside "Room"; since it is read after the mode is set, it
-    /// always holds UnscaledTime.
+    /// m_UpdateMode is stored only outside "Room", before the mode is set, so exit restores it.
     /// </summary>
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
         if (GameManagerScript.Instant.CurrentSceneName == "Room")
@@ -18,8 +17,8 @@ public class ChangeAnimationUpdateToUnscaleTime : StateMachineBehaviour {
         }
         else
         {
-            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
 			m_UpdateMode = animator.updateMode;
+            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
         }
     }
 

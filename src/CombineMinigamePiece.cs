@@ -100,9 +100,8 @@ public class CombineMinigamePiece : MonoBehaviour, IPointerDownHandler, IPointer
     }
 
     /// <summary>
-    /// Fails on the first neighbour whose angle is outside RotationToleranceRange. The extra +360
-    /// test covers wrap-around, for example 358 against 2 gives 4. The mirrored case, 2 against
-    /// 358, still fails.
+    /// Fails on the first neighbour whose angle is outside RotationToleranceRange. The second
+    /// difference covers wrap-around either way, for example 358 against 2 gives 4.
     /// </summary>
     public bool CheckRotation()
     {
@@ -110,7 +109,7 @@ public class CombineMinigamePiece : MonoBehaviour, IPointerDownHandler, IPointer
         {
             CombineMinigamePiece piece = AssociatedObjects[i];
             float rotationAbsoluteDifference = Mathf.Abs(GetRotation() - piece.GetRotation());
-            float rotationAbsoluteDifference2 = Mathf.Abs(GetRotation() + 360f - piece.GetRotation());
+            float rotationAbsoluteDifference2 = 360f - rotationAbsoluteDifference;
             if (rotationAbsoluteDifference > RotationToleranceRange && rotationAbsoluteDifference2 > RotationToleranceRange)
             {
                 Debug.Log("This rotation: GetRotation() " + GetRotation() + ", piece.GetRotation(): " + piece.GetRotation() + " Failed rotation check");

@@ -320,13 +320,13 @@ public class DocksManager : LevelManager
                 SwimmingBox_1.SetActive(true);
             }
 
-            if (GameManagerScript.Instant.HasUnlockedEvent(DocksEvent.DOCKS_SECOND_BOX))
+            if (GameManagerScript.Instant.HasUnlockedEvent(DocksEvent.DOCKS_THIRD_BOX))
             {
                 Box_3.SetActive(false);
                 SwimmingBox_2.SetActive(true);
             }
 
-            if (GameManagerScript.Instant.HasUnlockedEvent(DocksEvent.DOCKS_THIRD_BOX))
+            if (GameManagerScript.Instant.HasUnlockedEvent(DocksEvent.DOCKS_SECOND_BOX))
             {
                 LiftAnimator.Play("Solved");
                 LiftHandler.SetBoxToPosition(false);

@@ -2922,7 +2922,7 @@ public class GameManagerScript : MonoBehaviour
             myPlayer.rotation = pos.Value.PlayerRot;
 
             Transform myCamera = Camera.main.transform;
-            myCamera.position = pos.Value.PlayerPos;
+            myCamera.position = pos.Value.CameraPos;
             myCamera.rotation = pos.Value.CameraRot;
         }
     }

@@ -45,7 +45,7 @@ public class GlyphPosition : MonoBehaviour
         {
             if (Setted)
             {
-                MyGlyphMiniGame.Glyphs[m_Position].RelativeItem.hasBeenUsed = false;
+                CurrentSetted.hasBeenUsed = false;
                 MyGlyphMiniGame.SetSelected(m_Position);
                 MyGlyphMiniGame.OnTakeGlyph.Invoke();
                 MyGlyphMiniGame.DeselectedGlyphMat(m_Position);
@@ -55,10 +55,8 @@ public class GlyphPosition : MonoBehaviour
             }
             else
             {
+                // The selection's callbacks mark the slot filled, so a cancel leaves it empty.
                 MyGlyphMiniGame.SetGlyph(m_Position);
-                // Set as soon as selection starts, before the result is known, so a cancel still
-                // leaves this slot marked as filled.
-                Setted = true;
             }
         }
     }

@@ -40,8 +40,8 @@ public static class MathExtension
     public static int RandomExcluding(int min, int max, List<int> exclude)
     {
         System.Collections.Generic.HashSet<int> exclusion = new System.Collections.Generic.HashSet<int>(exclude);
-        // Range takes a start and a count, so max is a count here: min 5, max 3 yields 5, 6 and 7.
-        var range = Enumerable.Range(min, max).Where(i => exclude.Contains(i) == false);
+        // Range takes a start and a count, so max is exclusive: min 5, max 8 yields 5, 6 and 7.
+        var range = Enumerable.Range(min, max - min).Where(i => exclude.Contains(i) == false);
 
         // Seeded from the clock's seconds and milliseconds, so calls in the same millisecond
         // return the same pick.

@@ -13,8 +13,8 @@ public class RotateTowards : MonoBehaviour
 	private bool Rotating;
 	
 	/// <summary>
-	/// Turns this object towards a target with RotateTowards, keeping the locked quaternion
-	/// components unchanged.
+	/// Turns this object towards a target with RotateTowards, keeping the locked Euler angles
+	/// unchanged.
 	/// </summary>
 	public void Rotate(Transform targetTransform)
 	{
@@ -43,16 +43,14 @@ public class RotateTowards : MonoBehaviour
 		{
 			Quaternion currentRotation = transform.rotation;
 			Quaternion newRotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(CurrentTarget - transform.position), Time.deltaTime * RotationSpeed);
-            // Locking copies raw quaternion components, not Euler axes, so a locked result is
-            // generally not a unit rotation.
-            transform.rotation = new Quaternion(LockX ? currentRotation.x : newRotation.x, LockY ? currentRotation.y : newRotation.y, LockZ ? currentRotation.z : newRotation.z, newRotation.w);
+            transform.rotation = Quaternion.Euler(LockX ? currentRotation.eulerAngles.x : newRotation.eulerAngles.x, LockY ? currentRotation.eulerAngles.y : newRotation.eulerAngles.y, LockZ ? currentRotation.eulerAngles.z : newRotation.eulerAngles.z);
 
 			yield return null;
 		}
 
 		Quaternion currentRotation2 = transform.rotation;
 		transform.LookAt(CurrentTarget);
-        transform.rotation = new Quaternion(LockX ? currentRotation2.x : transform.rotation.x, LockY ? currentRotation2.y : transform.rotation.y, LockZ ? currentRotation2.z : transform.rotation.z, transform.rotation.w);
+        transform.rotation = Quaternion.Euler(LockX ? currentRotation2.eulerAngles.x : transform.eulerAngles.x, LockY ? currentRotation2.eulerAngles.y : transform.eulerAngles.y, LockZ ? currentRotation2.eulerAngles.z : transform.eulerAngles.z);
 
 
         Rotating = false;

@@ -9,34 +9,36 @@ public class minigame_CombineSprite : MonoBehaviour
     }
 
     /// <summary>
-    /// Joins the two sprites' whole backing textures end to end in one pixel array. The new
-    /// texture is as wide as the wider texture and as tall as both textures together.
+    /// Joins the two sprites' regions of their textures end to end in one pixel array. The new
+    /// texture is as wide as the wider sprite and as tall as both sprites together.
     /// </summary>
     public static Texture2D CombineSpritesAsTexture(Sprite a, Sprite b)
     {
-        // Width is the wider of the two textures and height is the sum of both. Example: two
-        // 16x16 textures give a 16x32 texture of 512 pixels.
-        Texture2D combinedSpritesTexture = new Texture2D(Mathf.Max(a.texture.width, b.texture.width), a.texture.height + b.texture.height);
+        int aWidth = (int)a.rect.width, aHeight = (int)a.rect.height;
+        int bWidth = (int)b.rect.width, bHeight = (int)b.rect.height;
+        // Width is the wider of the two sprites and height is the sum of both. Example: two
+        // 16x16 sprites give a 16x32 texture of 512 pixels.
+        Texture2D combinedSpritesTexture = new Texture2D(Mathf.Max(aWidth, bWidth), aHeight + bHeight);
         Debug.Log("Create texture of size " + combinedSpritesTexture.width + " x " + combinedSpritesTexture.height);
 
-        Color[] cSpriteAPixels = a.texture.GetPixels();
-        Debug.Log("Sprite a size/pixels: " + a.texture.width + " x " + a.texture.height + " / " + a.texture.GetPixels().Length);
-        Color[] cSpriteBPixels = b.texture.GetPixels();
-        Debug.Log("Sprite b size/pixels: " + b.texture.width + " x " + b.texture.height + " / " + b.texture.GetPixels().Length);
+        Color[] cSpriteAPixels = a.texture.GetPixels((int)a.rect.x, (int)a.rect.y, aWidth, aHeight);
+        Debug.Log("Sprite a size/pixels: " + aWidth + " x " + aHeight + " / " + cSpriteAPixels.Length);
+        Color[] cSpriteBPixels = b.texture.GetPixels((int)b.rect.x, (int)b.rect.y, bWidth, bHeight);
+        Debug.Log("Sprite b size/pixels: " + bWidth + " x " + bHeight + " / " + cSpriteBPixels.Length);
         // The array length must match the texture's width times height, or SetPixels fails. Rows
-        // of the narrower texture are padded with clear pixels.
+        // of the narrower sprite are padded with clear pixels.
         Color[] finalPixels = new Color[combinedSpritesTexture.width * combinedSpritesTexture.height];
         Debug.Log("Pixels: " + finalPixels.Length);
 
         int pos = 0;
         for (int i = 0; i < cSpriteAPixels.Length; i++)
         {
-            pos = (i / a.texture.width) * combinedSpritesTexture.width + i % a.texture.width;
+            pos = (i / aWidth) * combinedSpritesTexture.width + i % aWidth;
             finalPixels[pos] = cSpriteAPixels[i];
         }
         for (int i = 0; i < cSpriteBPixels.Length; i++)
         {
-            pos = (a.texture.height + i / b.texture.width) * combinedSpritesTexture.width + i % b.texture.width;
+            pos = (aHeight + i / bWidth) * combinedSpritesTexture.width + i % bWidth;
             finalPixels[pos] = cSpriteBPixels[i];
         }
 

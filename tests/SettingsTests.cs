@@ -52,7 +52,7 @@ public class SettingsTests : EngineTest
         Assert.Equal(2, QualitySettings.GetQualityLevel());
         Assert.Equal(2, QualitySettings.vSyncCount);
         Assert.Equal(exposure + 1f, Grading().basic.postExposure, 4);
-        Assert.Equal(0.25f, Grading().colorWheels.linear.gamma.r, 4);
+        Assert.Equal(1.25f, Grading().colorWheels.linear.gamma.r, 4);
         Assert.Equal(2f, gm.CurrentGameSettings.Brightness);
         Assert.Equal(2f, ObscuredPrefs.GetFloat("BrightnessV"));
         Assert.Equal(0.25f, ObscuredPrefs.GetFloat("GammaV"));
@@ -75,7 +75,7 @@ public class SettingsTests : EngineTest
         Assert.Equal(2, QualitySettings.vSyncCount);
         Assert.Equal(2f, BrightnessManager.Instance.CurrentBrightnessValue);
         Assert.Equal(exposure + 1f, Grading().basic.postExposure, 4);
-        Assert.Equal(0.25f, Grading().colorWheels.linear.gamma.r, 4);
+        Assert.Equal(1.25f, Grading().colorWheels.linear.gamma.r, 4);
     }
 
     [Fact]

@@ -189,15 +189,8 @@ namespace FootStep.Sprite
 
 			// Left fires when the curve goes from negative to positive, right when it goes from
 			// positive to negative. Each previous value is stored after its check.
-			if (currentFrameFootstepLeft > 0 && lastFrameFootstepLeft < 0)
+			if (currentFrameFootstepLeft > 0 && lastFrameFootstepLeft < 0 && CreateFootSteps)
 			{
-				if (!CreateFootSteps)
-				{
-					// This returns from the whole Update, so the fade loop is skipped on that
-					// frame as well.
-					return;
-				}
-
 				ShowFootStep(LeftFootPosition.gameObject.activeInHierarchy ? LeftFootPosition : MafurakoLeftFootPosition, true);
 			}
 
@@ -205,13 +198,8 @@ namespace FootStep.Sprite
 
 			currentFrameFootstepRight = UsePlayerBehaviourAnimator ? PlayerBehaviour.PlayerBehaviourInstance.Anim.GetFloat("FootStepRight") : PlayerAnimator.GetFloat("FootStepRight");
 
-			if (currentFrameFootstepRight < 0 && lastFrameFootstepRight > 0)
+			if (currentFrameFootstepRight < 0 && lastFrameFootstepRight > 0 && CreateFootSteps)
 			{
-				if (!CreateFootSteps)
-				{
-					return;
-				}
-
 				ShowFootStep(RightFootPosition.gameObject.activeInHierarchy ? RightFootPosition : MafurakoRightFootPosition, false);
 			}
 

@@ -151,6 +151,21 @@ namespace UnityEngine
             return (Color[])m_Pixels.Clone();
         }
 
+        // A block of the texture, row by row from its bottom-left corner x, y.
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > width || y + blockHeight > height)
+            {
+                throw new ArgumentException("Texture rectangle is out of bounds");
+            }
+            Color[] block = new Color[blockWidth * blockHeight];
+            for (int row = 0; row < blockHeight; row++)
+            {
+                Array.Copy(m_Pixels, (y + row) * width + x, block, row * blockWidth, blockWidth);
+            }
+            return block;
+        }
+
         public void SetPixels(Color[] colors)
         {
             SetPixels(colors, 0);
