@@ -214,9 +214,11 @@ public class PuzzleTests : EngineTest
             piece.AddComponent<CombineMinigamePiece>().CombineMinigameController = game;
         }
         CombineMinigameSettings photo = ScriptableObject.CreateInstance<CombineMinigameSettings>();
-        photo.AlsoCheckRotations = false;
+        photo.AllowAnyRotationAverage = true;
         photo.Pieces.Add(PieceSettings("Left", left, 0f, "Right", -100f));
         photo.Pieces.Add(PieceSettings("Right", right, 200f, "Left", 100f));
+        photo.Pieces[0].InitialRotation = 358f;       // the fragments lie 2 degrees either side of upright, the
+        photo.Pieces[1].InitialRotation = 2f;         // left one moved in at 358: aligned across the 0/360 wrap
         game.SavedSettings.Add(photo);
 
         gm.StartCombineMinigame("PhotoFragments");
@@ -250,6 +252,34 @@ public class PuzzleTests : EngineTest
         return switcher;
     }
 
+    static GlyphPosition Slot(string name, GlyphMiniGame puzzle)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<BoxCollider>();
+        GlyphPosition slot = go.AddComponent<GlyphPosition>();
+        slot.MyGlyphMiniGame = puzzle;
+        return slot;
+    }
+
+    /// <summary>A left click with the pointer over the slot's collider: the engine sends it OnMouseOver that frame.</summary>
+    static void Click(GlyphPosition slot)
+    {
+        EngineHost.SetMouseButton(0, true);
+        Frames(1);
+        slot.gameObject.SendMessage("OnMouseOver", null, SendMessageOptions.RequireReceiver);
+        EngineHost.SetMouseButton(0, false);
+        Frames(2);
+    }
+
+    /// <summary>Picks a collectible in the open selection menu.</summary>
+    static void Choose(GameManagerScript gm, string item)
+    {
+        EventSystem.current.SetSelectedGameObject(gm.CurrentCollectiblesInventoryPanel.transform.Find("Collectibles/Grid/" + item + "/" + item).gameObject);
+        Frames(1);
+        EventSystem.current.currentSelectedGameObject.GetComponent<Button>().onClick.Invoke();
+        Frames(3);
+    }
+
     [Fact]
     public void GlyphsPlacedInTheirOwnSlotsSolveTheGlyphPuzzle()
     {
@@ -258,6 +288,8 @@ public class PuzzleTests : EngineTest
                          InventoryTests.NewItem(gm.CollectiblesObtained, "Glyph2", Item.ItemCategory.Collectibles) };
         gm.AddCollectible("Glyph1");
         gm.AddCollectible("Glyph2");
+        InventoryTests.NewItem(gm.CollectiblesObtained, "Key", Item.ItemCategory.Collectibles);
+        gm.AddCollectible("Key");
         Material[] materials = new Material[5];
         for (int i = 0; i < materials.Length; i++)
             materials[i] = new Material(Shader.Find("Standard")) { name = "Glyph" + i };
@@ -265,7 +297,7 @@ public class PuzzleTests : EngineTest
         puzzle.PuzzleUI = new GameObject("PuzzleUI");
         for (int i = 0; i < 2; i++)
             puzzle.Glyphs.Add(new Glyph { RelativeItem = items[i], MyMaterialSwitcher = Switcher("Button" + i, materials),
-                GlyphMaterialSwitcher = Switcher("Slot" + i, materials), GlyphPos = new GameObject("Pos" + (i + 1)).AddComponent<GlyphPosition>() });
+                GlyphMaterialSwitcher = Switcher("Slot" + i, materials), GlyphPos = Slot("Pos" + (i + 1), puzzle) });
         int won = 0;
         puzzle.OnWin.AddListener(() => won++);
         Frames(1);
@@ -281,6 +313,19 @@ public class PuzzleTests : EngineTest
         Assert.Equal(GlyphState.Wrong, puzzle.Glyphs[0].State);
         Assert.Same(materials[1], puzzle.Glyphs[0].GlyphMaterialSwitcher.GetComponent<Renderer>().sharedMaterial);
         Press(submit);                                // takes it back
+        Assert.Equal(GlyphState.Empty, puzzle.Glyphs[0].State);
+        Assert.False(items[1].hasBeenUsed);
+
+        Click(puzzle.Glyphs[0].GlyphPos);             // a mouse click on the empty slot opens the selection: the key is no glyph
+        Assert.False(puzzle.PuzzleUI.activeSelf);
+        Choose(gm, "Key");
+        Assert.False(puzzle.Glyphs[0].GlyphPos.Setted);
+        Click(puzzle.Glyphs[0].GlyphPos);             // so the slot is still empty and the next click opens the selection again
+        Assert.False(puzzle.PuzzleUI.activeSelf);
+        Choose(gm, "Glyph2");
+        Assert.Equal(GlyphState.Wrong, puzzle.Glyphs[0].State);
+        Assert.True(items[1].hasBeenUsed);
+        Click(puzzle.Glyphs[0].GlyphPos);             // a click takes it back and frees the glyph placed, not the slot's own
         Assert.Equal(GlyphState.Empty, puzzle.Glyphs[0].State);
         Assert.False(items[1].hasBeenUsed);
 
