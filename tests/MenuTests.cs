@@ -143,6 +143,19 @@ public class MenuTests : EngineTest
         Press("MenuOptions");
         canvas.Settings();
         Assert.False(canvas.InGameMenuObj.activeSelf);
+        // The options button over the settings screen does not pause again, so going back to the
+        // menu and closing it lets time run again.
+        canvas.SettingsObj.SetActive(true);
+        Press("MenuOptions");
+        Assert.False(canvas.InGameMenuObj.activeSelf);
+        canvas.SettingsObj.SetActive(false);
+        canvas.InGameMenuObj.SetActive(true);
+        Press(GameManagerScript.Instant.standaloneInputModule.cancelButton);
+        Assert.False(canvas.InGameMenuObj.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        Press("MenuOptions");
+        Assert.True(canvas.InGameMenuObj.activeSelf);
         canvas.InGameQuit();
         Assert.True(CanvasShow.PlayerQuit);
         GameManagerScript.Instant.LoadNewScene("MainMenuBackGround");

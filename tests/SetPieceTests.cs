@@ -578,9 +578,18 @@ public class SetPieceTests : EngineTest
         cycle.fadeToBlackTime = 6f;
         cycle.BlackPanel = new GameObject("BlackPanel");
         cycle.BlackPanel.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
-        music = PersistentScene.Child(new GameObject("Audios"), "Music").AddComponent<AudioSource>();
+        GameObject audios = new GameObject("Audios");
+        music = PersistentScene.Child(audios, "Music").AddComponent<AudioSource>();
         music.clip = AudioClip.Create("Ending", 44100 * 60, 1, 44100, false);
         music.Play();
+        // The ending's looping ambience layers: more playing sources than the persistent canvas has children.
+        for (int i = 0; i < 20; i++)
+        {
+            AudioSource layer = PersistentScene.Child(audios, "Ambience" + i).AddComponent<AudioSource>();
+            layer.clip = music.clip;
+            layer.loop = true;
+            layer.Play();
+        }
     }
 
     [Fact]
@@ -597,14 +606,28 @@ public class SetPieceTests : EngineTest
         Assert.InRange(ending.Cameras[0].Camera.transform.position.y, 2.9f, 3.1f);
         Assert.False(ending.Cameras[2].Camera.activeSelf);
 
-        // Pausing holds the ending music; closing the menu plays it on.
+        // Pausing holds the ending music and every ambience layer; closing the menu plays them on.
+        AudioSource[] sources = GameObject.Find("Audios").GetComponentsInChildren<AudioSource>();
+        Assert.True(sources.Length > CanvasManager.Instance.transform.childCount);
         EngineHost.SetButton("MenuOptions", true);
         Frames(1);
         EngineHost.SetButton("MenuOptions", false);
         Assert.True(CanvasManager.Instance.InGameMenuObj.activeSelf);
-        Assert.False(music.isPlaying);
+        Assert.All(sources, s => Assert.False(s.isPlaying));
         CanvasManager.Instance.Resume();
-        Assert.True(music.isPlaying);
+        Assert.All(sources, s => Assert.True(s.isPlaying));
+        // The same through the cancel button.
+        Frames(1);
+        EngineHost.SetButton("MenuOptions", true);
+        Frames(1);
+        EngineHost.SetButton("MenuOptions", false);
+        Frames(1);
+        Assert.All(sources, s => Assert.False(s.isPlaying));
+        EngineHost.SetButton(gm.standaloneInputModule.cancelButton, true);
+        Frames(1);
+        EngineHost.SetButton(gm.standaloneInputModule.cancelButton, false);
+        Assert.False(CanvasManager.Instance.InGameMenuObj.activeSelf);
+        Assert.All(sources, s => Assert.True(s.isPlaying));
 
         Seconds(8);
         Assert.True(ending.Cameras[2].Camera.activeSelf);
