@@ -163,6 +163,30 @@ public class LevelTests : EngineTest
         Assert.Equal(start.y + 1f, player.transform.position.y, 3);
     }
 
+    /// <summary>Docks_Main's boxes the docks manager restores on load: the lift (its puzzle, animator, box landing and right collider) and the boxes around it.</summary>
+    static DocksManager BuildDocksBoxes()
+    {
+        DocksManager docks = new GameObject("DocksManager").AddComponent<DocksManager>();
+        PuzzleHandler lift = new GameObject("LiftPuzzle").AddComponent<PuzzleHandler>();
+        lift.levelManager = docks;
+        lift.puzzleAnimator = lift.gameObject.AddComponent<Animator>();
+        lift.puzzleBox = PersistentScene.Child(lift.gameObject, "PuzzleBox").transform;
+        lift.box = lift.puzzleBox;
+        lift.targetBoxLandingPosition = PersistentScene.Child(lift.gameObject, "BoxLanding").transform;
+        lift.boxAnimator = PersistentScene.Child(lift.puzzleBox.gameObject, "FallingBox", false).AddComponent<Animator>();
+        docks.LiftHandler = lift;
+        docks.LiftAnimator = lift.puzzleAnimator;
+        docks.LiftColliderRight = Box("LiftColliderRight", Vector3.zero, Vector3.one, false, lift.gameObject).GetComponent<BoxCollider>();
+        docks.LiftColliderRight.enabled = false;
+        docks.Box_1 = PersistentScene.Child(null, "Box_1");
+        docks.Box_2 = PersistentScene.Child(null, "Box_2");
+        docks.Box_3 = PersistentScene.Child(null, "Box_3");
+        docks.LiftBox = PersistentScene.Child(null, "LiftBox", false);
+        docks.SwimmingBox_1 = PersistentScene.Child(null, "SwimmingBox_1", false);
+        docks.SwimmingBox_2 = PersistentScene.Child(null, "SwimmingBox_2", false);
+        return docks;
+    }
+
     [Fact]
     public void TheBoxAndThePlayerWeighDownTheLeftLiftAndSolvingItIsSavedAsADocksEvent()
     {
@@ -209,6 +233,18 @@ public class LevelTests : EngineTest
         Seconds(2);
         Assert.Null(player.transform.parent);
         Assert.Equal(1f, puzzle.LiftWeight);
+
+        // Coming back to the docks restores the lift solved and leaves the swimming box where it was.
+        DocksManager reloaded = null;
+        EngineHost.RegisterScene("Docks_Main", () => reloaded = BuildDocksBoxes());
+        gm.LoadNewScene("Docks_Main", 0f, 1f);
+        Seconds(5);
+        Assert.Equal("Docks_Main", gm.CurrentSceneName);
+        Assert.True(reloaded.LiftBox.activeSelf);
+        Assert.False(reloaded.Box_1.activeSelf);
+        Assert.True(reloaded.LiftColliderRight.enabled);
+        Assert.True(reloaded.Box_3.activeSelf);
+        Assert.False(reloaded.SwimmingBox_2.activeSelf);
     }
 
     [Fact]

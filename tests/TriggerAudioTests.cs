@@ -432,13 +432,21 @@ public class TriggerAudioTests : EngineTest
         Assert.Empty(Object.FindObjectsOfType<MeshRenderer>());
         Assert.Equal(1f, meshes[0].materials[0].GetFloat("_Transparency"));
 
-        // Stopped, a step leaves no print.
+        // Stopped, a step leaves no print, and a print already placed still fades back into the pool.
+        anim.SetFloat("FootStepLeft", -1f);
+        Frames(1);
+        anim.SetFloat("FootStepLeft", 1f);
+        Frames(1);
+        SpriteRenderer placed = Assert.Single(prints.FootSteps).FootStepRenderer;
         prints.StopFootSteps();
         anim.SetFloat("FootStepLeft", -1f);
         Frames(1);
         anim.SetFloat("FootStepLeft", 1f);
         Frames(1);
+        Assert.Single(prints.FootSteps);
+        Seconds(2.5f);
         Assert.Empty(prints.FootSteps);
+        Assert.False(placed.enabled);
     }
 
     [Fact]
