@@ -352,6 +352,20 @@ public class CharacterAndMotionTests : EngineTest
         Seconds(0.5f);
         Assert.Equal(y, balloon.transform.localScale.y);
         Assert.InRange(y, 5f, 5.3f);
+
+        // A lamp tilted 30 degrees down, locked on x and z, turns only about y towards a target above and to its right.
+        GameObject lamp = new GameObject("Lamp");
+        lamp.transform.eulerAngles = new Vector3(30f, 0f, 0f);
+        RotateTowards turn = lamp.AddComponent<RotateTowards>();
+        turn.LockX = turn.LockZ = true;
+        turn.RotationSpeed = 180f;
+        Transform target = new GameObject("Target").transform;
+        target.position = new Vector3(10f, 5f, 0f);
+        turn.Rotate(target);
+        Seconds(2f);
+        Assert.Equal(30f, lamp.transform.eulerAngles.x, 1);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, lamp.transform.eulerAngles.z), 1);
+        Assert.InRange(lamp.transform.eulerAngles.y, 89f, 91f);
     }
 
     [Fact]

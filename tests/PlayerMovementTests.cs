@@ -1,4 +1,6 @@
 using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 using Xunit;
 
 public class PlayerMovementTests : EngineTest
@@ -199,10 +201,24 @@ public class PlayerMovementTests : EngineTest
         GameObject player = new GameObject("Player");
         player.SetActive(false);
         player.AddComponent<CapsuleCollider>();
-        PersistentScene.Child(player, "Model").AddComponent<Animator>();
+        GameObject model = PersistentScene.Child(player, "Model");
+        Animator anim = model.AddComponent<Animator>();
         CharacterController3D controller = player.AddComponent<CharacterController3D>();
         controller.RelativeCamera = camera.transform;
         controller.useRelativeCameraInput = true;
+        controller.KobitoObject = PersistentScene.Child(model, "Kokeshi", false);
+        controller.FluteObject = PersistentScene.Child(model, "Flute", false);
+        // The scarf controller the mall player holds: both models with their effect containers and the whiteout cutscene.
+        GameObject scarfModel = PersistentScene.Child(player, "MafuraModel", false);
+        foreach (GameObject m in new[] { model, scarfModel })
+            PersistentScene.Child(PersistentScene.Child(m, "EffectContainer"), "Hamster");
+        GameObject cutscene = PersistentScene.Child(player, "WhiteOutMiniCutscene", false);
+        PersistentScene.Child(cutscene, "FadeCircle");
+        PersistentScene.Child(cutscene, "FadeFull");
+        cutscene.AddComponent<PlayableDirector>().playableAsset = ScriptableObject.CreateInstance<TimelineAsset>();
+        Mafurakontroller mafura = player.AddComponent<Mafurakontroller>();
+        mafura.NormalMadotsuki = model;
+        mafura.MafuraMadotsuki = scarfModel;
         player.SetActive(true);
         Frames(1);
 
@@ -215,5 +231,20 @@ public class PlayerMovementTests : EngineTest
         Seconds(2f);
         Assert.True(player.transform.position.z < -2f);
         Assert.Equal(-1f, player.transform.forward.z, 2);
+        EngineHost.SetAxis("KeyboardHorizontal", 0f);
+
+        // The model's kokeshi state holds up the kokeshi, not the flute.
+        anim.AddBehaviour<ActivateEffect>("Kokeshi").EffectName = "Kokeshi";
+        anim.Play("Kokeshi");
+        Frames(1);
+        Assert.True(controller.KobitoObject.activeSelf);
+        Assert.False(controller.FluteObject.activeSelf);
+
+        // A state that plays on unscaled time hands the animator back in its Normal mode when it is left.
+        anim.AddBehaviour<ChangeAnimationUpdateToUnscaleTime>("Wake");
+        anim.Play("Wake");
+        Assert.Equal(AnimatorUpdateMode.UnscaledTime, anim.updateMode);
+        anim.Play("Idle");
+        Assert.Equal(AnimatorUpdateMode.Normal, anim.updateMode);
     }
 }
