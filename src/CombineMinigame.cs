@@ -400,9 +400,10 @@ public class CombineMinigame : MonoBehaviour
 
                 if (piece.gameObject.activeSelf)
                 {
-                    // Negative angles are folded upward before averaging; with
-                    // AllowAnyRotationAverage set the average is computed but not used.
-                    rotationAverage += (piece.GetRotation() < 0.0f) ? 360.0f + piece.GetRotation() : piece.GetRotation();
+                    // Each angle is taken within 180 degrees of TargetRotation, so pieces either side
+                    // of 0/360 average near it; with AllowAnyRotationAverage set the average is
+                    // computed but not used.
+                    rotationAverage += TargetRotation + Mathf.DeltaAngle(TargetRotation, piece.GetRotation());
                 }
             }
 

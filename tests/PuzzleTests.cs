@@ -214,11 +214,10 @@ public class PuzzleTests : EngineTest
             piece.AddComponent<CombineMinigamePiece>().CombineMinigameController = game;
         }
         CombineMinigameSettings photo = ScriptableObject.CreateInstance<CombineMinigameSettings>();
-        photo.AllowAnyRotationAverage = true;
         photo.Pieces.Add(PieceSettings("Left", left, 0f, "Right", -100f));
         photo.Pieces.Add(PieceSettings("Right", right, 200f, "Left", 100f));
         photo.Pieces[0].InitialRotation = 358f;       // the fragments lie 2 degrees either side of upright, the
-        photo.Pieces[1].InitialRotation = 2f;         // left one moved in at 358: aligned across the 0/360 wrap
+        photo.Pieces[1].InitialRotation = 2f;         // left one moved in at 358: aligned, and upright on average, across the 0/360 wrap
         game.SavedSettings.Add(photo);
 
         gm.StartCombineMinigame("PhotoFragments");
